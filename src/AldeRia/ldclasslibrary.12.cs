@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Oracle.ManagedDataAccess.Types;
 using System.Text.RegularExpressions;
 using System.Data.Common;
 using Chilkat;
@@ -8,7 +7,7 @@ using System.ComponentModel;
 
 namespace AldeRia
 {
-  public class ldclasslibrary
+  public partial class ldclasslibrary
   {
     public System.Data.DataTable getslipbook(int tnAngleselection, int tnDatasessionid, String tcDbfalias, string tcMainstring, string tcSubstring,
       Velmera.ldclasslibrary loVelmera)

@@ -7,14 +7,13 @@ using Oracle.ManagedDataAccess.Client;
 using System.Reflection;
 using System.Linq;
 using Microsoft.VisualBasic;
-using LdrakshakDll;
 
 
 namespace AldeRia
 {
     #region CLASS LIBRARY DEFINITIONS
 
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
 
        

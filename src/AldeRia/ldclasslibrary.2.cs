@@ -2,14 +2,13 @@ using System;
 using System.Data;
 
 using Oracle.ManagedDataAccess.Client;
-using Oracle.ManagedDataAccess.Types;
 using Microsoft.VisualBasic;
 using System.Text.RegularExpressions;
 
 
 namespace AldeRia
 {
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
 
         public DataTable getAccountlisttable(int tnAngleselection, int tnDatasessionid, string tcDbfalias, string tcOrdercriteria, string tcMainstring, string tcSubstring,

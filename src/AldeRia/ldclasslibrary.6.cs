@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace AldeRia
 {
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
         #region Transaction
         public DataTable demattransaction(int tnEntireexchange, string tcExchangecode, int tnEntireBooktype, string tcBooktypecode, int tnStartSettlement, int tnEndsettlement, int tnIgnoreFirmnumber, int tnAngleSelection, int tnDatasessionid, string tcBackend, string tcDbfalias, string tcMainString, string tcSubString, DateTime tdStartDate, DateTime tdEnddate, string tcDatacriteria, int tnIncludebendetails, Velmera.ldclasslibrary loVelmera)

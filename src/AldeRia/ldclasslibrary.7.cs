@@ -12,7 +12,7 @@ using Microsoft.VisualBasic;
 using System.Net.NetworkInformation;
 namespace AldeRia
 {
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
         /// <summary>
         /// To get the brokerage, charges and service tax payable clientwise and exchangewise for the given period

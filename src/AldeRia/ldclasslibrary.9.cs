@@ -209,18 +209,18 @@ namespace AldeRia
                 string lcNewline = string.Empty;
                 switch (Convert.ToUInt32(loRsSms.Rows[0]["nSmsProvider"]))
                 {
-                    case (uint)ldclasslibrary.SMSProvider.Unspecified:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.Unspecified:
                         lcNewline = "§";
                         break;
-                    case (uint)ldclasslibrary.SMSProvider.BulsatechLTD:
-                    case (uint)ldclasslibrary.SMSProvider.SmartGatewayNpin:
-                    case (uint)ldclasslibrary.SMSProvider.SmartGatewayTransactional:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.BulsatechLTD:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.SmartGatewayNpin:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.SmartGatewayTransactional:
                         lcNewline = "%0A";
                         break;
-                    case (uint)ldclasslibrary.SMSProvider.SmsSenderInternationalDomestic:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.SmsSenderInternationalDomestic:
                         lcNewline = "%0A";
                         break;
-                    case (uint)ldclasslibrary.SMSProvider.Airtel:
+                    case (uint)Velmera.ldclasslibrary.SMSProvider.Airtel:
                         lcNewline = "%0A";
                         break;
                     default:
@@ -232,8 +232,8 @@ namespace AldeRia
                 #region Billbalance and Total Net Obligation
                 switch (Math.Abs(tnAngleselection))
                 {
-                    case (int)ldclasslibrary.Specifiedoutput.Documentsheet:
-                    case (int)ldclasslibrary.Specifiedoutput.Bothsheetandsms:
+                    case (int)Velmera.ldclasslibrary.Specifiedoutput.Documentsheet:
+                    case (int)Velmera.ldclasslibrary.Specifiedoutput.Bothsheetandsms:
                         if (tnIncludejv == 0)
                         {
                             #region Slips Generation for Sheet and Sms
@@ -387,7 +387,7 @@ namespace AldeRia
                             lcSqlcommand += "     Left Outer Join tblClientsmsdetails tblClientsmsdetails ";
                             lcSqlcommand += "        On Billsum.Code=tblClientsmsdetails.cClientcode ";
                             lcSqlcommand += "       and Billsum.Firmnumber=tblClientsmsdetails.cFirmnumber ";
-                            lcSqlcommand += "       and tblClientsmsdetails.nSmsReportcode =" + (uint)ldclasslibrary.SmsReportcode.Leddgernsettlment + " ";
+                            lcSqlcommand += "       and tblClientsmsdetails.nSmsReportcode =" + (uint)Velmera.ldclasslibrary.SmsReportcode.Leddgernsettlment + " ";
                             lcSqlcommand += "     Left Outer Join tblClientuccdetail tblClientuccdetail ";
                             lcSqlcommand += "        On Billsum.Firmnumber=tblClientuccdetail.cFirmnumber ";
                             lcSqlcommand += "       and Billsum.Code=tblClientuccdetail.cClientcode ";
@@ -707,7 +707,7 @@ namespace AldeRia
                             lcSqlcommand += "       Left Outer Join tblClientsmsdetails tblClientsmsdetails ";
                             lcSqlcommand += "            On tblBillsum.Oowncode=tblClientsmsdetails.cClientcode ";
                             lcSqlcommand += "           and tblClientsmsdetails.cFirmnumber = '" + loVelmera.gcFirmnumber + "' ";
-                            lcSqlcommand += "           and tblClientsmsdetails.nSmsReportcode =" + (uint)ldclasslibrary.SmsReportcode.Leddgernsettlment + " ";
+                            lcSqlcommand += "           and tblClientsmsdetails.nSmsReportcode =" + (uint)Velmera.ldclasslibrary.SmsReportcode.Leddgernsettlment + " ";
                             lcSqlcommand += "       Left Outer Join tblLedexchbal tblLedexchbal ";
                             lcSqlcommand += "            On tblBillsum.Oowncode=tblLedexchbal.cClientcode ";
                             lcSqlcommand += "           and tblBillsum.cExchcode=tblLedexchbal.cExchcode ";
@@ -793,7 +793,7 @@ namespace AldeRia
                             #endregion SMS Generation Code Only
                         }
                         break;
-                    case (int)ldclasslibrary.Specifiedoutput.Sheetonly:
+                    case (int)Velmera.ldclasslibrary.Specifiedoutput.Sheetonly:
                     case (int)Velmera.ldclasslibrary.Specifiedoutput.Smsonly:
                         if (tnIncludejv == 0)
                         {

@@ -10,7 +10,7 @@ namespace AldeRia
 
     using System.Text.RegularExpressions;
     
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
         public DataTable getbooktypelookup(int tnAngleselection, int tnDatasessionid, string tcDbfalias, string tcMainstring, string tcSubstring, string tcBackend, int tnOrder, Velmera.ldclasslibrary Velmera)
         {

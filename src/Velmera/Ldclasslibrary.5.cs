@@ -11,16 +11,6 @@ namespace Velmera
 {
     public partial class ldclasslibrary
     {
-        //Global Variables definition
-        public string gcErrormessage;
-        public string gcBranchid;
-        public string gcBranchcode;
-        public string gcFirmnumber;
-        public string[] gaSubbranchho;
-        public string[] gaSubbranchcode;
-        public string gcUserid;
-        public int gnSubho;
-        public string gcLoginipaddress;
 
         public bool Createdirectory(string tcFilepath)
         {

@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.Configuration;
 using System.Net.Sockets;
 using System.Configuration;
-using Oracle.ManagedDataAccess.Types;
 using System.Diagnostics;
 using System.Dynamic;
 

@@ -19,23 +19,10 @@ namespace Velmera
     /// Any method here that fails leaves its text in gcErrormessage, and those texts start with
     /// "01~".
     /// </summary>
-    public class ldclasslibrary
+    public partial class ldclasslibrary
     {
         #region PublicVariable
 
-        /// <summary>
-        /// Holds the last failure as "01~" plus a description. Methods here set it but never clear
-        /// it, so a stale message survives a later successful call.
-        /// </summary>
-        public string gcErrormessage;
-        public string gcFirmnumber;
-        public string gcUserid;
-        public string gcLoginipaddress;
-        /// <summary>
-        /// The catch block in getStockexchangecode reads this connection's State, so it must be
-        /// assigned before that method is called.
-        /// </summary>
-        public OracleConnection gcConn;
 
         #endregion PublicVariable
 

@@ -16,10 +16,6 @@ namespace Velmera
 
     public partial class ldclasslibrary
     {
-        public string gcErrormessage;
-        public string gcFirmnumber;
-        public string gcUserid;
-        public string gcLoginipaddress;
 
         //Method used to get the Market rate 'Closing Rate' of the scrip 
         //passed to the function.

@@ -18,10 +18,6 @@ namespace Velmera
 {
     public partial class ldclasslibrary
     {
-        public string gcErrormessage;
-        public string gcFirmnumber;
-        public string gcUserid;
-        public string gcLoginipaddress;
 
         /// <summary>
         /// Returns a display caption for a tax or charge code. Header codes such as "*Service*" are

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Data.OleDb;
 using Oracle.ManagedDataAccess.Client;
-using Oracle.ManagedDataAccess.Types;
 using System.Net.Mail;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
@@ -17,7 +16,6 @@ namespace Velmera
         public string gcZonalcode = string.Empty;
         public string gcRegioncode = string.Empty;
         public string gcChilkatkey = "CHILKAT_UNLOCK_CODE";
-        public string gcErrormessage;
         public string gcWarningmessage = string.Empty;
         public bool glTerminalServices = false;
         public int gnClientfilter = 0;

@@ -13,14 +13,12 @@ namespace Velmera
 {
     public partial class ldclasslibrary
     {
-        public string gcErrormessage;
 
         public string gcBranchid;
         public int gnCloudcomputing;
 
         public string gcBranchcode;
 
-        public string gcFirmnumber;
 
         public int gnFinancialyear;
 
@@ -54,5 +52,14 @@ namespace Velmera
         public DateTime gdlogindate;
         public string gcGlobalonMarket;
         public string gcLoginipaddress;
+
+        /// <summary>What Billsummary produces: tnAngleselection takes one of these values.</summary>
+        public enum Specifiedoutput { Documentsheet, Bothsheetandsms, Sheetonly, Smsonly }
+
+        /// <summary>tblSetupparameters.nSmsprovider; Nvl(...,0) makes a missing provider Unspecified.</summary>
+        public enum SMSProvider { Unspecified, BulsatechLTD, SmartGatewayNpin, SmartGatewayTransactional, SmsSenderInternationalDomestic, Airtel }
+
+        /// <summary>tblClientsmsdetails.nSmsReportcode of the SMS texts that Billsummary reads.</summary>
+        public enum SmsReportcode { Leddgernsettlment }
     }
 }

@@ -23,7 +23,6 @@ namespace Velmera
         /// no row in an equality test.
         /// </summary>
         public string gcFirmnumber;
-        public string gcFinancialyear;
 
         /// <summary>
         /// Reads the live setup row for gcFirmnumber and gcFinancialyear. On success the connection
