@@ -75,7 +75,7 @@ namespace Velmera
                 for (int lnCount = 0; lnCount <= p_Parameter.Count - 1; lnCount++)
                 {
                     lcStr = null;
-                    lcStr =Regex.Split(p_Parameter[lnCount].ToString(), "Ã‚Â¥");
+                    lcStr =Regex.Split(p_Parameter[lnCount].ToString(), "¥");
 
                     if (lcStr[1] == "O")
                     {
@@ -191,7 +191,7 @@ namespace Velmera
                                     {
                                         lbOutStr = true;
                                     }
-                                    lcreturn = lcreturn + loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Trim() + "Ã‚Â¥";
+                                    lcreturn = lcreturn + loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Trim() + "¥";
                                 }
                             }
                         }

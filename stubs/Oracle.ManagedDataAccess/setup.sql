@@ -1,0 +1,26 @@
+-- Part of the Oracle stand-in: what the library's SQL reads from Oracle itself and PostgreSQL with
+-- orafce lacks. Loaded by stubs/start-database.sh after `create extension orafce`.
+
+-- Oracle's dictionary view of directory objects. LDOUTPUT is the directory that login needs; as
+-- in Oracle, it is data that the database administrator creates.
+create table public.dba_directories (
+    owner varchar default 'SYS',
+    directory_name varchar primary key,
+    directory_path varchar
+);
+insert into public.dba_directories (directory_name, directory_path) values ('LDOUTPUT', '/tmp/ldoutput');
+
+-- sys_context('userenv', …): the session's client address, user and module.
+create function oracle.sys_context(namespace text, parameter text) returns text
+language sql stable as $$
+    select case lower(parameter)
+        when 'ip_address' then host(inet_client_addr())
+        when 'session_user' then upper(session_user::text)
+        when 'module' then nullif(current_setting('application_name'), '')
+    end
+$$;
+
+-- Utl_Inaddr.Get_Host_Address: the database host's address.
+create schema utl_inaddr;
+create function utl_inaddr.get_host_address() returns text
+language sql stable as $$ select host(inet_server_addr()) $$;

@@ -1,3 +1,5 @@
+using System;
+using Npgsql;
 using Xunit;
 
 namespace Ldclasslibrary.Tests
@@ -5,4 +7,60 @@ namespace Ldclasslibrary.Tests
     // The tests share one database and the application folder's log files, so they run one at a time.
     [CollectionDefinition("Database")]
     public class DatabaseCollection { }
+
+    // The database that stubs/start-database.sh made: the tests insert their own rows into it.
+    public static class Db
+    {
+        public static readonly string Source = Environment.GetEnvironmentVariable("LD_DATABASE") ?? "ldora";
+        public static readonly string User = Environment.GetEnvironmentVariable("LD_USER") ?? "ldbo";
+        public static readonly string Password = Environment.GetEnvironmentVariable("LD_PASSWORD") ?? "ldbo";
+        public const string Firm = "LD-0001";
+        public const string Year = "20242025";
+
+        public static void Exec(params string[] taSql)
+        {
+            var loBuilder = new NpgsqlConnectionStringBuilder
+            {
+                Host = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
+                Port = int.Parse(Environment.GetEnvironmentVariable("PGPORT") ?? "5432"),
+                Database = Source, Username = User, Password = Password, SearchPath = "oracle, public",
+            };
+            using (var loConnection = new NpgsqlConnection(loBuilder.ConnectionString))
+            {
+                loConnection.Open();
+                foreach (string lcSql in taSql)
+                {
+                    using (var loCommand = new NpgsqlCommand(lcSql, loConnection)) loCommand.ExecuteNonQuery();
+                }
+            }
+        }
+
+        public static object Scalar(string tcSql)
+        {
+            var loSession = Login();
+            return loSession.Ld_Datatable(tcSql).Rows[0][0];
+        }
+
+        // The rows every login reads, without the branch security tables' rows.
+        public static void LoginRows()
+        {
+            Exec("truncate tbltempoperationstatistics, tblusprofile, tbliebranch, tblsubcodes, tblsubbranch, ldfibs, branch, tblregionmaster",
+                 "insert into tbltempoperationstatistics (nopercode, coperationname) values (-1, '10.1.2.3')");
+        }
+
+        public static string Initconnection(Velmera.ldclasslibrary toSession, string tcFirm = Firm, bool tlOleclass = false,
+                                            string tcBranchid = "T001", string tcPassword = null)
+        {
+            return toSession.Initconnection(Source, User, tcPassword ?? Password, tcFirm, Year, "LD", "", 1,
+                new DateTime(2024, 6, 3), tcBranchid, tlOleclass, "10.1.2.3", 0);
+        }
+
+        public static Velmera.ldclasslibrary Login(bool tlOleclass = false, string tcBranchid = "T001")
+        {
+            var loSession = new Velmera.ldclasslibrary();
+            string lcResult = Initconnection(loSession, Firm, tlOleclass, tcBranchid);
+            Assert.True(lcResult == "99~", "login: " + lcResult + " " + loSession.gcErrormessage);
+            return loSession;
+        }
+    }
 }
