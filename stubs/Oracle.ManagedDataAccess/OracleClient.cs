@@ -47,7 +47,7 @@ namespace Oracle.ManagedDataAccess.Client
                 Database = Setting("Data Source"),
                 Username = Setting("User Id"),
                 Password = Setting("Password"),
-                SearchPath = "oracle, public",
+                SearchPath = "oracle, pg_catalog, public",
                 Pooling = !string.Equals(Setting("Pooling"), "false", StringComparison.OrdinalIgnoreCase),
             };
             moConnection?.Dispose();

@@ -23,7 +23,7 @@ namespace Ldclasslibrary.Tests
             {
                 Host = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
                 Port = int.Parse(Environment.GetEnvironmentVariable("PGPORT") ?? "5432"),
-                Database = Source, Username = User, Password = Password, SearchPath = "oracle, public",
+                Database = Source, Username = User, Password = Password, SearchPath = "oracle, pg_catalog, public",
             };
             using (var loConnection = new NpgsqlConnection(loBuilder.ConnectionString))
             {
