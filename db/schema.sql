@@ -67,7 +67,7 @@ create table billcharges (
     dtoftran timestamp(0),
     exchcode varchar,
     firmnumber varchar,
-    market varchar,
+    market numeric,
     oowncode varchar,
     quantity numeric
 );
@@ -403,7 +403,7 @@ create table fosauda (
     exchcode varchar,
     final_rat1 numeric,
     firmnumber varchar,
-    market varchar,
+    market numeric,
     nvaluebrokerage numeric,
     oldrate numeric,
     oowncode varchar,
@@ -469,7 +469,7 @@ create table market (
     code varchar,
     dlastupdatedate timestamp(0),
     firmnumber varchar,
-    market varchar,
+    market numeric,
     n52weekhigh numeric,
     n52weeklow numeric,
     nhighprice numeric,
@@ -490,7 +490,7 @@ create table markethistory (
     code varchar,
     dtoftran timestamp(0),
     firmnumber varchar,
-    market varchar
+    market numeric
 );
 
 create table sauda (
@@ -503,7 +503,7 @@ create table sauda (
     exchcode varchar,
     final_rat1 numeric,
     firmnumber varchar,
-    market varchar,
+    market numeric,
     oldrate numeric,
     oowncode varchar,
     orignalno numeric,
@@ -1041,6 +1041,9 @@ create table tblledger (
 );
 
 create table tbllockdetails (
+    dcashbankreceiptentry timestamp(0),
+    dcashbankfinancialentry timestamp(0),
+    djournalentry timestamp(0),
     cbillfile varchar,
     cbooktypecode varchar,
     cdailymarginfile varchar,

@@ -181,8 +181,8 @@ namespace Velmera
                 lcDatarow = null;
                 for (i = 0; i <= tcCurdbfalias.Rows.Count - 1; i++)
                 {
-                    lcDatarow = lcSecurityresult.Select("cClientcode='" + lcDeleting + "'");
-                    if (lcDatarow.Length > 0)
+                    lcDatarow = lcSecurityresult.Select("cClientcode='" + Convert.ToString(tcCurdbfalias.Rows[i][lcDeleting]) + "'");
+                    if (lcDatarow.Length == 0)
                     {
                         if (tnOperationtype == 1)
                         {
