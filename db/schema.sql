@@ -1460,3 +1460,9 @@ create table tblzonalmaster (
     czocode varchar,
     czoname varchar
 );
+
+create table tbldpmaster (
+    cdepository varchar,
+    cfirmnumber varchar,
+    cdpcode varchar
+);
