@@ -1466,3 +1466,32 @@ create table tbldpmaster (
     cfirmnumber varchar,
     cdpcode varchar
 );
+
+create table cashorderdetails (
+    cordernumber varchar,
+    cordertime varchar,
+    ctradenumber varchar,
+    ctradetime varchar,
+    cfirmnumber varchar,
+    ntransactionno numeric
+);
+
+create table foorderdetails (
+    cordernumber varchar,
+    cordertime varchar,
+    ctradenumber varchar,
+    ctradetime varchar,
+    cfirmnumber varchar,
+    ntransactionno numeric
+);
+
+create table contract (
+    contract numeric,
+    firmnumber varchar,
+    exchange varchar,
+    vallan numeric,
+    egroup varchar,
+    code varchar,
+    contractdate timestamp(0),
+    nproductcode numeric
+);

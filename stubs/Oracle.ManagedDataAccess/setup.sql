@@ -24,3 +24,8 @@ $$;
 create schema utl_inaddr;
 create function utl_inaddr.get_host_address() returns text
 language sql stable as $$ select host(inet_server_addr()) $$;
+
+-- Decode of a number against a number of another type (Oracle converts; orafce's decode wants
+-- the compared values of one type).
+create function oracle.decode(numeric, numeric, numeric, numeric) returns numeric
+language sql immutable as $$ select case when $1 = $2 or ($1 is null and $2 is null) then $3 else $4 end $$;
