@@ -1495,3 +1495,8 @@ create table contract (
     contractdate timestamp(0),
     nproductcode numeric
 );
+
+create table tblvarmargindetails (
+    cfirmnumber varchar,
+    cclientcode varchar
+);

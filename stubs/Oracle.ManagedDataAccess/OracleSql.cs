@@ -1,6 +1,6 @@
 // Part of the Oracle client stand-in: rewrites the Oracle SQL that the library sends into SQL that
 // PostgreSQL 15 with orafce runs. Bind variables `:name` become `$n`; bare Sysdate, MINUS, Rownum,
-// Rowid, Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)` are rewritten here. What the
+// Rowid, Trim, Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)` are rewritten here. What the
 // server can hold itself (dual, nvl, decode, sys_context, dba_directories …) comes from setup.sql.
 using System;
 using System.Collections.Generic;
@@ -181,6 +181,10 @@ namespace Oracle.ManagedDataAccess.Client
                 {
                     bool llListed = loNext == null || loNext.Kind == Kind.Comma || loNext.IsWord("from");
                     laNodes[i] = Raw("ctid::text" + (llListed ? " as " + loNode.Text : ""));
+                }
+                else if (loNode.IsWord("trim") && !llQualified && loNext?.Kind == Kind.Open)
+                {
+                    laNodes[i] = Raw("oracle.trim");
                 }
                 else if (loNode.IsWord("get_host_address") && llQualified && loNext?.Kind != Kind.Open)
                 {

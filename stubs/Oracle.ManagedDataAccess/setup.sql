@@ -29,3 +29,16 @@ language sql stable as $$ select host(inet_server_addr()) $$;
 -- the compared values of one type).
 create function oracle.decode(numeric, numeric, numeric, numeric) returns numeric
 language sql immutable as $$ select case when $1 = $2 or ($1 is null and $2 is null) then $3 else $4 end $$;
+
+-- Trim of a number or a date, and Nvl of the text that comes back, as Oracle converts them. The
+-- stand-in sends Trim(...) here, since PostgreSQL reads a bare trim(...) as its own btrim.
+create function oracle.trim(text) returns text
+language sql immutable as $$ select nullif(btrim($1), '') $$;
+create function oracle.trim(numeric) returns text
+language sql immutable as $$ select $1::text $$;
+create function oracle.trim(timestamp) returns text
+language sql immutable as $$ select $1::text $$;
+create function oracle.nvl(text, text) returns text
+language sql immutable as $$ select coalesce($1, $2) $$;
+create function oracle.nvl(text, numeric) returns text
+language sql immutable as $$ select coalesce($1, $2::text) $$;
