@@ -449,7 +449,7 @@ create table ldfibs (
 );
 
 create table ledger (
-    bankreco varchar,
+    bankreco numeric,
     booktype varchar,
     branchcode varchar,
     camount numeric,
@@ -462,7 +462,7 @@ create table ledger (
     oowncode varchar,
     special varchar,
     vallan numeric,
-    voucher numeric
+    voucher varchar
 );
 
 create table market (
@@ -641,6 +641,7 @@ create table tblclientsmsdetails (
 );
 
 create table tblclientuccdetail (
+    ddateofbirth timestamp(0),
     cclientcode varchar,
     cfirmnumber varchar,
     cuccclientcategory varchar

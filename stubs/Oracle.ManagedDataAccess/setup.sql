@@ -42,3 +42,8 @@ create function oracle.nvl(text, text) returns text
 language sql immutable as $$ select coalesce($1, $2) $$;
 create function oracle.nvl(text, numeric) returns text
 language sql immutable as $$ select coalesce($1, $2::text) $$;
+
+-- Oracle subtracts one date from another as a number of days; PostgreSQL gives an interval.
+create function oracle.date_days(timestamp, timestamp) returns numeric
+language sql immutable as $$ select extract(epoch from ($1 operator(pg_catalog.-) $2)) / 86400 $$;
+create operator oracle.- (leftarg = timestamp, rightarg = timestamp, function = oracle.date_days);
