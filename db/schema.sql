@@ -340,7 +340,7 @@ create table demat (
     givdepository varchar,
     givqty numeric,
     isincode varchar,
-    newtransaction varchar,
+    newtransaction numeric,
     noriginatedfrom numeric,
     pooltopool varchar,
     recdepository varchar,
@@ -1500,4 +1500,17 @@ create table contract (
 create table tblvarmargindetails (
     cfirmnumber varchar,
     cclientcode varchar
+);
+
+create table directclient (
+    fibsacct varchar,
+    firmnumber varchar,
+    oowncode varchar
+);
+
+create table tblclispecval (
+    nhaircut numeric,
+    cfirmnumber varchar,
+    cclientcode varchar,
+    cscripcode varchar
 );

@@ -1,7 +1,8 @@
 // Part of the Oracle client stand-in: rewrites the Oracle SQL that the library sends into SQL that
 // PostgreSQL 15 with orafce runs. Bind variables `:name` become `$n`; bare Sysdate, MINUS, Rownum,
-// Rowid, Trim, Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)` are rewritten here. What the
-// server can hold itself (dual, nvl, decode, sys_context, dba_directories …) comes from setup.sql.
+// Rowid, Trim, whole-number division, Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)`
+// are rewritten here. What the server can hold itself (dual, nvl, decode, sys_context,
+// dba_directories …) comes from setup.sql.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -181,6 +182,10 @@ namespace Oracle.ManagedDataAccess.Client
                 {
                     bool llListed = loNext == null || loNext.Kind == Kind.Comma || loNext.IsWord("from");
                     laNodes[i] = Raw("ctid::text" + (llListed ? " as " + loNode.Text : ""));
+                }
+                else if (loNode.Kind == Kind.Word && loNode.Text.All(char.IsDigit) && loNext?.Text == "/" && loPrevious?.Text != ".")
+                {
+                    laNodes[i] = Raw(loNode.Text + ".0"); // Oracle divides numbers exactly: 2/100 is 0.02
                 }
                 else if (loNode.IsWord("trim") && !llQualified && loNext?.Kind == Kind.Open)
                 {

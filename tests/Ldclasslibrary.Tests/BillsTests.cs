@@ -70,5 +70,109 @@ namespace Ldclasslibrary.Tests
             Assert.Null(moAldeRia.Billsummary("", 1, "", 0, 0, " and Billsum.Vallan=101 ", "", ldDay, loSession, 0, ldDay));
             Assert.Equal("01~SMS Message Lookup Table has no rows.", loSession.gcErrormessage);
         }
+
+        [Fact]
+        public void GetBillsummaryInformation_BySettlementRangeWithTheProductWhereThereIsOne()
+        {
+            Db.Exec("update settle set op_date = '2024-06-03', cl_date = '2024-06-04'",
+                    "insert into tblproduct (cfirmnumber, nproductcode, cproductdescription) values ('LD-0001', 1, 'Equity')",
+                    "update billsum set nproductcode = 9 where code = 'C002'");
+            var loSession = Db.Login(tcBranchid: "");
+            var ldStart = new DateTime(2024, 6, 1);
+            var ldEnd = new DateTime(2024, 6, 30);
+
+            Assert.Equal(new[] { "C001" }, moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 101, 101, 1, 1, "", "", " and Billsum.Billdamount>0 ", loSession, ldStart, ldEnd).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
+            DataTable loWithProduct = moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 100, 102, 12, 1, "", "", "", loSession, ldStart, ldEnd);
+            Assert.Equal(new object[] { "Equity", DBNull.Value }, loWithProduct.Rows.Cast<DataRow>().Select(r => r["cProductdescription"]));
+            Assert.Equal(2, moAldeRia.getBillsummaryInformation(1, "", 1, "", 0, 0, 4, 1, "", "", "", loSession, ldStart, ldEnd).Rows.Count);
+            Assert.Empty(moAldeRia.getBillsummaryInformation(1, "", 1, "", 0, 0, 4, 1, "", "", "", loSession, ldEnd, ldEnd).Rows);
+
+            loSession = Db.Login(tcBranchid: "T002");
+            Assert.Equal(new[] { "C002" }, moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 101, 101, 6, 1, "", "", "", loSession, ldStart, ldEnd).Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
+        }
+
+        [Fact]
+        public void GetActualdeliverydetails_ForASettlementOrARange()
+        {
+            Db.Exec("truncate actualdel",
+                    "insert into actualdel (firmnumber, exchange, booktype, vallan, code, compcode, quantity, brcode) values " +
+                    "('LD-0001', 'NSE', 'N', 101, 'C001', 'S1', 10, '001'), ('LD-0001', 'NSE', 'N', 102, 'C002', 'S1', -5, '002'), ('LD-0001', 'NSE', 'N', 103, 'C002', 'S1', 0, '002')");
+            var loSession = Db.Login(tcBranchid: "");
+
+            Assert.Equal(new[] { "C001" }, moAldeRia.getActualdeliverydetails(0, "NSE", 0, "N", 101, 101, 1, 1, "", "", "", loSession).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
+            Assert.Equal(2, moAldeRia.getActualdeliverydetails(1, "", 1, "", 100, 103, 2, 1, "", "", "", loSession).Rows.Count);
+            Assert.Equal(new[] { "102" }, moAldeRia.getActualdeliverydetails(0, "", 0, "", 0, 0, 1001, 1, "", "", " and Actualdel.Vallan>101 ", loSession).Rows.Cast<DataRow>().Select(r => r["Vallan"].ToString()));
+
+            loSession = Db.Login(tcBranchid: "T002");
+            Assert.Equal(new[] { "C002" }, moAldeRia.getActualdeliverydetails(1, "", 1, "", 100, 103, 2, 1, "", "", "", loSession).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
+        }
+
+        [Fact]
+        public void Demattransaction_ClassifiesTransfersWithTheirDirectClient()
+        {
+            Db.Exec("truncate demat, directclient, company",
+                    "insert into company (firmnumber, oowncode, fibsacct) values ('LD-0001', 'S1', 'Infosys')",
+                    "insert into directclient (firmnumber, oowncode, fibsacct) values ('LD-0001', 'D1', 'Direct One')",
+                    "insert into demat (firmnumber, clientocode, exchcode, egroup, vallan, compcode, transferdate, dtoftran, recqty, givqty, transferflag, newtransaction, noriginatedfrom, dirclint, brcode, trfvallan) values " +
+                    "('LD-0001', 'C001', 'NSE', 'N', 101, 'S1', '2024-06-03', '2024-06-03', 0, 10, 'Y', 0, 0, 'D1', '001', 0), " +
+                    "('LD-0001', 'C002', 'NSE', 'N', 101, 'S1', '2024-06-03', '2024-06-03', 5, 0, 'I', 0, 0, null, '002', 0), " +
+                    "('LD-0001', 'C002', 'NSE', 'N', 101, 'S1', '2024-06-03', '2024-06-03', 5, 0, 'N', 0, 0, null, '002', 0)");
+            var loSession = Db.Login(tcBranchid: "");
+            var ldDay = new DateTime(2024, 6, 3);
+
+            DataTable loRows = moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "", 0, loSession);
+            Assert.Equal(new[] { "C001", "C002" }, loRows.Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
+            Assert.Equal(("Direct One", 1, 2), (loRows.Rows[0]["Dirname"].ToString(), Convert.ToInt32(loRows.Rows[0]["nDemattype"]), Convert.ToInt32(loRows.Rows[1]["nDemattype"])));
+
+            loSession = Db.Login(tcBranchid: "");
+            Assert.Single(moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "Outward", 0, loSession).Rows);
+            loSession = Db.Login(tcBranchid: "");
+            Assert.Null(moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 5, 1, "", "", "", "", ldDay.AddDays(1), ldDay.AddDays(1), "", 0, loSession));
+            Assert.Equal("01~ No Details Exist for Criteria Selected", loSession.gcErrormessage);
+        }
+
+        [Fact]
+        public void GetServicetaxPayable_SumsBrokerageAndChargesWithTheirTaxes()
+        {
+            Db.Exec("truncate sauda, fosauda, billinclusivecharges, billcharges, tblexchangeparameters",
+                    "insert into tblexchangeparameters (cfirmnumber, cfayear, cexchangecode, nservicetax) values ('LD-0001', '20242025', 'NSE', 18)",
+                    "insert into sauda (firmnumber, oowncode, exchcode, dtoftran, orignalno, parentbroker, buysell, saudatype, quantity, market, final_rat1, oldrate, brokpercontract) values " +
+                    "('LD-0001', 'C001', 'NSE', '2024-06-03', 0, 'N', 'B', 'N', 10, 100, 110, 0, 0)",
+                    "insert into billinclusivecharges (firmnumber, oowncode, exchcode, dtoftran, cchargecode, ntotalamount) values ('LD-0001', 'C001', 'NSE', '2024-06-03', 'TXN', 7), ('LD-0001', 'C001', 'NSE', '2024-06-03', 'SEBI', 3)",
+                    "insert into billcharges (firmnumber, oowncode, exchcode, dtoftran, compcode, quantity, market) values ('LD-0001', 'C001', 'NSE', '2024-06-03', 'TXN', 2, 4)");
+            var loSession = Db.Login();
+            var ldDay = new DateTime(2024, 6, 3);
+
+            DataRow loRow = moAldeRia.getServicetaxPayable(ldDay, ldDay, "Y", "TXN,", "SEBI,", "LD-0001,", "20242025", loSession).Rows[0];
+            Assert.Equal((100m, 7m, 3m, 18m, 2m, 1m), ((decimal)loRow["nBrokerage"], (decimal)loRow["nTxncharge"], (decimal)loRow["nSebifees"],
+                (decimal)loRow["nStax"], (decimal)loRow["nEdcess"], (decimal)loRow["nShe"]));
+            loSession = Db.Login();
+            Assert.Equal(8m, moAldeRia.getServicetaxPayable(ldDay, ldDay, "N", "TXN,", "SEBI,", "LD-0001,", "20242025", loSession).Rows[0]["Txncharge"]);
+        }
+
+        [Fact]
+        public void Beneficiaryholding_HoldsUpToTheDateAtTheClientsHaircutOrTheScripsFactor()
+        {
+            Db.Exec("truncate demat, company, tblbenmaster, markethistory, tblclispecval",
+                    "insert into company (firmnumber, oowncode, fibsacct, nvalfactor) values ('LD-0001', 'S1', 'Infosys', 0.5), ('LD-0001', 'S2', 'Acme', 0.8)",
+                    "insert into tblbenmaster (cfirmnumber, cbendpid, cbendpcode) values ('LD-0001', 'IN300', 'B1')",
+                    "insert into cldetail (firmnumber, oowncode, ceconfirmation) values ('LD-0001', 'C001', 'Y')",
+                    "insert into markethistory (firmnumber, code, dtoftran, market) values ('LD-0001', 'S1', '2024-06-03', 100)",
+                    "insert into tblclispecval (cfirmnumber, cclientcode, cscripcode, nhaircut) values ('LD-0001', 'C001', 'S1', 0.25)",
+                    "insert into demat (firmnumber, clientocode, exchcode, compcode, dpid, dpcode, transferdate, givqty, recqty, brcode) values " +
+                    "('LD-0001', 'C001', 'NSE', 'S1', 'IN300', 'B1', '2024-06-01', 10, 0, '001'), ('LD-0001', 'C001', 'NSE', 'S2', 'IN300', 'B1', '2024-06-02', 4, 0, '001'), " +
+                    "('LD-0001', 'C001', 'NSE', 'S1', 'IN300', 'B1', '2024-06-05', 0, 3, '001')");
+            var loSession = Db.Login(tcBranchid: "");
+            var ldDay = new DateTime(2024, 6, 3);
+
+            DataTable loHolding = moAldeRia.beneficiaryholding(1, 8, "", "", ldDay, "", "", "", 0, "NSE,BSE", "", 0, "", ldDay, ldDay, loSession, 1);
+            Assert.Equal(new[] { "Acme", "Infosys" }, loHolding.Rows.Cast<DataRow>().Select(r => r["Scripname"].ToString()));
+            Assert.Equal((0m, 0.8m), ((decimal)loHolding.Rows[0]["nMarketvalue"], (decimal)loHolding.Rows[0]["nValfactor"]));
+            Assert.Equal((10m, 1000m, 250m), ((decimal)loHolding.Rows[1]["Quantity"], (decimal)loHolding.Rows[1]["nMarketvalue"], (decimal)loHolding.Rows[1]["nFactorvalue"]));
+
+            loSession = Db.Login(tcBranchid: "T002");
+            Assert.Null(moAldeRia.beneficiaryholding(1, 8, "", "", ldDay, "", "", "", 1, "", "", 0, "", ldDay, ldDay, loSession, 0));
+            Assert.Equal("01~No Details exist for the Period Selected by You.", loSession.gcErrormessage);
+        }
     }
 }
