@@ -43,6 +43,7 @@ create table accountgensplit (
 );
 
 create table accountgensub (
+    clifomarac varchar,
     firmnumber varchar,
     ninternetsoftware numeric,
     oowncode varchar
@@ -1111,22 +1112,33 @@ create table tblrelationship (
 );
 
 create table tblrkholidaymaster (
-
+    dholiday timestamp(0)
 );
 
 create table tblrkmarket (
     cexchcode varchar,
     cscripcode varchar,
+    cscripseries varchar,
     dexpirydate timestamp(0),
-    dtransactiondate timestamp(0)
+    dtransactiondate timestamp(0),
+    nstrikeprice numeric,
+    nclosingrate numeric,
+    nprvcloseprice numeric,
+    nhighprice numeric,
+    nlowprice numeric,
+    nopenprice numeric,
+    nvoltradedtoday numeric
 );
 
 create table tblrkscrip (
-
+    cexchcode varchar,
+    cscripcode varchar,
+    cscripname varchar,
+    cscripseries varchar
 );
 
 create table tblrksofbehaviour (
-
+    npickupnserate numeric
 );
 
 create table tblsaudatable (
@@ -1135,7 +1147,10 @@ create table tblsaudatable (
 );
 
 create table tblscannedimage (
-
+    cfirmnumber varchar,
+    cclientcode varchar,
+    cfilename varchar,
+    pscannedimage bytea
 );
 
 create table tblscripchgexcept (
@@ -1514,3 +1529,26 @@ create table tblclispecval (
     cclientcode varchar,
     cscripcode varchar
 );
+
+create table accountdetail (
+    firmnumber varchar,
+    oowncode varchar,
+    active varchar
+);
+
+-- Ldbo.Fn_Rklasttradedate(date, n, n): the last trading day before the date, skipping Saturdays,
+-- Sundays and the days in tblrkholidaymaster.
+create schema ldbo;
+create function ldbo.fn_rklasttradedate(tdDate timestamp, tnFirst numeric, tnSecond numeric) returns timestamp(0)
+language plpgsql stable as $$
+declare
+    ldDay timestamp(0) := date_trunc('day', tdDate);
+begin
+    loop
+        ldDay := ldDay - interval '1 day';
+        exit when extract(isodow from ldDay) < 6
+              and not exists (select 1 from public.tblrkholidaymaster where dholiday = ldDay);
+    end loop;
+    return ldDay;
+end
+$$;

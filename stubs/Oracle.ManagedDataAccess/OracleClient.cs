@@ -45,7 +45,7 @@ namespace Oracle.ManagedDataAccess.Client
                 Host = Environment.GetEnvironmentVariable("PGHOST") ?? "127.0.0.1",
                 Port = int.TryParse(Environment.GetEnvironmentVariable("PGPORT"), out int lnPort) ? lnPort : 5432,
                 Database = Setting("Data Source"),
-                Username = Setting("User Id"),
+                Username = Setting("User Id")?.ToLowerInvariant(), // Oracle user names are not case-sensitive
                 Password = Setting("Password"),
                 SearchPath = "oracle, pg_catalog, public",
                 Pooling = !string.Equals(Setting("Pooling"), "false", StringComparison.OrdinalIgnoreCase),
