@@ -20,8 +20,7 @@ namespace Ldclasslibrary.Tests
                     "insert into sauda (firmnumber, oowncode, brcode, vallan) values ('LD-0001', 'C001', '001', 101), ('LD-0001', 'C002', '002', 101)");
         }
 
-        private static string[] Column(DataTable toRows, string tcColumn) =>
-            toRows.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[tcColumn]).Trim()).OrderBy(c => c).ToArray();
+        private static string[] Column(DataTable toRows, string tcColumn) => Db.Column(toRows, tcColumn).OrderBy(c => c).ToArray();
 
         // A Sub-H.O. login over branches 001 and 002 whose client list holds C001 and C002.
         private static Velmera.ldclasslibrary SubHoLogin()

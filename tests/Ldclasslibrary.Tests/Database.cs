@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using Npgsql;
 using Xunit;
 
@@ -40,6 +42,10 @@ namespace Ldclasslibrary.Tests
             var loSession = Login();
             return loSession.Ld_Datatable(tcSql).Rows[0][0];
         }
+
+        // The trimmed values of one column, in row order.
+        public static string[] Column(DataTable toRows, string tcColumn) =>
+            toRows.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[tcColumn]).Trim()).ToArray();
 
         // The rows every login reads, without the branch security tables' rows.
         public static void LoginRows()

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Xunit;
+using static Ldclasslibrary.Tests.Db;
 
 namespace Ldclasslibrary.Tests
 {
@@ -17,9 +18,6 @@ namespace Ldclasslibrary.Tests
             Db.Exec("truncate exchange, tblexchangeparameters, tblexchangeparameterschqrmkr",
                     "insert into exchange (firmnumber, code, operation, csegmentpermitted) values ('LD-0001', 'NSE', 'N', 'C'), ('LD-0001', 'NFO', 'O', 'F'), ('LD-0001', 'MCX', 'MC', 'F')");
         }
-
-        private static string[] Column(DataTable toRows, string tcColumn) =>
-            toRows.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[tcColumn]).Trim()).ToArray();
 
         [Fact]
         public void GetExchangeparameter_ReadsTheYearsRowsOrGivesADefaultRow()

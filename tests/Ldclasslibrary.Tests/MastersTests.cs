@@ -1,6 +1,7 @@
 using System.Data;
 using System.Linq;
 using Xunit;
+using static Ldclasslibrary.Tests.Db;
 
 namespace Ldclasslibrary.Tests
 {
@@ -11,9 +12,6 @@ namespace Ldclasslibrary.Tests
         private readonly AldeRia.ldclasslibrary moAldeRia = new AldeRia.ldclasslibrary();
 
         public MastersTests() => Db.LoginRows();
-
-        private static string[] Column(DataTable toRows, string tcColumn) =>
-            toRows.Rows.Cast<DataRow>().Select(r => r[tcColumn] is System.DBNull ? null : r[tcColumn].ToString().Trim()).ToArray();
 
         [Fact]
         public void GetFirmrights_ListsEveryFirmWithTheOperatorsRightsOrTheRestrictedDefault()
@@ -59,7 +57,7 @@ namespace Ldclasslibrary.Tests
             DataTable loBranches = moAldeRia.getBranchmaster(1, 1, "", "", "", "", loSession);
 
             Assert.Equal(new[] { "Andheri", "Borivali" }, Column(loBranches, "Branchname"));
-            Assert.Equal(new[] { "Mumbai", null }, Column(loBranches, "cZoname"));
+            Assert.Equal(new[] { "Mumbai", "" }, Column(loBranches, "cZoname"));
             Assert.Equal("99~2", loSession.gcErrormessage);
 
             loSession = Db.Login(tcBranchid: "T002");
