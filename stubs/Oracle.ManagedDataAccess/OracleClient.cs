@@ -64,12 +64,6 @@ namespace Oracle.ManagedDataAccess.Client
 
         public override void Close() => moConnection?.Close();
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) moConnection?.Dispose();
-            base.Dispose(disposing);
-        }
-
         public new OracleCommand CreateCommand() => new OracleCommand(null, this);
 
         public new OracleTransaction BeginTransaction() => new OracleTransaction(moConnection.BeginTransaction());
@@ -81,17 +75,13 @@ namespace Oracle.ManagedDataAccess.Client
         public override void ChangeDatabase(string databaseName) => throw new NotSupportedException();
     }
 
-    public sealed class OracleTransaction : IDisposable
+    public sealed class OracleTransaction
     {
         private readonly NpgsqlTransaction moTransaction;
 
         internal OracleTransaction(NpgsqlTransaction toTransaction) { moTransaction = toTransaction; }
 
         public void Commit() => moTransaction.Commit();
-
-        public void Rollback() => moTransaction.Rollback();
-
-        public void Dispose() => moTransaction.Dispose();
     }
 
     public sealed class OracleException : DbException
@@ -129,8 +119,6 @@ namespace Oracle.ManagedDataAccess.Client
 
     public sealed class OracleParameter
     {
-        public OracleParameter() { }
-
         public OracleParameter(string parameterName, object value)
         {
             ParameterName = parameterName;
@@ -188,8 +176,6 @@ namespace Oracle.ManagedDataAccess.Client
 
         public OracleParameter this[int index] => moItems[index];
 
-        public OracleParameter this[string parameterName] => Find(parameterName);
-
         public OracleParameter Add(OracleParameter parameter)
         {
             moItems.Add(parameter);
@@ -212,7 +198,7 @@ namespace Oracle.ManagedDataAccess.Client
         internal List<OracleParameter> Items => moItems;
     }
 
-    public sealed class OracleCommand : IDisposable
+    public sealed class OracleCommand
     {
         public OracleCommand() { }
 
@@ -265,8 +251,6 @@ namespace Oracle.ManagedDataAccess.Client
             }
         }
 
-        public void Dispose() { }
-
         internal NpgsqlCommand ToNpgsql()
         {
             var loCommand = new NpgsqlCommand { Connection = Connection?.Npgsql };
@@ -303,7 +287,7 @@ namespace Oracle.ManagedDataAccess.Client
         }
     }
 
-    public sealed class OracleDataAdapter : IDisposable
+    public sealed class OracleDataAdapter
     {
         public OracleDataAdapter() { }
 
@@ -352,7 +336,5 @@ namespace Oracle.ManagedDataAccess.Client
                 }
             }
         }
-
-        public void Dispose() { }
     }
 }
