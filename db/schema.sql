@@ -394,28 +394,6 @@ create table fodbill (
     oowncode varchar
 );
 
-create table fosauda (
-    brcode varchar,
-    brokpercontract numeric,
-    buysell varchar,
-    compcode varchar,
-    dtoftran timestamp(0),
-    egroup varchar,
-    exchcode varchar,
-    final_rat1 numeric,
-    firmnumber varchar,
-    market numeric,
-    nvaluebrokerage numeric,
-    oldrate numeric,
-    oowncode varchar,
-    orignalno numeric,
-    parentbroker varchar,
-    quantity numeric,
-    saudatype varchar,
-    transaction numeric,
-    vallan numeric
-);
-
 create table intmkshort (
     firmnumber varchar,
     oowncode varchar
@@ -514,6 +492,9 @@ create table sauda (
     transaction numeric,
     vallan numeric
 );
+
+-- Derivatives trades: the cash trade columns and the value brokerage.
+create table fosauda (like sauda, nvaluebrokerage numeric);
 
 create table settle (
     billprocessed varchar,
