@@ -179,7 +179,7 @@ namespace Velmera
 
                 lcDeleting = tcfieldname;
                 lcDatarow = null;
-                for (i = 0; i <= tcCurdbfalias.Rows.Count - 1; i++)
+                for (i = tcCurdbfalias.Rows.Count - 1; i >= 0; i--)
                 {
                     lcDatarow = lcSecurityresult.Select("cClientcode='" + Convert.ToString(tcCurdbfalias.Rows[i][lcDeleting]) + "'");
                     if (lcDatarow.Length == 0)

@@ -35,16 +35,10 @@ namespace Ldclasslibrary.Tests
         {
             Db.Exec("truncate tblclientaccess",
                     "insert into tblclientaccess (cfirmnumber, coperator, cclientcode, cadddetails, ceditdetails, cdeletedetails, cviewdetails) values ('LD-0001', 'ldbo', 'C001', 'Y', 'N', 'N', 'Y'), ('LD-0001', 'ldbo', 'C002', 'N', 'N', 'N', 'Y'), ('LD-0001', 'other', 'C003', 'Y', 'Y', 'Y', 'Y')");
-            DataTable Clients()
-            {
-                var loTable = new DataTable();
-                loTable.Columns.Add("cClientcode");
-                foreach (string lcCode in new[] { "C001", "C002", "C003" }) loTable.Rows.Add(lcCode);
-                loTable.AcceptChanges();
-                return loTable;
-            }
-            var loSession = Db.Login();
+            // The caller's table comes from Ld_Datatable: its rows are added and never accepted.
+            DataTable Clients() => Db.Login().Ld_Datatable("Select distinct cClientcode From tblClientaccess Order By cClientcode");
             DataTable loClients = Clients();
+            var loSession = Db.Login();
 
             DataTable loAllowed = loSession.ClientSecurity(loClients, 1, 1, "", 1, "cClientcode", false, 1, "");
 
