@@ -230,7 +230,8 @@ namespace Oracle.ManagedDataAccess.Client
                     {
                         return loCommand.ExecuteNonQuery();
                     }
-                    // A procedure's output parameters come back as the one row that CALL returns.
+                    // A procedure's output parameters come back as the one row that CALL returns; a
+                    // Char output comes back blank-padded to its Size, as Oracle hands back CHAR.
                     using (NpgsqlDataReader loReader = loCommand.ExecuteReader())
                     {
                         int lnOrdinal = 0;
@@ -239,6 +240,10 @@ namespace Oracle.ManagedDataAccess.Client
                             foreach (OracleParameter loParameter in Parameters.Items.Where(p => p.Direction == ParameterDirection.Output))
                             {
                                 loParameter.Value = loReader.GetValue(lnOrdinal++);
+                                if (loParameter.HasType && loParameter.OracleDbType == OracleDbType.Char && loParameter.Value is string lcText)
+                                {
+                                    loParameter.Value = lcText.PadRight(loParameter.Size);
+                                }
                             }
                         }
                         return -1;

@@ -1,8 +1,8 @@
 // Part of the Oracle client stand-in: rewrites the Oracle SQL that the library sends into SQL that
 // PostgreSQL 15 with orafce runs. Bind variables `:name` become `$n`; bare Sysdate, MINUS, Rownum,
-// Rowid, Trim, whole-number division, Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)`
-// are rewritten here. What the server can hold itself (dual, nvl, decode, sys_context,
-// dba_directories …) comes from setup.sql.
+// Rowid, Trim, whole-number division, a number written against a word ("1and"),
+// Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)` are rewritten here. What the server
+// can hold itself (dual, nvl, decode, sys_context, dba_directories …) comes from setup.sql.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,7 +76,21 @@ namespace Oracle.ManagedDataAccess.Client
                     i++;
                     lnKind = c == '"' ? Kind.Word : Kind.Text;
                 }
-                else if (char.IsLetterOrDigit(c) || c == '_')
+                else if (char.IsDigit(c))
+                {
+                    // A number ends where its digits end: Oracle reads "1and" as 1 and.
+                    while (i < s.Length && char.IsDigit(s[i])) i++;
+                    if (i + 1 < s.Length && (s[i] == 'e' || s[i] == 'E') && (char.IsDigit(s[i + 1])
+                        || (i + 2 < s.Length && (s[i + 1] == '+' || s[i + 1] == '-') && char.IsDigit(s[i + 2]))))
+                    {
+                        i += 2;
+                        while (i < s.Length && char.IsDigit(s[i])) i++;
+                    }
+                    laTokens.Add(new Node { Kind = Kind.Word, Text = s.Substring(lnStart, i - lnStart) });
+                    if (i < s.Length && (char.IsLetter(s[i]) || s[i] == '_')) laTokens.Add(new Node { Kind = Kind.Space, Text = " " });
+                    continue;
+                }
+                else if (char.IsLetter(c) || c == '_')
                 {
                     while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#')) i++;
                     lnKind = Kind.Word;

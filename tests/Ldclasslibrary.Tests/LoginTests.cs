@@ -134,8 +134,12 @@ namespace Ldclasslibrary.Tests
             var loSession = Db.Login();
             var laParameters = new ArrayList { "pnAmount¥I¥N¥2.5", "pdDate¥I¥D¥2024-06-03", "pcCode¥I¥C¥AB", "pcResult¥O" };
 
-            Assert.Equal("AB202406035.0", loSession.LD_ExecProcedure("ld_test_proc", laParameters, 0, new OracleCommand(), null, loSession));
+            Assert.Equal("AB202406035.0", loSession.LD_ExecProcedure("ld_test_proc", laParameters, 0, new OracleCommand(), null, loSession).TrimEnd());
             Assert.Equal("AB202406035.0", loSession.LD_ExecProcedure("ld_test_proc", laParameters, 1, new OracleCommand(), null, loSession));
+
+            // A "99" output is handed back whole: Oracle pads a CHAR output, and the code cuts one character.
+            Db.Exec("create or replace procedure ld_test_post(pcResult out varchar) language plpgsql as $$ begin pcResult := '99~Posted STT 2'; end $$");
+            Assert.Equal("99~Posted STT 2", loSession.LD_ExecProcedure("ld_test_post", new ArrayList { "pcResult¥O" }, 1, new OracleCommand(), null, loSession).Trim());
 
             Assert.StartsWith("01~", loSession.LD_ExecProcedure("ld_no_such_proc", laParameters, 0, new OracleCommand(), null, loSession));
         }
