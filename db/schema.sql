@@ -133,6 +133,12 @@ create table branch (
     tel1 varchar
 );
 
+create table cashrpmain (
+    cboowncode varchar,
+    firmnumber varchar,
+    nfinancialyear numeric
+);
+
 create table cldetail (
     active varchar,
     badlasep varchar,
@@ -528,6 +534,17 @@ create table settle (
     vallan numeric
 );
 
+create table shrinout (
+    firmnumber varchar,
+    givecode varchar,
+    reccode varchar
+);
+
+create table spanbreak (
+    firmnumber varchar,
+    oowncode varchar
+);
+
 create table subfamily (
     fibsacct varchar,
     firmnumber varchar,
@@ -633,6 +650,11 @@ create table tblclusterhead (
     cbranchmanagercode varchar,
     cclusterheadcode varchar,
     cclusterheadname varchar,
+    cfirmnumber varchar
+);
+
+create table tbldemtableentry (
+    cclientcode varchar,
     cfirmnumber varchar
 );
 
@@ -770,6 +792,12 @@ create table tblfamilyactivate (
     csegment varchar,
     dagreementdate timestamp(0),
     dclosuredate timestamp(0)
+);
+
+create table tblfintable (
+    cbranchcode varchar,
+    cclientcode varchar,
+    cfirmnumber varchar
 );
 
 create table tblfirmbehaviour (
@@ -1185,6 +1213,10 @@ create table tblteammanager (
     cfirmnumber varchar,
     cteammanagercode varchar,
     cteammanagername varchar
+);
+
+create table tbltempclientcode (
+    cclientcode varchar
 );
 
 create table tbltempoperationstatistics (

@@ -58,7 +58,8 @@ namespace Ldclasslibrary.Tests
         public void GetClientlisttable_BySelectionWithRownumMinusAndTheSubHoFilters()
         {
             Db.Exec("insert into tbldigitalreports (cfirmnumber, cclientcode, nstatus, nbouncestatus) values ('LD-0001', 'C001', 3, 0), ('LD-0001', 'C002', 4, 0), ('LD-0001', 'C002', 2, 0)",
-                    "truncate accountgensub", "update cldetail set cinternettradingclient = 'Y' where oowncode in ('C001', 'C002')",
+                    "truncate accountgensub, tblfintable", "insert into tblfintable (cfirmnumber, cclientcode, cbranchcode) values ('LD-0001', 'C002', '002')",
+                    "update cldetail set cinternettradingclient = 'Y' where oowncode in ('C001', 'C002')",
                     "insert into accountgensub (firmnumber, oowncode, ninternetsoftware) values ('LD-0001', 'C001', 1), ('LD-0001', 'C002', 0)");
             var loSession = Db.Login(tcBranchid: "");
 
@@ -68,6 +69,7 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(4, moAldeRia.getClientlisttable(52, 1, "", "", "", "", "", loSession).Rows.Count);
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(71, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getClientlisttable(26, 1, "", "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(18, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(68, 1, "", "", "", "", "", loSession), "Oowncode"));
 
             loSession = SubHoLogin();
