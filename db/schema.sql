@@ -1289,14 +1289,8 @@ create table cashorderdetails (
     ntransactionno numeric
 );
 
-create table foorderdetails (
-    cordernumber varchar,
-    cordertime varchar,
-    ctradenumber varchar,
-    ctradetime varchar,
-    cfirmnumber varchar,
-    ntransactionno numeric
-);
+-- Derivatives order details: the same columns as the cash ones.
+create table foorderdetails (like cashorderdetails);
 
 create table contract (
     contract numeric,
