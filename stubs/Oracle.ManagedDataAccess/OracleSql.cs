@@ -1,6 +1,6 @@
 // Part of the Oracle client stand-in: rewrites the Oracle SQL that the library sends into SQL that
 // PostgreSQL 15 with orafce runs. Bind variables `:name` become `$n`; bare Sysdate, MINUS, Rownum,
-// Rowid, Trim, whole-number division, a number written against a word ("1and"),
+// Rowid, Trim, whole-number division, a number written against a word ("1and"), "! =" with a blank,
 // Utl_Inaddr.Get_Host_Address and the outer-join marks `(+)` are rewritten here. What the server
 // can hold itself (dual, nvl, decode, sys_context, dba_directories …) comes from setup.sql.
 using System;
@@ -113,6 +113,13 @@ namespace Oracle.ManagedDataAccess.Client
                     }
                     lnKind = j < s.Length && s[j] == ')' && s.Substring(i, j - i).Contains('+') ? Kind.Outer : Kind.Open;
                     i = lnKind == Kind.Outer ? j + 1 : i + 1;
+                }
+                else if (c == '!' && s.Substring(i + 1).TrimStart().StartsWith("="))
+                {
+                    // Oracle reads "! =" as "!=".
+                    i = s.IndexOf('=', i) + 1;
+                    laTokens.Add(new Node { Kind = Kind.Other, Text = "!=" });
+                    continue;
                 }
                 else
                 {

@@ -60,7 +60,8 @@ namespace Ldclasslibrary.Tests
             Db.Exec("insert into tbldigitalreports (cfirmnumber, cclientcode, nstatus, nbouncestatus) values ('LD-0001', 'C001', 3, 0), ('LD-0001', 'C002', 4, 0), ('LD-0001', 'C002', 2, 0)",
                     "truncate accountgensub, tblfintable", "insert into tblfintable (cfirmnumber, cclientcode, cbranchcode) values ('LD-0001', 'C002', '002')",
                     "update cldetail set cinternettradingclient = 'Y' where oowncode in ('C001', 'C002')",
-                    "insert into accountgensub (firmnumber, oowncode, ninternetsoftware) values ('LD-0001', 'C001', 1), ('LD-0001', 'C002', 0)");
+                    "insert into accountgensub (firmnumber, oowncode, ninternetsoftware) values ('LD-0001', 'C001', 1), ('LD-0001', 'C002', 0)",
+                    "truncate cldp", "insert into cldp (firmnumber, oowncode, cfirmbenificiary) values ('LD-0001', 'C001', 'N'), ('LD-0001', 'C002', 'Y')");
             var loSession = Db.Login(tcBranchid: "");
 
             Assert.Equal(new[] { "C001", "C002", "C003" }, Column(moAldeRia.getClientlisttable(1, 1, "", "OOWNCODE", "", "", "", loSession), "Oowncode"));
@@ -71,6 +72,7 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getClientlisttable(26, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(18, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(68, 1, "", "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(501, 1, "", "", "", "", "", loSession), "Oowncode"));
 
             loSession = SubHoLogin();
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getClientlisttable(1, 1, "", "", "", "", "", loSession), "Oowncode"));
