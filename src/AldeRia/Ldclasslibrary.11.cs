@@ -633,7 +633,7 @@ namespace AldeRia
                 int nLinenumber = 0;
                 if (Regex.IsMatch(ex.StackTrace, ":line"))
                 {
-                    if (Regex.Match(ex.StackTrace, ":line").Index > 0) { nLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6)); }
+                    if (Regex.Match(ex.StackTrace, ":line").Index > 0) { nLinenumber = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value); }
                 }
 
 

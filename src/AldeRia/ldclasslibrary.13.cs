@@ -735,7 +735,7 @@ namespace AldeRia
                 if (Regex.IsMatch(ex.StackTrace, ":line") && Regex.Match(ex.StackTrace, ":line").Index > 0)
                 {
                     lnLinenumber =
-                        Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                 }
 
                 loVelmera.gcErrormessage = "01~" + "Error Description : " + ex.Message + Environment.NewLine +

@@ -112,6 +112,7 @@ namespace AldeRia
                         lcQuery = lcQuery + "Company.cBondscrip as cBondscrip,Company.Demat as Demat,Company.nHaircut as nHaircut, ";
                         lcQuery = lcQuery + "Company.nValfactor as nValfactor,Company.Bookdate as Book_date,Company.Dividend as Dividend,Company.Marklot as Mark_lot ";
                         lcQuery = lcQuery + "From Company Company Where Company.Firmnumber='" + loVelmera.gcFirmnumber + "' and Company.Category='" + lcConstr + "' ";
+                        lcQuery = lcQuery + tcMainstring + tcSubstring;
                         break;
                     case 11:
                         lcQuery = "Select Company.Oowncode as Oowncode,Company.Fibsacct as Fibsacct, ";
@@ -197,7 +198,7 @@ namespace AldeRia
                 {
                     if (Conversion.Val(Regex.Match(excep.StackTrace, ":line").Index) > 0)
                     {
-                        lnLinenumber = System.Convert.ToInt32(excep.StackTrace.Substring(excep.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnLinenumber = System.Convert.ToInt32(Regex.Match(excep.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + excep.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;

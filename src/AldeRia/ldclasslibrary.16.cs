@@ -61,7 +61,7 @@ namespace AldeRia
 				{
 					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
 					{
-						lnErrorLine = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 				loVelmera.gcErrormessage = "01~Error Description : " + exc.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnErrorLine.ToString();

@@ -81,6 +81,10 @@ namespace AldeRia
                                     break;
                                 }
                             }
+                            else
+                            {
+                                lcFilter = lcFilter + ")";
+                            }
                         }
 
                         if (Velmera.gnClientfilter == 1)
@@ -120,6 +124,10 @@ namespace AldeRia
                                         lcFilter = lcFilter + ")";
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    lcFilter = lcFilter + ")";
                                 }
                             }
                         }
@@ -673,7 +681,7 @@ namespace AldeRia
                 z = 0;
                 if (Regex.IsMatch(ex.StackTrace, ":line"))
                     if (Regex.Match(ex.StackTrace, ":line").Index > 0)
-                        z = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        z = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
 
                 Velmera.gcErrormessage = "01~Error Description : " + ex.Message + Environment.NewLine  + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + z;
 

@@ -129,6 +129,10 @@ namespace AldeRia
                                             break;
                                         }
                                     }
+                                    else
+                                    {
+                                        tcBrcodeselection += ")";
+                                    }
                                 }
                             }
                             else
@@ -208,7 +212,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;
@@ -404,7 +408,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;
@@ -488,7 +492,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;

@@ -114,7 +114,7 @@ namespace AldeRia
 
                     if (Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        Y = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        Y = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
 
                     }
                 }
@@ -192,7 +192,7 @@ namespace AldeRia
 
                     if (Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        Y = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        Y = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
 
                     }
                 }

@@ -101,6 +101,10 @@ namespace AldeRia
                                 }
                                 // Outer if logical block end                               
                             }                           
+                            else
+                            {
+                                lcSaudalevel = lcSaudalevel + ")";
+                            }
                         }
 
                         if ((loVelmera.gnFamilyfilter == 1) || (loVelmera.gnSubFamilyfilter == 1) || (loVelmera.gnDealerfilter == 1) || (loVelmera.gnTeamleaderfilter == 1) || (loVelmera.gnIntroducerfilter == 1) || (loVelmera.gnRelationshipfilter == 1) || (loVelmera.gnCurDealerfilter == 1) || (loVelmera.gnCrossdealerfilter == 1))
@@ -147,6 +151,10 @@ namespace AldeRia
                                     }
                                     // Outer if logical block end                                   
                                 }                               
+                                else
+                                {
+                                    lcSaudatype = lcSaudatype + ")";
+                                }
                             }
                         }
 
@@ -201,6 +209,10 @@ namespace AldeRia
                                     }
                                     // Outer if logical block end                                   
                                 }                               
+                                else
+                                {
+                                    lcSaudalevel = lcSaudalevel + ")";
+                                }
                             }
                         }
                     }
@@ -950,7 +962,7 @@ namespace AldeRia
                             lcSqlcmd += "Select Ldfibs.Oowncode as Oowncode,Ldfibs.Fibsacct as Fibsacct, ";
                             lcSqlcmd += "Ldfibs.Brcode as Brcode,Ldfibs.Family as Family,Ldfibs.Subcode as Subcode,Ldfibs.Subfamily as Subfamily, ";
                             lcSqlcmd += "Ldfibs.cTermcode as cTermcode,Ldfibs.Fibstype as Fibstype,Ldfibs.Code as Code,Ldfibs.Groupcode as Groupcode, ";
-                            lcSqlcmd += "Ldfibs.Dealercode as Dealercode,'  ' as Report,Iif(Ldfibs.cRestrict='Y',1,0) as cRestrict ";
+                            lcSqlcmd += "Ldfibs.Dealercode as Dealercode,'  ' as Report,Decode(Ldfibs.cRestrict,'Y',1,0) as cRestrict ";
                             lcSqlcmd = lcSqlcmd + "From Ldfibs Ldfibs Where Ldfibs.Firmnumber='" + loVelmera.gcFirmnumber + "' and Substr(Ldfibs.Code,1,2)='Fa' " + lcDbfalias;
                             lcSqlcmd = lcSqlcmd + "" + tcMainstring;
                             break;
@@ -1571,7 +1583,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(loException.StackTrace, ":line").Index > 0)
                     {
-                        intErrorLine = Convert.ToInt32(loException.StackTrace.Substring(loException.StackTrace.IndexOf(":line ", 0) + 6));
+                        intErrorLine = Convert.ToInt32(Regex.Match(loException.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

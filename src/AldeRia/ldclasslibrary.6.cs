@@ -94,6 +94,10 @@ namespace AldeRia
                                     break;
                                 }
                             }
+                            else
+                            {
+                                branchfilter += ")";
+                            }
                         }
 
                         if (loVelmera.gnFamilyfilter == 1 || loVelmera.gnSubFamilyfilter == 1 || loVelmera.gnDealerfilter == 1 || loVelmera.gnTeamleaderfilter == 1 || loVelmera.gnIntroducerfilter == 1 || loVelmera.gnRelationshipfilter == 1 || loVelmera.gnCurDealerfilter == 1 || loVelmera.gnCrossdealerfilter == 1)
@@ -130,6 +134,10 @@ namespace AldeRia
                                         userfilter += ")";
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    userfilter += ")";
                                 }
                             }
                         }
@@ -348,7 +356,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(loEx.StackTrace, ":line").Index > 0)
                     {
-                        last_line_no = Convert.ToInt32(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf(":line ", 0) + 6));
+                        last_line_no = Convert.ToInt32(Regex.Match(loEx.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + loEx.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + last_line_no;

@@ -377,6 +377,10 @@ namespace AldeRia
                                     break;
                                 }
                             }
+                            else
+                            {
+                                lcSubbranch = lcSubbranch + ")";
+                            }
 
                         }
                         if ((loVelmera.gnFamilyfilter == 1) || (loVelmera.gnSubFamilyfilter == 1) || (loVelmera.gnDealerfilter == 1) || (loVelmera.gnTeamleaderfilter == 1) || (loVelmera.gnIntroducerfilter == 1) || (loVelmera.gnRelationshipfilter == 1) || (loVelmera.gnCurDealerfilter == 1) || (loVelmera.gnCrossdealerfilter == 1))
@@ -427,6 +431,10 @@ namespace AldeRia
                                         lcSubbranch = lcSubbranch + ")";
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    lcSubbranch = lcSubbranch + ")";
                                 }
 
                             }
@@ -502,7 +510,7 @@ namespace AldeRia
                 {
                     if (Conversion.Val(Regex.Match(e.StackTrace, ":line").Index) > 0)
                     {
-                        lnLine = Convert.ToInt32(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnLine = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLine;

@@ -68,6 +68,10 @@ namespace AldeRia
                                     break;
                                 }
                             }
+                            else
+                            {
+                                lcBranch += ")";
+                            }
                         }
 
                         if (loVelmera.gnFamilyfilter == 1 | loVelmera.gnSubFamilyfilter == 1 | loVelmera.gnDealerfilter == 1 | loVelmera.gnTeamleaderfilter == 1 | loVelmera.gnIntroducerfilter == 1 | loVelmera.gnRelationshipfilter == 1 | loVelmera.gnCurDealerfilter == 1 | loVelmera.gnCrossdealerfilter == 1)
@@ -107,6 +111,10 @@ namespace AldeRia
                                         lcBranch += ")";
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    lcBranch += ")";
                                 }
                             }
                         }                        
@@ -247,7 +255,7 @@ namespace AldeRia
                 {
                     if (Conversion.Val(Regex.Match(Excep.StackTrace, ":line").Index) > 0)
                     {
-                        linenumbr = Convert.ToInt32(Excep.StackTrace.Substring(Excep.StackTrace.IndexOf(":line ", 0) + 6));
+                        linenumbr = Convert.ToInt32(Regex.Match(Excep.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

@@ -95,6 +95,11 @@ namespace AldeRia
                                         break;
                                     }
                                 }
+                                else
+                                {
+                                    lcSearchfibsacct += ")";
+                                    lcSearchled += ")";
+                                }
                             }
                             /////following is for filter client
                             if (loVelmera.gnFamilyfilter == 1 || loVelmera.gnSubFamilyfilter == 1 || loVelmera.gnDealerfilter == 1 || loVelmera.gnTeamleaderfilter == 1 ||
@@ -146,6 +151,10 @@ namespace AldeRia
                                             lcSearchfamily += ")";
                                             break;
                                         }
+                                    }
+                                    else
+                                    {
+                                        lcSearchfamily += ")";
                                     }
                                 }
                             }

@@ -447,7 +447,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(loex.StackTrace, ":line").Index > 0)
                     {
-                        line = Convert.ToInt32(loex.StackTrace.Substring(loex.StackTrace.IndexOf(":line ", 0) + 6));
+                        line = Convert.ToInt32(Regex.Match(loex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + loex.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + line;

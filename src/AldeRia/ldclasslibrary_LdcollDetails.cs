@@ -44,6 +44,7 @@ namespace AldeRia
                                 lcCondition = lcCondition + " Ldfibs.Brcode='" + EscapeSqlValue(loVelmera.gaSubbranchho[lnCtr]) + "' ";
                                 if (lnCtr + 1 > loVelmera.gaSubbranchho.Length - 1)
                                 {
+                                    lcCondition = lcCondition + ")";
                                     break;
                                 }
                                 else if (loVelmera.gaSubbranchho[lnCtr + 1].Trim() != string.Empty)
@@ -79,6 +80,7 @@ namespace AldeRia
                                         lcCondition = lcCondition + " Ldfibs.cRelationshipcode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     if (lnCtr + 1 > loVelmera.gaSubbranchcode.Length - 1)
                                     {
+                                        lcCondition = lcCondition + ")";
                                         break;
                                     }
                                     else if (loVelmera.gaSubbranchcode[lnCtr + 1].Trim() != string.Empty)
@@ -354,7 +356,7 @@ namespace AldeRia
                 {
                     if (Conversion.Val(Regex.Match(loError.StackTrace, ":line").Index) > 0)
                     {
-                        lnLineNumber = Convert.ToInt32(loError.StackTrace.Substring(loError.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnLineNumber = Convert.ToInt32(Regex.Match(loError.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + loError.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + lnLineNumber;
@@ -414,7 +416,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(loError.StackTrace, ":line").Index > 0)
                     {
-                        lnLineNumber = Convert.ToInt32(loError.StackTrace.Substring(loError.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnLineNumber = Convert.ToInt32(Regex.Match(loError.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + loError.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + lnLineNumber;

@@ -216,7 +216,7 @@ namespace Velmera
                 {
                     if (System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index > 0)
                     {
-                        lnError = Convert.ToInt32(error.StackTrace.Substring(error.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -263,7 +263,7 @@ namespace Velmera
                 {
                     if (System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index > 0)
                     {
-                        lnError = Convert.ToInt32(error.StackTrace.Substring(error.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -319,6 +319,10 @@ namespace Velmera
                                     break;
                                 }
                             }
+                            else
+                            {
+                                lcQrystring = lcQrystring + ")";
+                            }
                         } //for           
                     }
                     else
@@ -369,6 +373,10 @@ namespace Velmera
                                         break;
                                     }
                                 }
+                                else
+                                {
+                                    lcFilterqry1 = lcFilterqry1 + ")";
+                                }
                             }
                             else
                             {
@@ -400,6 +408,10 @@ namespace Velmera
                                         lcFilterqry1 = lcFilterqry1 + ")";
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    lcFilterqry1 = lcFilterqry1 + ")";
                                 }
                             }
                         } //for
@@ -551,7 +563,7 @@ namespace Velmera
                 {
                     if (Conversion.Val(System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index) > 0)
                     {
-                        lnError = Convert.ToInt32(error.StackTrace.Substring(error.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -699,7 +711,7 @@ namespace Velmera
                 {
                     if (Conversion.Val(System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index) > 0)
                     {
-                        lnError = Convert.ToInt32(error.StackTrace.Substring(error.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

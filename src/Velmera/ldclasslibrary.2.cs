@@ -1695,7 +1695,7 @@ namespace Velmera
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        ln_lineno = Convert.ToInt32(ex.StackTrace.Substring((ex.StackTrace.IndexOf(":line ", 0) + 6)));
+                        ln_lineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

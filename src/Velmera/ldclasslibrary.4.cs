@@ -142,7 +142,7 @@ namespace Velmera
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lnErrorline = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnErrorline = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -620,7 +620,7 @@ namespace Velmera
 				{
 					if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
 					{
-						lnErrorline = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorline = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 

@@ -929,7 +929,7 @@ namespace Velmera
                         // digits. It relies on the first ":line " being the last text in the stack
                         // trace. If more frames follow, the rest of the trace is parsed too,
                         // ToInt32 throws, and that exception escapes the catch block.
-                        lnlineno = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnlineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -1099,7 +1099,7 @@ namespace Velmera
                         // frame's marker up to the end of the trace. A multi-frame trace makes
                         // ToInt32 throw inside the catch, and the connection is then not closed
                         // and nothing is logged.
-                        lnlineno = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnlineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

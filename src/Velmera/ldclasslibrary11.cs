@@ -214,7 +214,7 @@ namespace Velmera
                 {
                     if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)
                     {
-                        lntempLinenumber = Convert.ToInt32(lertemp.StackTrace.Substring(lertemp.StackTrace.IndexOf(":line ", 0) + 6));
+                        lntempLinenumber = Convert.ToInt32(Regex.Match(lertemp.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
@@ -396,7 +396,7 @@ namespace Velmera
                 {
                     if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)
                     {
-                        lntempLinenumber = Convert.ToInt32(lertemp.StackTrace.Substring(lertemp.StackTrace.IndexOf(":line ", 0) + 6));
+                        lntempLinenumber = Convert.ToInt32(Regex.Match(lertemp.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 

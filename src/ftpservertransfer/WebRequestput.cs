@@ -143,7 +143,7 @@ namespace ftpservertransfer
 				{
 					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
 					{
-						lnErrorLine = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 				loldclasslibrary.gcErrormessage = "01~Error Description : " + exc.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnErrorLine.ToString();
@@ -201,7 +201,7 @@ namespace ftpservertransfer
 				{
 					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
 					{
-						lnErrorLine = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 				loldclasslibrary.gcErrormessage = "01~Error Description : " + exc.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnErrorLine.ToString();
@@ -283,7 +283,7 @@ namespace ftpservertransfer
 				{
 					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
 					{
-						lnErrorLine = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 				loldclasslibrary.gcErrormessage = "01~Error Description : " + exc.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnErrorLine.ToString();
@@ -369,7 +369,7 @@ namespace ftpservertransfer
 				{
 					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
 					{
-						lnErrorLine = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(":line ", 0) + 6));
+						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
 				}
 				loldclasslibrary.gcErrormessage = "01~Error Description : " + exc.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnErrorLine;

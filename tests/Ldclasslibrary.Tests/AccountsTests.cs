@@ -48,6 +48,10 @@ namespace Ldclasslibrary.Tests
 
             loSession = SubHoLogin();
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getAccountlisttable(6, 1, "", "", "", "", loSession), "Oowncode"));
+            loSession.gaSubbranchho = new[] { "001", "002" };
+            loSession.gaSubbranchclient = new[] { "C001", "C002" };
+            Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getAccountlisttable(6, 1, "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getClientlisttable(1, 1, "", "", "", "", "", loSession), "Oowncode"));
 
             loSession.gcConn.Close();
             Assert.Null(moAldeRia.getAccountlisttable(5, 1, "", "", "", "", loSession));
@@ -73,6 +77,7 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(18, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(68, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(501, 1, "", "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "F001" }, Column(moAldeRia.getClientlisttable(61, 1, "", "", "", "", "", loSession), "Oowncode"));
 
             loSession = SubHoLogin();
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getClientlisttable(1, 1, "", "", "", "", "", loSession), "Oowncode"));
@@ -93,6 +98,9 @@ namespace Ldclasslibrary.Tests
             DataTable loBanks = moAldeRia.getClientbankdetails(1, 1, "", " and Clientbank.Oowncode='C001' ", "", loSession);
             Assert.Equal(new[] { "SBI", "HDFC" }, loBanks.Rows.Cast<DataRow>().Select(r => r["Bankcode"].ToString()));
             Assert.Equal("Equity", loBanks.Rows[0]["cProductdescription"]);
+
+            loSession = Db.SubHoLogin(new[] { "001" }, "FAM1");
+            Assert.Equal(2, moAldeRia.getClientbankdetails(1, 1, "", " and Clientbank.Oowncode='C001' ", "", loSession).Rows.Count);
 
             loSession = Db.Login(tcBranchid: "T001");
             Assert.Empty(moAldeRia.getClientbankdetails(1, 1, "", " and Clientbank.Oowncode='C002' ", "", loSession).Rows);

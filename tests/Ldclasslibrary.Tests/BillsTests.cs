@@ -52,6 +52,10 @@ namespace Ldclasslibrary.Tests
             var loSession = Db.Login(tcBranchid: "T002");
             DataTable loSheet = moAldeRia.Billsummary("", 1, "", 0, (int)Velmera.ldclasslibrary.Specifiedoutput.Sheetonly, " and Billsum.Vallan=101 ", "", ldDay, loSession, 0, ldDay);
             Assert.Equal(new[] { "C002" }, loSheet.Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
+            Db.Exec("update ldfibs set family = 'FAM2' where oowncode = 'C002'");
+            loSession = Db.SubHoLogin(new[] { "002" }, "FAM2");
+            loSheet = moAldeRia.Billsummary("", 1, "", 0, (int)Velmera.ldclasslibrary.Specifiedoutput.Sheetonly, " and Billsum.Vallan=101 ", "", ldDay, loSession, 0, ldDay);
+            Assert.Equal(new[] { "C002" }, loSheet.Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
 
             Db.Exec("update ledger set special = 'Y'", "insert into tblclientuccdetail (cfirmnumber, cclientcode, ddateofbirth) values ('LD-0001', 'C002', '1990-01-01')");
             loSession = Db.Login(tcBranchid: "");
@@ -105,6 +109,8 @@ namespace Ldclasslibrary.Tests
 
             loSession = Db.Login(tcBranchid: "T002");
             Assert.Equal(new[] { "C002" }, moAldeRia.getActualdeliverydetails(1, "", 1, "", 100, 103, 2, 1, "", "", "", loSession).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
+            loSession = Db.SubHoLogin(new[] { "002" });
+            Assert.Equal(new[] { "C002" }, moAldeRia.getActualdeliverydetails(1, "", 1, "", 100, 103, 2, 1, "", "", "", loSession).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
         }
 
         [Fact]
@@ -126,6 +132,9 @@ namespace Ldclasslibrary.Tests
 
             loSession = Db.Login(tcBranchid: "");
             Assert.Single(moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "Outward", 0, loSession).Rows);
+            Db.Exec("update ldfibs set family = 'FAM2' where oowncode = 'C002'");
+            loSession = Db.SubHoLogin(new[] { "002" }, "FAM2");
+            Assert.Equal(new[] { "C002" }, moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "", 0, loSession).Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
             loSession = Db.Login(tcBranchid: "");
             Assert.Null(moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 5, 1, "", "", "", "", ldDay.AddDays(1), ldDay.AddDays(1), "", 0, loSession));
             Assert.Equal("01~ No Details Exist for Criteria Selected", loSession.gcErrormessage);
@@ -169,6 +178,9 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(new[] { "Acme", "Infosys" }, loHolding.Rows.Cast<DataRow>().Select(r => r["Scripname"].ToString()));
             Assert.Equal((0m, 0.8m), ((decimal)loHolding.Rows[0]["nMarketvalue"], (decimal)loHolding.Rows[0]["nValfactor"]));
             Assert.Equal((10m, 1000m, 250m), ((decimal)loHolding.Rows[1]["Quantity"], (decimal)loHolding.Rows[1]["nMarketvalue"], (decimal)loHolding.Rows[1]["nFactorvalue"]));
+
+            loSession = Db.SubHoLogin(new[] { "001" });
+            Assert.Equal(2, moAldeRia.beneficiaryholding(1, 8, "", "", ldDay, "", "", "", 0, "NSE,BSE", "", 0, "", ldDay, ldDay, loSession, 1).Rows.Count);
 
             loSession = Db.Login(tcBranchid: "T002");
             Assert.Null(moAldeRia.beneficiaryholding(1, 8, "", "", ldDay, "", "", "", 1, "", "", 0, "", ldDay, ldDay, loSession, 0));

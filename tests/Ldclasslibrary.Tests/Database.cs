@@ -61,6 +61,17 @@ namespace Ldclasslibrary.Tests
                 new DateTime(2024, 6, 3), tcBranchid, tlOleclass, "10.1.2.3", 0);
         }
 
+        // A Sub-H.O. login whose branch and family lists the caller fills to the last slot, with no blank entry after it.
+        public static Velmera.ldclasslibrary SubHoLogin(string[] taBranches, params string[] taFamilies)
+        {
+            var loSession = Login();
+            loSession.gnSubho = 1;
+            loSession.gaSubbranchho = taBranches;
+            loSession.gnFamilyfilter = taFamilies.Length > 0 ? 1 : 0;
+            loSession.gaSubbranchcode = taFamilies;
+            return loSession;
+        }
+
         public static Velmera.ldclasslibrary Login(bool tlOleclass = false, string tcBranchid = "T001")
         {
             var loSession = new Velmera.ldclasslibrary();

@@ -100,6 +100,7 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(new[] { "NIFTYX" }, Column(moAldeRia.getcompanylisttable(98, 1, "", "", "", "", loSession), "cSymbol"));
             Assert.Equal(new[] { "INE009A01021" }, Column(moAldeRia.getcompanylisttable(99, 1, "", "", "", "", loSession), "cIsincode"));
             Assert.Equal(2, moAldeRia.getcompanylisttable(8, 1, "", "", "", "", loSession).Rows.Count);
+            Assert.Empty(moAldeRia.getcompanylisttable(10, 1, "", "", " and Company.Oowncode='S2' ", "", loSession).Rows);
         }
 
         [Fact]
@@ -154,6 +155,9 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(12000m, moAldeRia.getCollateraldetails(2, "", "", "", 1, ldStart, ldEnd, loSession).Rows[0]["nTotcollval"]);
 
             loSession = Db.Login(tcBranchid: "T002");
+            Assert.Equal(new[] { "C002" }, Column(moAldeRia.getCollateraldetails(1, "", "", "", 1, ldStart, ldEnd, loSession), "cClientcode"));
+            Db.Exec("update ldfibs set family = 'FAM2' where oowncode = 'C002'");
+            loSession = Db.SubHoLogin(new[] { "002" }, "FAM2");
             Assert.Equal(new[] { "C002" }, Column(moAldeRia.getCollateraldetails(1, "", "", "", 1, ldStart, ldEnd, loSession), "cClientcode"));
         }
 

@@ -115,6 +115,10 @@ namespace Ldclasslibrary.Tests
             moSession.gnFamilyfilter = 1;
             moSession.gaSubbranchcode = new[] { "FAM1", " " };
             Assert.EndsWith(" and ( Ldfibs.Family='FAM1' )", moSession.Loginoperatorfilter("Branch", "cBranchcode", 1, true));
+            moSession.gaSubbranchho = new[] { "001", "002" };
+            moSession.gaSubbranchcode = new[] { "FAM1" };
+            Assert.Equal(" and ( trim(Branch.cBranchcode) ='001'  or  trim(Branch.cBranchcode) ='002' ) and ( Ldfibs.Family='FAM1' )",
+                moSession.Loginoperatorfilter("Branch", "cBranchcode", 1, true));
 
             moSession.gcBranchid = "TCPIP";
             Assert.Equal("", moSession.Loginoperatorfilter("Branch", "cBranchcode", 0, true));
