@@ -97,7 +97,6 @@ create table billsum (
     firmnumber varchar,
     lastnumber numeric,
     nproductcode numeric,
-    oowncode varchar,
     vallan numeric
 );
 

@@ -602,11 +602,11 @@ namespace AldeRia
                                 lcSqlcommand += "                         Ledger.Damount-Ledger.Camount ";
                                 lcSqlcommand += "                 end ) as nLedbalance ";
                             }
-                            lcSqlcommand += "      From Ledger Ledger,tblBillsum tblBillsum ";
+                            lcSqlcommand += "      From Ledger Ledger,tblBilldisclient tblBilldisclient ";
                             lcSqlcommand += "           Where Ledger.Firmnumber='" + loVelmera.gcFirmnumber + "' ";
                             lcSqlcommand += "             and Ledger.nFinancialyear = " + loVelmera.gnFinancialyear + " ";
                             lcSqlcommand += "             and Ledger.Dtoftran<=to_date('" + tdLedgerdate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy') ";
-                            lcSqlcommand += "             and Ledger.Oowncode=tblBillsum.Oowncode " + lcSearchled + " ";
+                            lcSqlcommand += "             and Ledger.Oowncode=tblBilldisclient.cClientcode " + lcSearchled + " ";
                             lcSqlcommand += "     Group by ";
                             lcSqlcommand += "           Ledger.Oowncode, ";
                             lcSqlcommand += "           Ledger.Exchange), ";
@@ -920,7 +920,7 @@ namespace AldeRia
                             lcSqlcommand += "       and Billsum.Exchcode=tblLedexchbal.cExchcode ";
                             lcSqlcommand += "     Left Outer Join tblClientuccdetail tblClientuccdetail ";
                             lcSqlcommand += "        On tblClientuccdetail.cFirmnumber='" + loVelmera.gcFirmnumber + "' ";
-                            lcSqlcommand += "       and Billsum.Oowncode=tblClientuccdetail.cClientcode ";
+                            lcSqlcommand += "       and Billsum.Code=tblClientuccdetail.cClientcode ";
                             if (loVelmera.glEnablesecurity)
                             {
                                 lcSqlcommand += " Left Outer Join tblClientaccess tblClientaccess ";
@@ -1059,11 +1059,11 @@ namespace AldeRia
                                 lcSqlcommand += "                         Ledger.Damount-Ledger.Camount ";
                                 lcSqlcommand += "                 end ) as nLedbalance ";
                             }
-                            lcSqlcommand += "      From Ledger Ledger,tblBillsum tblBillsum ";
+                            lcSqlcommand += "      From Ledger Ledger,tblBilldisclient tblBilldisclient ";
                             lcSqlcommand += "           Where Ledger.Firmnumber='" + loVelmera.gcFirmnumber + "' ";
                             lcSqlcommand += "             and Ledger.nFinancialyear = " + loVelmera.gnFinancialyear + " ";
                             lcSqlcommand += "             and Ledger.Dtoftran<=to_date('" + tdLedgerdate.ToString("dd/MM/yyyy") + "','dd/mm/yyyy') ";
-                            lcSqlcommand += "             and Ledger.Oowncode=tblBillsum.Oowncode " + lcSearchled + " ";
+                            lcSqlcommand += "             and Ledger.Oowncode=tblBilldisclient.cClientcode " + lcSearchled + " ";
                             lcSqlcommand += "     Group by ";
                             lcSqlcommand += "           Ledger.Oowncode, ";
                             lcSqlcommand += "           Ledger.Exchange), ";
@@ -1264,7 +1264,7 @@ namespace AldeRia
                             }
                         }
                     }
-                    if (loRsmst.Rows.Count != 0)
+                    if (!string.IsNullOrEmpty(lcBackupfibsacct))
                     {
                         lcBackupsms += Convert.ToString(loRsSms.Rows[0]["cFooterSmsmessage"]).Replace("%10", Convert.ToString(loRsFirm.Rows[0]["cShortname"]).Trim()).
                             Replace("%11", Convert.ToDouble(loRsmst.Rows[lnFetch - 1]["nLedbalance"]) > 0 ? Convert.ToString(loRsmst.Rows[lnFetch - 1]["nLedbalance"]).Trim() + " Dr" : Convert.ToString(Math.Abs(Convert.ToDouble(loRsmst.Rows[lnFetch - 1]["nLedbalance"]))).Trim() + " Cr");

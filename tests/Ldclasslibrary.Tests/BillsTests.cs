@@ -43,6 +43,11 @@ namespace Ldclasslibrary.Tests
             Assert.Equal("Dear C001%0ANSE 101 bill 1000 Dr  Bal 300 Dr  - ALPHA", loAsha["cSmsmessage"]);
             Assert.Equal("Dear C002%0ANSE 101 bill 500 Cr  Bal 200 Cr - ALPHA", loSheet.Rows[1]["cSmsmessage"]);
             Assert.Equal("99~2", loSession.gcErrormessage);
+
+            Db.Exec("update tblsmsmessagelookup set csmsmessage = ' '");
+            loSession = Db.Login(tcBranchid: "");
+            loSheet = moAldeRia.Billsummary("", 1, "", 0, (int)Velmera.ldclasslibrary.Specifiedoutput.Documentsheet, " and Billsum.Vallan=101 ", "", ldDay, loSession, 0, ldDay);
+            Assert.Equal(new[] { "BO : C001", "BO : C002" }, loSheet.Rows.Cast<DataRow>().Select(r => r["cSmsmessage"].ToString().Substring(0, 9)));
         }
 
         [Fact]
@@ -63,6 +68,14 @@ namespace Ldclasslibrary.Tests
             Assert.Equal((1300m, 0m), ((decimal)loWithJv.Rows[0]["Billdamount"], (decimal)loWithJv.Rows[1]["Billdamount"]));
             Assert.Equal(700m, loWithJv.Rows[1]["Billcamount"]);
             Assert.True(Convert.ToInt32(loWithJv.Rows[1]["nAge"]) >= 34);
+            Db.Exec("insert into billsum (firmnumber, code, exchcode, egroup, vallan, brcode, billnumber, billdamount, billcamount, drmargin, crmargin, nproductcode) values ('LD-0001', 'C001', 'NSE', 'N', 101, '001', 3, 0, 0, 0, 0, 1)");
+            foreach (var leOutput in new[] { Velmera.ldclasslibrary.Specifiedoutput.Bothsheetandsms, Velmera.ldclasslibrary.Specifiedoutput.Sheetonly })
+            {
+                loSession = Db.Login(tcBranchid: "");
+                DataRow[] laAsha = moAldeRia.Billsummary("", 1, "", 1, (int)leOutput, " and Billsum.Vallan=101 ", " and Ledger.Vallan=101 ", ldDay, loSession, 0, ldDay).Select("Oowncode='C001'");
+                Assert.NotEmpty(laAsha);
+                Assert.All(laAsha, r => Assert.Equal(300m, r["nExchledbalance"]));
+            }
 
             loSession = Db.Login();
             Assert.Null(moAldeRia.Billsummary("", 1, "", 0, 0, "", "", ldDay, loSession, 0, ldDay));
