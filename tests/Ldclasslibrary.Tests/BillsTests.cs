@@ -106,6 +106,8 @@ namespace Ldclasslibrary.Tests
 
             loSession = Db.Login(tcBranchid: "T002");
             Assert.Equal(new[] { "C002" }, moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 101, 101, 6, 1, "", "", "", loSession, ldStart, ldEnd).Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
+            Assert.Equal(new[] { "C002" }, moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 101, 101, 5, 1, "", "", "", loSession, ldStart, ldEnd).Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
+            Assert.Equal(new[] { "C002" }, moAldeRia.getBillsummaryInformation(0, "NSE", 0, "N", 101, 101, -9, 1, "", "", "", loSession, ldStart, ldEnd).Rows.Cast<DataRow>().Select(r => r["Code"].ToString()));
         }
 
         [Fact]
