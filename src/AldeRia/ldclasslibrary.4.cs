@@ -169,7 +169,7 @@ namespace AldeRia
                 lcCommandText = lcCommandText + "       and tblScripchgExcept.cFirmnumber=Company.Firmnumber ";
                 lcCommandText = lcCommandText + "       and tblScripchgExcept.cScripcode=Company.Oowncode ";
                 lcCommandText = lcCommandText + tcMainstring + " " + tcSubstring;
-                lcCommandText = lcCommandText + "Order by ";
+                lcCommandText = lcCommandText + " Order by ";
                 lcCommandText = lcCommandText + "      tblScripchgExcept.cExchcode, ";
                 lcCommandText = lcCommandText + "      Company.Fibsacct ";
                 // the select command to fill the adapter

@@ -125,6 +125,7 @@ namespace Ldclasslibrary.Tests
 
             DataTable loExceptions = moAldeRia.getScripchgexception(1, 1, "", "", "", loSession);
             Assert.Equal(new[] { "Infosys" }, Column(loExceptions, "cScripname"));
+            Assert.Equal(new[] { "Infosys" }, Column(moAldeRia.getScripchgexception(1, 1, "", "", "and Company.Fibsacct is not null", loSession), "cScripname"));
         }
 
         [Fact]
