@@ -56,7 +56,7 @@ namespace AldeRia
                 {
                     lsMultifirm = lsMultifirm + " '" + tcMultiFirm.Replace("'", "''").Replace(",", "','");
                 }
-                lsMultifirm = lsMultifirm.Trim().Substring(0, lsMultifirm.Trim().Length - 2);
+                lsMultifirm = lsMultifirm.Trim() == string.Empty ? "''" : lsMultifirm.Trim().Substring(0, lsMultifirm.Trim().Length - 2);
 
                 string lsTrxcharge = "";
 
@@ -64,7 +64,7 @@ namespace AldeRia
                 {
                     lsTrxcharge = lsTrxcharge + " '" + tcTrxcharge.Replace("'", "''").Replace(",", "','");
                 }
-                lsTrxcharge = lsTrxcharge.Trim().Substring(0, lsTrxcharge.Trim().Length - 2);
+                lsTrxcharge = lsTrxcharge.Trim() == string.Empty ? "''" : lsTrxcharge.Trim().Substring(0, lsTrxcharge.Trim().Length - 2);
 
 
                 string lsSebifees = "";
@@ -73,7 +73,7 @@ namespace AldeRia
                 {
                     lsSebifees = lsSebifees + " '" + tcSebiFees.Replace("'", "''").Replace(",", "','");
                 }
-                lsSebifees = lsSebifees.Trim().Substring(0, lsSebifees.Trim().Length - 2);
+                lsSebifees = lsSebifees.Trim() == string.Empty ? "''" : lsSebifees.Trim().Substring(0, lsSebifees.Trim().Length - 2);
 
                 string lsFinancialyear = (tcFinancialyear ?? string.Empty).Replace("'", "''");
 
@@ -195,7 +195,7 @@ namespace AldeRia
                     lsSql = lsSql + "       tblSauda.cClientcode as cClientcode, ";
                     lsSql = lsSql + "       Ldfibs.Fibsacct as cClientname, ";
                     lsSql = lsSql + "       Sum(tblSauda.nBrokerage) as nBrokerage, ";
-                    lsSql = lsSql + "       Sum(tblSauda.nTxncharge) as Txncharge, ";
+                    lsSql = lsSql + "       Sum(tblSauda.nTxncharge) as nTxncharge, ";
                     lsSql = lsSql + "       Sum(tblSauda.nSebifees) as nSebifees,";
                     lsSql = lsSql + "       Sum(tblSauda.nBrokerage*(tblExchangeparameters.nServicetax/100)) as nSTax,";
                     lsSql = lsSql + "       Sum(tblSauda.nBrokerage*(2/100)) as nEDcess,";

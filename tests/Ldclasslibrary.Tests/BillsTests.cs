@@ -171,7 +171,10 @@ namespace Ldclasslibrary.Tests
             Assert.Equal((100m, 7m, 3m, 18m, 2m, 1m), ((decimal)loRow["nBrokerage"], (decimal)loRow["nTxncharge"], (decimal)loRow["nSebifees"],
                 (decimal)loRow["nStax"], (decimal)loRow["nEdcess"], (decimal)loRow["nShe"]));
             loSession = Db.Login();
-            Assert.Equal(8m, moAldeRia.getServicetaxPayable(ldDay, ldDay, "N", "TXN,", "SEBI,", "LD-0001,", "20242025", loSession).Rows[0]["Txncharge"]);
+            Assert.Equal(8m, moAldeRia.getServicetaxPayable(ldDay, ldDay, "N", "TXN,", "SEBI,", "LD-0001,", "20242025", loSession).Rows[0]["nTxncharge"]);
+            loSession = Db.Login();
+            loRow = moAldeRia.getServicetaxPayable(ldDay, ldDay, "Y", "", "SEBI,", "LD-0001,", "20242025", loSession).Rows[0];
+            Assert.Equal((0m, 3m), ((decimal)loRow["nTxncharge"], (decimal)loRow["nSebifees"]));
         }
 
         [Fact]
