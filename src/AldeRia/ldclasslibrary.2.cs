@@ -104,6 +104,7 @@ namespace AldeRia
                                     case 6://#DEFINE ANGLEREMISEDITVCLIENT              6
                                     case 7://#DEFINE ANGLEINTERESTEDITVCLIENT           7
                                     case 47://#DEFINE ANGLEREMISFFSCLIENT                47
+                                    case 17://#DEFINE ANGLEREMIS_DESK_ILLIQUIDYN_NOTYET 17
                                         lcFilter = lcFilter + " Ldfibs.Oowncode='" + Velmera.gaSubbranchclient[j] + "' ";
                                         break;
                                     default:
@@ -147,6 +148,7 @@ namespace AldeRia
                             case 6://#DEFINE ANGLEREMISEDITVCLIENT              6
                             case 7://#DEFINE ANGLEINTERESTEDITVCLIENT           7
                             case 47://#DEFINE ANGLEREMISFFSCLIENT                47
+                            case 17://#DEFINE ANGLEREMIS_DESK_ILLIQUIDYN_NOTYET 17
                                 lcFilter = " and Ldfibs.Brcode='" + Velmera.gcBranchcode + "' ";
                                 break;
                             default:

@@ -45,9 +45,11 @@ namespace Ldclasslibrary.Tests
             loSession = Db.Login(tcBranchid: "T002");
             Assert.Equal(new[] { "C002", "C003" }, Column(moAldeRia.getAccountlisttable(5, 1, "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C002" }, Column(moAldeRia.getAccountlisttable(1, 1, "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C002", "C003" }, Column(moAldeRia.getAccountlisttable(17, 1, "", "", "", "", loSession), "Oowncode"));
 
             loSession = SubHoLogin();
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getAccountlisttable(6, 1, "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getAccountlisttable(17, 1, "", "", "", "", loSession), "Oowncode"));
             loSession.gaSubbranchho = new[] { "001", "002" };
             loSession.gaSubbranchclient = new[] { "C001", "C002" };
             Assert.Equal(new[] { "C001", "C002" }, Column(moAldeRia.getAccountlisttable(6, 1, "", "", "", "", loSession), "Oowncode"));
