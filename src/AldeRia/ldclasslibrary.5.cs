@@ -304,7 +304,7 @@ namespace AldeRia
                     case 3: // All Client details
                     case 6:
                         {
-                            if (tnAngleselection == 3)
+                            if (Math.Abs(tnAngleselection) == 3)
                             {
                                 lcSqlcmd = "Select Ldfibs.Oowncode as Oowncode,Ldfibs.Fibsacct as Fibsacct, ";
                                 lcSqlcmd = lcSqlcmd + "Ldfibs.Brcode as Brcode,Ldfibs.cTermcode as cTermcode ";
@@ -1345,7 +1345,7 @@ namespace AldeRia
                             lcSqlcmd += "      Ldfibs.Oowncode, ";
                             lcSqlcmd += "      Ldfibs.Fibsacct  ";
                             lcSqlcmd += "Order by ";
-                            if (!string.IsNullOrWhiteSpace(tcOrdercriteria.Trim()))
+                            if (!string.IsNullOrWhiteSpace(tcOrdercriteria))
                                 lcSqlcmd = lcSqlcmd + " " + tcOrdercriteria;
                             else if ((loVelmera.gcReportorder.Trim() == "Codewise"))
                             {
@@ -1546,7 +1546,7 @@ namespace AldeRia
                 }
                 if (tnAngleselection != 35)
                 {
-                    if (tnAngleselection != 39)
+                    if (tnAngleselection != 39 && tnAngleselection != 89 && tnAngleselection != 90 && tnAngleselection != 501)
                     {
                         switch (tcOrdercriteria ?? "")
                         {

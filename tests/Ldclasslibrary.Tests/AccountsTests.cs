@@ -72,6 +72,7 @@ namespace Ldclasslibrary.Tests
 
             Assert.Equal(new[] { "C001", "C002", "C003" }, Column(moAldeRia.getClientlisttable(1, 1, "", "OOWNCODE", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "F001" }, Column(moAldeRia.getClientlisttable(3, 1, "", "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "F001" }, Column(moAldeRia.getClientlisttable(-3, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Single(moAldeRia.getClientlisttable(50, 1, "", "FIBSACCT", "", "", "", loSession).Rows);
             Assert.Equal(4, moAldeRia.getClientlisttable(52, 1, "", "", "", "", "", loSession).Rows.Count);
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(71, 1, "", "", "", "", "", loSession), "Oowncode"));
@@ -79,6 +80,13 @@ namespace Ldclasslibrary.Tests
             Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(18, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(68, 1, "", "", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(501, 1, "", "", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(501, 1, "", "OOWNCODE", "", "", "", loSession), "Oowncode"));
+            Db.Exec("truncate ledger, cashrpmain", "update ldfibs set fibstype = 'Bank Accounts' where oowncode = 'C002'",
+                    "insert into ledger (firmnumber, oowncode, nfinancialyear) values ('LD-0001', 'C002', 2024)",
+                    "insert into cashrpmain (firmnumber, cboowncode, nfinancialyear) values ('LD-0001', 'C001', 2024)");
+            Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(90, 1, "", null, "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C002" }, Column(moAldeRia.getClientlisttable(90, 1, "", "OOWNCODE", "", "", "", loSession), "Oowncode"));
+            Assert.Equal(new[] { "C001" }, Column(moAldeRia.getClientlisttable(89, 1, "", "FIBSACCT", "", "", "", loSession), "Oowncode"));
             Assert.Equal(new[] { "F001" }, Column(moAldeRia.getClientlisttable(61, 1, "", "", "", "", "", loSession), "Oowncode"));
 
             loSession = SubHoLogin();
