@@ -302,7 +302,7 @@ namespace AldeRia
                                     loDatatable.Rows[lnCount]["nDemattype"] = 2;
                                 }
 
-                                if (loDatatable.Rows[lnCount]["PooltoPool"] != System.DBNull.Value || (Convert.ToString(loDatatable.Rows[lnCount]["Transferflag"]) == "Y" && Convert.ToInt32(loDatatable.Rows[lnCount]["Trfvallan"]) != 0 && loDatatable.Rows[lnCount]["Trfegroup"] != System.DBNull.Value && loDatatable.Rows[lnCount]["Dpid"] != System.DBNull.Value && loDatatable.Rows[lnCount]["Dpcode"] == System.DBNull.Value))
+                                if (loDatatable.Rows[lnCount]["PooltoPool"] != System.DBNull.Value || (Convert.ToString(loDatatable.Rows[lnCount]["Transferflag"]) == "Y" && loDatatable.Rows[lnCount]["Trfvallan"] != System.DBNull.Value && Convert.ToInt32(loDatatable.Rows[lnCount]["Trfvallan"]) != 0 && loDatatable.Rows[lnCount]["Trfegroup"] != System.DBNull.Value && loDatatable.Rows[lnCount]["Dpid"] != System.DBNull.Value && loDatatable.Rows[lnCount]["Dpcode"] == System.DBNull.Value))
                                 {
                                     loDatatable.Rows[lnCount]["nDemattype"] = 3;
                                 }

@@ -147,6 +147,9 @@ namespace Ldclasslibrary.Tests
 
             loSession = Db.Login(tcBranchid: "");
             Assert.Single(moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "Outward", 0, loSession).Rows);
+            Db.Exec("update demat set trfvallan = null");
+            loSession = Db.Login(tcBranchid: "");
+            Assert.Equal(2, moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "", 0, loSession).Rows.Count);
             Db.Exec("update ldfibs set family = 'FAM2' where oowncode = 'C002'");
             loSession = Db.SubHoLogin(new[] { "002" }, "FAM2");
             Assert.Equal(new[] { "C002" }, moAldeRia.demattransaction(0, "NSE", 0, "N", 101, 101, 0, 4, 1, "", "", "", "", ldDay, ldDay, "", 0, loSession).Rows.Cast<DataRow>().Select(r => r["Oowncode"].ToString()));
