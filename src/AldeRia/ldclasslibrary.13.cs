@@ -700,6 +700,10 @@ namespace AldeRia
                                                     " " + tnSettlement +
                                                     " does not exist in Settlement master.";
                             }
+                            if (loVelmera.gcConn.State == ConnectionState.Open)
+                            {
+                                loVelmera.gcConn.Close();
+                            }
                         }
                     }
                     else
