@@ -195,7 +195,7 @@ namespace Velmera
                                 if (Convert.ToString(tcCurdbfalias.Rows[i][0]) == string.Empty)
                                 {
                                     lcReplacestring = null;
-                                    lcReplacestring = new string('~', tcCurdbfalias.Columns[0].MaxLength);
+                                    lcReplacestring = new string('~', Math.Max(tcCurdbfalias.Columns[0].MaxLength, 1));
                                     tcCurdbfalias.Rows[i][j] = lcReplacestring;
                                 }
                             }

@@ -49,6 +49,9 @@ namespace Ldclasslibrary.Tests
             loClients = Clients();
             Assert.Equal(2, loSession.ClientSecurity(loClients, 1, 1, "", 1, "cClientcode", false, 4, "").Rows.Count);
             Assert.Equal(2, loClients.Select().Length);
+            loClients = Db.Login().Ld_Datatable("Select null as cClientcode From dual");
+            Assert.Single(loSession.ClientSecurity(loClients, 1, 2, "", 1, "cClientcode", false, 1, "").Rows);
+            Assert.StartsWith("~", loClients.Rows[0]["cClientcode"].ToString());
             loSession.gcConn.Close();
             Assert.Null(loSession.ClientSecurity(loClients, 1, 1, "", 1, "cClientcode", false, 4, ""));
             Assert.StartsWith("01~Active Connection not Established", loSession.gcErrormessage);
