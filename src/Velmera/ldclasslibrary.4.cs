@@ -306,7 +306,7 @@ namespace Velmera
 													 + "     Where Compexist.Firmnumber='" + Sqlquotevalue(this.gcFirmnumber) + "' "
 													 + "       and Compexist.Exchange='" + Sqlquotevalue(tcExchangecode) + "' "
 													 + "       and Compexist.Bookshort='" + Sqlquotevalue(tcBooktypecode) + "' "
-													 + "       and Compexist.Firmnumber='" + Sqlquotevalue(this.gcFirmnumber) + "' and "
+													 + "       and Compexist.Firmnumber=Company.Firmnumber and "
 													 + "       Compexist.Oowncode=Company.Oowncode " + tcMainstring;
 
 						break;

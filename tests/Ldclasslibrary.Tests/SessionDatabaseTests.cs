@@ -95,6 +95,8 @@ namespace Ldclasslibrary.Tests
             loSession.glOleclass = true;
             Assert.Equal("INFY24JUNFUT", loSession.CompanyForExchange_Booktype("NSE", "FU", -2, "", 0, 1, "", 1).Rows[0]["Stkcode"]);
             Assert.Equal(new[] { "Acme", "Infosys" }, loSession.CompanyForExchange_Booktype("", "", 0, "", 0, 1, "", 1).Rows.Cast<DataRow>().Select(r => r["Fibsacct"].ToString()));
+            Db.Exec("insert into company (firmnumber, oowncode, fibsacct) values ('LD-0002', 'S1', 'Other firm')");
+            Assert.Single(loSession.CompanyForExchange_Booktype("NSE", "FU", 0, "", 0, 1, "", 14).Rows);
         }
 
         [Fact]
