@@ -734,8 +734,7 @@ namespace AldeRia
             catch (Exception ex)
             {
                 lnLinenumber = 0;
-                // Everything after the first ":line " is parsed as the line number. This works
-                // only when that number is the last text in the trace.
+                // The digits after the first ":line " are parsed as the line number.
                 if (Regex.IsMatch(ex.StackTrace, ":line") && Regex.Match(ex.StackTrace, ":line").Index > 0)
                 {
                     lnLinenumber =

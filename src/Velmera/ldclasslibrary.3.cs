@@ -545,8 +545,7 @@ namespace Velmera
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, @":line").Index > 0)
                     {
-                        // Everything after ":line " up to the end of the trace is passed to
-                        // Convert.ToInt32. That text must therefore be just the digits.
+                        // Only the digits after ":line " are passed to Convert.ToInt32.
                         lnLine = Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }

@@ -154,10 +154,6 @@ namespace Velmera
 
 
 
-                // Clear empties the rows of the caller's toDbfalias, because loDb refers to that
-                // table and not to a copy. Any caller still using that table afterwards sees it
-                // empty. This point is reached only for codes outside the first switch.
-                loDb.Clear();
                 loDb = toChgDbfalias;
                 lnCount =loDb.Rows.Count;
                 lnExpired = 0;
@@ -173,14 +169,18 @@ namespace Velmera
                
                 
                     // The index of the first row whose cChargecode matches is used for every later
-                    // row lookup. When nothing matches, the whole second switch is skipped and the
-                    // method returns "" with the "99~" success code.
+                    // row lookup. When nothing matches, lnCount is 0 and each known code below
+                    // returns its bracketed default.
                     lnExpired = loDb.Rows.IndexOf(laExtradesc[0]);
+                }
+                else
+                {
+                    lnCount = 0;
+                }
 
                 // Every case follows the same rule. It returns the fixed bracketed default when
-                // the charge table is empty or the matched row's cExtradescription is blank after
-                // trimming. Otherwise it returns the stored text untrimmed. Because this switch
-                // only runs once a row has matched, the lnCount == 0 branches are never reached.
+                // no row of the charge table matches or the matched row's cExtradescription is
+                // blank after trimming. Otherwise it returns the stored text untrimmed.
                 switch (tcScripcode.Trim())
                 {
                     case "*EXBROK*":
@@ -521,7 +521,7 @@ namespace Velmera
                         {
                             if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
                             {
-                                lcRetdescription = "[~Agri Fut. Chg.~]";
+                                lcRetdescription = "[~Agri Fut. Chgs.~]";
                             }
                             else
                             {
@@ -908,7 +908,6 @@ namespace Velmera
                                 
                     
                 }
-                }
 
                 gcErrormessage = "99~";
                 return lcRetdescription;
@@ -925,10 +924,8 @@ namespace Velmera
 
                     if (k > 0)
                     {
-                        // The offset 6 is the length of ":line " so Substring starts at the
-                        // digits. It relies on the first ":line " being the last text in the stack
-                        // trace. If more frames follow, the rest of the trace is parsed too,
-                        // ToInt32 throws, and that exception escapes the catch block.
+                        // Only the digits after the first ":line " are parsed, so further frames
+                        // in the trace do not matter.
                         lnlineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
@@ -1095,10 +1092,7 @@ namespace Velmera
                 {
                     if (Conversion.Val(Regex.Match(ex.StackTrace, ":line").Index) > 0)
                     {
-                        // The offset 6 skips ":line ", so the number is read from the first
-                        // frame's marker up to the end of the trace. A multi-frame trace makes
-                        // ToInt32 throw inside the catch, and the connection is then not closed
-                        // and nothing is logged.
+                        // The number is read from the digits after the first frame's marker.
                         lnlineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }

@@ -207,9 +207,8 @@ namespace Velmera
             {
                 lntempLinenumber = 0;
 
-                // The line number is taken from the text after the first ":line " up to the end of
-                // the trace. A trace ending in ":line 42" gives 42. Without line info in the trace
-                // it stays 0.
+                // The line number is taken from the digits after the first ":line ". A trace with
+                // ":line 42" gives 42. Without line info in the trace it stays 0.
                 if ((Regex.IsMatch(lertemp.StackTrace, ":line")) == true)
                 {
                     if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)

@@ -95,6 +95,8 @@ namespace Ldclasslibrary.Tests
             Assert.Equal("Volume charge", moSession.getdescription("*EXCBTURN*", loHeaders, loCharges));
             Assert.Equal("[~Charge on Brok.~]", moSession.getdescription("*EXBROK*", new DataTable(), loCharges));
             Assert.Equal("", moSession.getdescription("*UNKNOWN*", new DataTable(), loCharges));
+            Assert.Equal("[~PROCESSING FEE~]", moSession.getdescription("*EXPROFEE*", loHeaders, loCharges));
+            Assert.Equal("GST on services", moSession.getdescription("*Service*", loHeaders, loCharges));
             Assert.Equal("99~", moSession.gcErrormessage);
             Assert.Null(moSession.getdescription(null, loHeaders, loCharges));
             Assert.StartsWith("01~", moSession.gcErrormessage);
