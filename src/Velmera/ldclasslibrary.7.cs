@@ -129,6 +129,10 @@ namespace Velmera
                 {
                     if (OutParamArr == null)
                     {
+                        return "99";
+                    }
+                    if (OutParamArr == null)
+                    {
                         if (loOCmd.Parameters[OutParamArr[0]].Value.ToString().Substring(0, 2) == "99" | loOCmd.Parameters[OutParamArr[0]].Value.ToString().Substring(0, 2) == "97" | loOCmd.Parameters[OutParamArr[0]].Value.ToString().Substring(0, 2) == "96" | loOCmd.Parameters[OutParamArr[0]].Value.ToString().Substring(0, 2) == "95")
                         {
                             return loOCmd.Parameters[OutParamArr[0]].Value.ToString();
@@ -195,7 +199,7 @@ namespace Velmera
                                 }
                             }
                         }
-                        if (lcreturn.Length > 0)
+                        if (lcreturn.EndsWith("¥"))
                         {
                             lcreturn = lcreturn.Substring(0, lcreturn.Length - 1);
                         }

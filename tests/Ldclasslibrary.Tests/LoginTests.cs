@@ -137,9 +137,12 @@ namespace Ldclasslibrary.Tests
             Assert.Equal("AB202406035.0", loSession.LD_ExecProcedure("ld_test_proc", laParameters, 0, new OracleCommand(), null, loSession).TrimEnd());
             Assert.Equal("AB202406035.0", loSession.LD_ExecProcedure("ld_test_proc", laParameters, 1, new OracleCommand(), null, loSession));
 
-            // A "99" output is handed back whole: Oracle pads a CHAR output, and the code cuts one character.
+            // A "99" output is handed back whole, with the padding Oracle gives a CHAR output.
             Db.Exec("create or replace procedure ld_test_post(pcResult out varchar) language plpgsql as $$ begin pcResult := '99~Posted STT 2'; end $$");
             Assert.Equal("99~Posted STT 2", loSession.LD_ExecProcedure("ld_test_post", new ArrayList { "pcResult¥O" }, 1, new OracleCommand(), null, loSession).Trim());
+
+            Db.Exec("create or replace procedure ld_test_noout(pcCode varchar) language plpgsql as $$ begin end $$");
+            Assert.Equal("99", loSession.LD_ExecProcedure("ld_test_noout", new ArrayList { "pcCode¥I¥C¥AB" }, 1, new OracleCommand(), null, loSession));
 
             Assert.StartsWith("01~", loSession.LD_ExecProcedure("ld_no_such_proc", laParameters, 0, new OracleCommand(), null, loSession));
         }
