@@ -57,13 +57,15 @@ namespace Velmera
                 if (tlOleclass && string.IsNullOrEmpty(tcBranchid.Trim()))
                 {
                     gcErrormessage = "01~$|-29|Branch Code Cannot be Left Empty";
+                    gcConn.Close();
                     return ("$|-29|Branch Code Cannot be Left Empty");
                 }
 
                 if (tcFirmnumber.Length > 10)
                 {
                     gcErrormessage = "01~Firm Length cannot be greater than 10 characters. Firm Passed : " + tcFirmnumber;
-                    return ("$|-29|Branch Code Cannot be Left Empty");
+                    gcConn.Close();
+                    return ("$|-29|Firm Length cannot be greater than 10 characters. Firm Passed : " + tcFirmnumber);
                 }
 
                 if (!string.IsNullOrEmpty(tcBranchid.Trim()))
@@ -1626,8 +1628,9 @@ namespace Velmera
             }
             catch (OracleException oraex)
             {
-                // Oracle errors are added to whatever gcErrormessage already holds, not written
-                // over it. The caller always receives the fixed "$|-2|" text.
+                // Oracle errors replace whatever gcErrormessage held from an earlier call. The
+                // caller always receives the fixed "$|-2|" text.
+                gcErrormessage = string.Empty;
                 OracleException dOe;
                 dOe = oraex;
                 if (dOe.Number == 19)
@@ -1638,7 +1641,7 @@ namespace Velmera
                 {
                     gcErrormessage += "01~Password has not been entered";
                 }
-                else if (dOe.Number == 1014 || dOe.ErrorCode == 1090)
+                else if (dOe.Number == 1014 || dOe.Number == 1090)
                 {
                     gcErrormessage += "01~Oracle Shutdown is in Progress. Try after Some time";
                 }
@@ -1682,6 +1685,10 @@ namespace Velmera
                 {
                     gcErrormessage += "01~" + dOe.Message;
                 }
+                if (gcConn.State == ConnectionState.Open)
+                {
+                    gcConn.Close();
+                }
 
                 return "$|-2|Active Connection not Established. Establish using Initconnection method";
             }
@@ -1707,6 +1714,10 @@ namespace Velmera
                 // running when the error occurred.
                 WriteToErrorLog("Initconnection", ex.StackTrace, gcErrormessage, gcFirmnumber,
                                 gcUserid + gcLoginipaddress, lcSqlstring);
+                if (gcConn.State == ConnectionState.Open)
+                {
+                    gcConn.Close();
+                }
                 return null;
             }
         }
