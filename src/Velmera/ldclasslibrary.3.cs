@@ -623,11 +623,13 @@ namespace Velmera
                 object GetValue1 = (object)lcObjRegKey.GetValue("Identifier");
                 lcFileExist.WriteLine("Processor Identifier : {0}", GetValue1);
 
+               lcObjRegKey?.Close();
                lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
                lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
                 object GetValue2 = (object)lcObjRegKey.GetValue("VendorIdentifier");
                 lcFileExist.WriteLine("Vendor Identifier    : {0}", GetValue2);
 
+                lcObjRegKey?.Close();
                 lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
                 // This optional key is null-checked, and the line is written only when both the
                 // key and the value exist.
@@ -641,6 +643,7 @@ namespace Velmera
                     }
                 }
 
+                lcObjRegKey?.Close();
                 lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
                 lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
                 if (lcObjRegKey != null)
@@ -652,6 +655,7 @@ namespace Velmera
                     }
                 }
 
+                lcObjRegKey?.Close();
                 lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
                 lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
                 if (lcObjRegKey != null)
@@ -668,6 +672,7 @@ namespace Velmera
                         lcFileExist.WriteLine("===========================================================================================");
                     }
                 }
+                lcObjRegKey?.Close();
 
                 // The writer is closed before the stream so that buffered text is flushed to the
                 // file. An exception thrown earlier skips both closes.

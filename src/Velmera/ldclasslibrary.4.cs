@@ -702,12 +702,14 @@ namespace Velmera
 				m_streamWriter1.WriteLine("Processor Identifier : {0}", objHardware);
 
 				// To get the Vendor Identification
+				hardwareKey?.Close();
 				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
 				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
 				object objVendor = hardwareKey.GetValue("VendorIdentifier");
 				m_streamWriter1.WriteLine("Vendor Identifier    : {0}", objVendor);
 
 				// To get the Bios Details
+				hardwareKey?.Close();
 				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
 				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\MultiFunctionAdapter\\4");
 
@@ -715,16 +717,19 @@ namespace Velmera
 				m_streamWriter1.WriteLine("Bios Status          : {0}", objBios);
 
 				// To get the Bios Date
+				hardwareKey?.Close();
 				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
 				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
 				object objBiosDate = hardwareKey.GetValue("SystemBiosDate");
 				m_streamWriter1.WriteLine("Bios Date            : {0}", objBiosDate);
 
 				// To get Identifier
+				hardwareKey?.Close();
 				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
 				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
 				object objIdentifier = hardwareKey.GetValue("Identifier");
 				m_streamWriter1.WriteLine("System Identifer     : {0}", objIdentifier);
+				hardwareKey?.Close();
 
 
 				m_streamWriter1.WriteLine("Date/Time   : " + System.DateTime.Now.ToString());
