@@ -54,22 +54,22 @@ namespace ftpservertransfer
 				lnPort = Convert.ToInt32(ldt_temp.Rows[0]["nPortnumber"]);
 				if (loldclasslibrary.gcFirmnumber.Substring(0, 3) == "FOR" || loldclasslibrary.gcFirmnumber.Substring(0, 3) == "FCL" || loldclasslibrary.gcFirmnumber.Substring(0, 3) == "FFL")
 				{
-					ldt_temp.Clear();
+					DataTable ldt_host = new DataTable();
 					lcSql = " Select Trim(Utl_Inaddr.Get_Host_Address) As cHostname From Dual ";
 					loldclasslibrary.moDataadapter = new Oracle.ManagedDataAccess.Client.OracleDataAdapter(lcSql, loldclasslibrary.gcConn);
-					loldclasslibrary.moDataadapter.Fill(ldt_temp);
-					if (ldt_temp.Rows.Count != 0)
+					loldclasslibrary.moDataadapter.Fill(ldt_host);
+					if (ldt_host.Rows.Count != 0)
 					{
-						if (Convert.ToString(ldt_temp.Rows[0]["cHostname"]).Trim() != "::1")
+						if (Convert.ToString(ldt_host.Rows[0]["cHostname"]).Trim() != "::1")
 						{
-							lcHostname = Convert.ToString(ldt_temp.Rows[0]["cHostname"]);
+							lcHostname = Convert.ToString(ldt_host.Rows[0]["cHostname"]);
 						}
 					}
 				}
 				if (lnPort == 22 || lnPort == 999)
 				{
-					CopyFileusingSFTP(tcSourcefile, tcSourcefile, tcFilename, lnPort, lcHostname, lcUser, lcPassword, loldclasslibrary);
-					if (loldclasslibrary.gcErrormessage.Substring(0, 2) != "99")
+					CopyFileusingSFTP(tcOutputlocation, tcSourcefile, tcOutputlocation.Trim() + "/" + tcFilename, lnPort, lcHostname, lcUser, lcPassword, loldclasslibrary);
+					if (loldclasslibrary.gcErrormessage.Substring(0, 2) == "99")
 					{
 						loldclasslibrary.gcErrormessage = "99~";
 						return;
@@ -106,14 +106,14 @@ namespace ftpservertransfer
 						{
 							if (Convert.ToString(ldt_temp.Rows[0]["cHostname"]).Trim() != "::1")
 							{
-								lcHostname = Convert.ToString(ldt_temp.Rows[0]["cHostname1"]);
+								lcHostname = Convert.ToString(ldt_temp.Rows[0]["cHostname"]);
 							}
 						}
 					}
 					if (lnPort == 22 || lnPort == 999)
 					{
-						CopyFileusingSFTP(tcSourcefile, tcSourcefile, tcFilename, lnPort, lcHostname, lcUser, lcPassword, loldclasslibrary);
-						if (loldclasslibrary.gcErrormessage.Substring(0, 2) != "99")
+						CopyFileusingSFTP(tcOutputlocation, tcSourcefile, tcOutputlocation.Trim() + "/" + tcFilename, lnPort, lcHostname, lcUser, lcPassword, loldclasslibrary);
+						if (loldclasslibrary.gcErrormessage.Substring(0, 2) == "99")
 						{
 							loldclasslibrary.gcErrormessage = "99~";
 							return;
@@ -165,32 +165,38 @@ namespace ftpservertransfer
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CreateSFTP " + objChilkat.LastErrorText;
+					return;
 				}
 				objChilkat.ConnectTimeoutMs = 500000;
 				objChilkat.IdleTimeoutMs = 1000000;
 				if (string.IsNullOrEmpty(IpAddress))
 				{
 					loldclasslibrary.gcErrormessage = "01~Server IP Address cannot be Left Empty.";
+					return;
 				}
 				success = objChilkat.Connect(IpAddress, portNumber);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CreateSFTP " + objChilkat.LastErrorText;
+					return;
 				}
 				success = objChilkat.AuthenticatePw(userName, passWord);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CreateSFTP " + objChilkat.LastErrorText;
+					return;
 				}
 				success = objChilkat.InitializeSftp();
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "Initial SFTP " + objChilkat.LastErrorText;
+					return;
 				}
 				success = objChilkat.DownloadFileByName(lcRemoteFilePath, lcLocalFilePath);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CopyFileusingSFTP " + objChilkat.LastErrorText;
+					return;
 				}
 				loldclasslibrary.gcErrormessage = "99~Upload Successful";
 			}
@@ -268,9 +274,9 @@ namespace ftpservertransfer
 					}
 					else
 					{
-						sw = new StreamWriter(tcWritefilename + tcFilename);
+						sw = new StreamWriter(Path.Combine(tcFilepath, tcFilename));
 					}
-					sw.Write(new StreamReader(response.GetResponseStream()).ReadToEnd().ToString());
+					response.GetResponseStream().CopyTo(sw.BaseStream);
 					sw.Close();
 					loldclasslibrary.gcErrormessage = "99~Upload Successful";
 					response.Close();

@@ -93,7 +93,7 @@ namespace Ldclasslibrary.Tests
         [Fact]
         public void Serverfileupload_TakesTheDatabaseHostsAddressForTheseFirms()
         {
-            FirmBehaviour("FOR-0001", "", moFirst.Port);
+            FirmBehaviour("FOR-0001", "", moFirst.Port, "ftpuser");
             var loSession = new Velmera.ldclasslibrary();
             Assert.Equal("99~", Db.Initconnection(loSession, "FOR-0001"));
 
@@ -101,6 +101,7 @@ namespace Ldclasslibrary.Tests
 
             Assert.Equal("99~Upload Successful", loSession.gcErrormessage);
             Assert.True(File.Exists(Path.Combine(moFirst.Root, "in", "bill.txt")));
+            Assert.True(File.Exists(Path.Combine(moSecond.Root, "in", "bill.txt")));
         }
 
         [Fact]
@@ -119,7 +120,7 @@ namespace Ldclasslibrary.Tests
             FirmBehaviour(Db.Firm, "127.0.0.1", 22);
             loSession = Db.Login();
             WebRequestput.Serverfileupload("/in", mcSource, "bill.txt", loSession);
-            Assert.Equal("99~", loSession.gcErrormessage);
+            Assert.Equal("01~Check the Error Log Written.", loSession.gcErrormessage);
             Assert.False(File.Exists(Path.Combine(moFirst.Root, "in", "bill.txt")));
         }
 
@@ -152,9 +153,16 @@ namespace Ldclasslibrary.Tests
             Assert.Equal("INFY,1500", File.ReadAllText(lcTarget));
             File.Delete(lcTarget);
 
+            byte[] laBytes = { 0x50, 0x4B, 0x03, 0x04, 0xFF, 0x80, 0x00, 0x0A, 0xE9 };
+            File.WriteAllBytes(Path.Combine(moFirst.Root, "rates.zip"), laBytes);
+            string lcFolder = Path.GetDirectoryName(mcSource);
+            WebRequestput.Serverfiledownload("", "rates.zip", lcFolder, "", loSession);
+            Assert.Equal(laBytes, File.ReadAllBytes(Path.Combine(lcFolder, "rates.zip")));
+            File.Delete(Path.Combine(lcFolder, "rates.zip"));
+
             Db.Exec("update tblfirmbehaviour set nportnumber = 999");
             WebRequestput.Serverfiledownload("", "in/rates.txt", "", lcTarget, loSession);
-            Assert.Equal("99~Upload Successful", loSession.gcErrormessage);
+            Assert.StartsWith("CreateSFTP ", loSession.gcErrormessage);
             Assert.False(File.Exists(lcTarget));
         }
     }
