@@ -92,7 +92,7 @@ namespace MelraTec
 
                 if (loDataTable.Rows.Count > 0)
                 {
-                    if (tcFirmFilter=="FOR-00000001")
+                    if (tcFirmFilter=="FOR-000001")
                     {
                         lcClientlist = loDataTable.Rows[0]["oowncode"].ToString();
                     }
@@ -365,6 +365,16 @@ namespace MelraTec
                 }
                 loVelmera.moDataadapter = loDataAdapter;
                 loVelmera.moDataadapter.Fill(loDataTable);
+                // A client without ledger rows of its own gets a zero trading row, so that the
+                // margin account's row is not read as the trading balance.
+                if (!string.IsNullOrWhiteSpace(lcTillFinAc) && loDataTable.Rows.Count == 1 && Convert.ToString(loDataTable.Rows[0]["cClientcode"]).Trim() == lcTillFinAc.Trim())
+                {
+                    DataRow loTradingrow = loDataTable.NewRow();
+                    loTradingrow["cClientcode"] = tcClientcode;
+                    loTradingrow["nTillUnrelamt"] = 0;
+                    loTradingrow["nTillFinamt"] = 0;
+                    loDataTable.Rows.InsertAt(loTradingrow, 0);
+                }
                 string lcBalaceAcc = string.Empty;
 
                 lcBalaceAcc = string.Empty;
@@ -1138,7 +1148,7 @@ namespace MelraTec
 
                     // The archive is written under its stored file name inside tcFileLocation,
                     // before Chilkat opens it from disk.
-                    FileStream lofileStream = new System.IO.FileStream(tcFileLocation + "\\" + dr["cFilename"], FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                    FileStream lofileStream = new System.IO.FileStream(tcFileLocation + "\\" + dr["cFilename"], FileMode.Create, FileAccess.ReadWrite);
                     Chilkat.Zip zip = new Chilkat.Zip();
                     bool success = zip.UnlockComponent("<chilkat-unlock-code>");
 
@@ -1148,9 +1158,7 @@ namespace MelraTec
                     lofileStream.Close();
                     lofileStream = null;
 
-                    // Any failure while unzipping or renaming one file is swallowed. The loop
-                    // moves on, and lcFileName keeps the last successful path, or stays empty if
-                    // none succeeded.
+                    // A failure while unzipping or renaming a file is handed on to the caller.
                     try
                     {
                         //Unzip file 
@@ -1190,6 +1198,7 @@ namespace MelraTec
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
 
@@ -1262,10 +1271,14 @@ namespace MelraTec
             lcCommand.Parameters.Add(new OracleParameter("pOption", tcOptionName));
             // A null host address is sent as DBNull, and nvl then stores a single space.
             lcCommand.Parameters.Add(new OracleParameter("pTerminal", (object)lcTerminalName ?? DBNull.Value));
-            lcCommand.ExecuteNonQuery();
-            // The connection is closed only when the insert succeeds. An exception leaves this
-            // method without closing it.
-            lcConnection.Close();
+            try
+            {
+                lcCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                lcConnection.Close();
+            }
 
 
         }
