@@ -25,9 +25,7 @@ namespace Ldclasslibrary.Tests
         // A Sub-H.O. login over branches 001 and 002 whose client list holds C001 and C002.
         private static Velmera.ldclasslibrary SubHoLogin()
         {
-            var loSession = Db.Login();
-            loSession.gnSubho = 1;
-            loSession.gaSubbranchho = new[] { "001", "002", " " };
+            var loSession = Db.SubHoLogin(new[] { "001", "002", " " });
             loSession.gnClientfilter = 1;
             loSession.gaSubbranchclient = new[] { "C001", "C002", " " };
             return loSession;
