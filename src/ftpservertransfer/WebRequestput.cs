@@ -7,7 +7,6 @@ using System.Net;
 using System.Reflection;
 using System.Security;
 using System.Text.RegularExpressions;
-using Microsoft.VisualBasic;
 
 namespace ftpservertransfer
 {
@@ -141,7 +140,7 @@ namespace ftpservertransfer
 				int lnErrorLine = 0;
 				if (Regex.IsMatch(exc.StackTrace, ":line"))
 				{
-					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
+					if (Regex.Match(exc.StackTrace, ":line").Index > 0)
 					{
 						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
@@ -155,7 +154,7 @@ namespace ftpservertransfer
 			}
 		}
 
-		private static void CreateSFTP(string lcRemoteFilePath, string lcLocalFilePath, string IpAddress, int portNumber, string userName, string passWord, Velmera.ldclasslibrary loldclasslibrary)
+		private static void DownloadFileusingSFTP(string tcRemoteFilePath, string tcLocalFilePath, string tcServeripaddress, int tnPortnumber, string tcUsername, string tcPassword, Velmera.ldclasslibrary loldclasslibrary)
 		{
 			Chilkat.SFtp objChilkat = new Chilkat.SFtp();
 			bool success;
@@ -169,18 +168,18 @@ namespace ftpservertransfer
 				}
 				objChilkat.ConnectTimeoutMs = 500000;
 				objChilkat.IdleTimeoutMs = 1000000;
-				if (string.IsNullOrEmpty(IpAddress))
+				if (string.IsNullOrEmpty(tcServeripaddress))
 				{
 					loldclasslibrary.gcErrormessage = "01~Server IP Address cannot be Left Empty.";
 					return;
 				}
-				success = objChilkat.Connect(IpAddress, portNumber);
+				success = objChilkat.Connect(tcServeripaddress, tnPortnumber);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CreateSFTP " + objChilkat.LastErrorText;
 					return;
 				}
-				success = objChilkat.AuthenticatePw(userName, passWord);
+				success = objChilkat.AuthenticatePw(tcUsername, tcPassword);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CreateSFTP " + objChilkat.LastErrorText;
@@ -192,7 +191,7 @@ namespace ftpservertransfer
 					loldclasslibrary.gcErrormessage = "Initial SFTP " + objChilkat.LastErrorText;
 					return;
 				}
-				success = objChilkat.DownloadFileByName(lcRemoteFilePath, lcLocalFilePath);
+				success = objChilkat.DownloadFileByName(tcRemoteFilePath, tcLocalFilePath);
 				if (!success)
 				{
 					loldclasslibrary.gcErrormessage = "CopyFileusingSFTP " + objChilkat.LastErrorText;
@@ -205,7 +204,7 @@ namespace ftpservertransfer
 				int lnErrorLine = 0;
 				if (Regex.IsMatch(exc.StackTrace, ":line"))
 				{
-					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
+					if (Regex.Match(exc.StackTrace, ":line").Index > 0)
 					{
 						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
@@ -257,7 +256,7 @@ namespace ftpservertransfer
 							lcHostname = Convert.ToString(ldt_temp.Rows[0]["cHostname"]);
 						}
 					}
-					CreateSFTP(tcFilename, tcWritefilename, lcHostname, lnPort, lcUser, lcPassword, loldclasslibrary);
+					DownloadFileusingSFTP(tcFilename, tcWritefilename, lcHostname, lnPort, lcUser, lcPassword, loldclasslibrary);
 				}
 				else
 				{
@@ -276,7 +275,7 @@ namespace ftpservertransfer
 					{
 						sw = new StreamWriter(Path.Combine(tcFilepath, tcFilename));
 					}
-					response.GetResponseStream().CopyTo(sw.BaseStream);
+					responseStream.CopyTo(sw.BaseStream);
 					sw.Close();
 					loldclasslibrary.gcErrormessage = "99~Upload Successful";
 					response.Close();
@@ -287,7 +286,7 @@ namespace ftpservertransfer
 				int lnErrorLine = 0;
 				if (Regex.IsMatch(exc.StackTrace, ":line"))
 				{
-					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
+					if (Regex.Match(exc.StackTrace, ":line").Index > 0)
 					{
 						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
@@ -306,8 +305,7 @@ namespace ftpservertransfer
             string lcHostLogLocation = "ftp://" + tcServeripaddress.Trim() + ":" + tnPortnumber.ToString() + tcOutputlocation.Trim() + "//ErrorlogSFtp.log";
 			Chilkat.SFtp objChilkat = new Chilkat.SFtp();
 			bool success = false;
-			string lcDownloadhandle = "";
-			DataTable ldt_temp = new DataTable();
+			string lcUploadhandle = "";
 			try
 			{
 				success = objChilkat.UnlockComponent("CHILKAT_UNLOCK_CODE_PLACEHOLDER");
@@ -345,21 +343,21 @@ namespace ftpservertransfer
 					loldclasslibrary.gcErrormessage = "01~Check the Error Log Written.";
 					return;
 				}
-				lcDownloadhandle = objChilkat.OpenFile(lcTargetFile, "WriteOnly", "createTruncate");
-				if (lcDownloadhandle == null)
+				lcUploadhandle = objChilkat.OpenFile(lcTargetFile, "WriteOnly", "createTruncate");
+				if (lcUploadhandle == null)
 				{
 					loldclasslibrary.WriteToErrorLog("CopyFileusingSFTP", objChilkat.LastErrorText, objChilkat.LastErrorText, loldclasslibrary.gcFirmnumber, loldclasslibrary.gcUserid + loldclasslibrary.gcLoginipaddress, "");
 					loldclasslibrary.gcErrormessage = "01~Check the Error Log Written.";
 					return;
 				}
-				success = objChilkat.UploadFile(lcDownloadhandle, lcSourceFile);
+				success = objChilkat.UploadFile(lcUploadhandle, lcSourceFile);
 				if (!success)
 				{
 					loldclasslibrary.WriteToErrorLog("CopyFileusingSFTP", objChilkat.LastErrorText, objChilkat.LastErrorText, loldclasslibrary.gcFirmnumber, loldclasslibrary.gcUserid + loldclasslibrary.gcLoginipaddress, "");
 					loldclasslibrary.gcErrormessage = "01~Check the Error Log Written.";
 					return;
 				}
-				success = objChilkat.CloseHandle(lcDownloadhandle);
+				success = objChilkat.CloseHandle(lcUploadhandle);
 				if (!success)
 				{
 					loldclasslibrary.WriteToErrorLog("CopyFileusingSFTP", objChilkat.LastErrorText, objChilkat.LastErrorText, loldclasslibrary.gcFirmnumber, loldclasslibrary.gcUserid + loldclasslibrary.gcLoginipaddress, "");
@@ -373,7 +371,7 @@ namespace ftpservertransfer
 				int lnErrorLine = 0;
 				if (Regex.IsMatch(exc.StackTrace, ":line"))
 				{
-					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
+					if (Regex.Match(exc.StackTrace, ":line").Index > 0)
 					{
 						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}
