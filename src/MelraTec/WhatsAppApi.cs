@@ -23,7 +23,6 @@ namespace MelraTec
         public string getClientCode(string tcMobileNo, string tcFirmFilter, Velmera.ldclasslibrary loVelmera, AldeRia.ldclasslibrary loAldeRia, string lcClientCode, ref string lcClientlist)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -78,8 +77,6 @@ namespace MelraTec
                     lcSql += "	 and Trim( Accountgensplit.Cstatus) <> 'Closed'   ";
                 }
                 lcSql += " Order By ldfibs.oowncode ";
-                const string Dlllog = "Dlllog.txt";
-
                 OracleDataAdapter loDataAdapter = new OracleDataAdapter(lcSql, loVelmera.gcConn);
                 // With BindByName on, the single pMobile parameter fills every :pMobile
                 // placeholder in the statement. That can be up to four in the OR branch, so only
@@ -141,7 +138,7 @@ namespace MelraTec
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcErrLineNo = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
 
@@ -168,7 +165,6 @@ namespace MelraTec
         public string getAccountStatus(string tcClientcode, string tcFirmFilter, Velmera.ldclasslibrary loVelmera, AldeRia.ldclasslibrary loAldeRia, ref string lcStatus)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -217,7 +213,7 @@ namespace MelraTec
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcErrLineNo = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + ex.Message + System.Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcErrLineNo;
@@ -239,7 +235,6 @@ namespace MelraTec
         public string getBalance(DateTime tdStartdate, DateTime tdEnddate, string tcClientcode, string tcFirmFilter, Velmera.ldclasslibrary loVelmera, AldeRia.ldclasslibrary loAldeRia)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -375,9 +370,7 @@ namespace MelraTec
                     loTradingrow["nTillFinamt"] = 0;
                     loDataTable.Rows.InsertAt(loTradingrow, 0);
                 }
-                string lcBalaceAcc = string.Empty;
-
-                lcBalaceAcc = string.Empty;
+                string lcBalanceAcc = string.Empty;
                 // If ShowUnClear is not set in appSettings, it defaults to "Y" and the unclear
                 // line is shown.
                 string lcShowUnClear = System.Configuration.ConfigurationManager.AppSettings["ShowUnClear"];
@@ -388,89 +381,86 @@ namespace MelraTec
                 //For Client Bal
                 if (loDataTable.Rows.Count > 0)
                 {
-                    lcBalaceAcc = "";
+                    lcBalanceAcc = "";
                     if (tcFirmFilter == "CUB-000001")
                     {
-                        lcBalaceAcc = lcBalaceAcc + "Dear Client "  +  System.Environment.NewLine;
-                        lcBalaceAcc = lcBalaceAcc + "Your *Current Ledger* Balance for " + tcClientcode.Trim() + " is  : " + System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc + "Dear Client "  +  System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc + "Your *Current Ledger* Balance for " + tcClientcode.Trim() + " is  : " + System.Environment.NewLine;
                     }
                     else
                     {
-                        lcBalaceAcc = lcBalaceAcc +  "Dear Client "  + tcClientcode + System.Environment.NewLine ;
-                        lcBalaceAcc = lcBalaceAcc + "Your *Current Ledger* Balance is  : " + System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc +  "Dear Client "  + tcClientcode + System.Environment.NewLine ;
+                        lcBalanceAcc = lcBalanceAcc + "Your *Current Ledger* Balance is  : " + System.Environment.NewLine;
                     }
 
-                    string lcCROrDr = string.Empty;
-
-                    lcCROrDr = string.Empty;
                     // The amount is printed without its sign and padded to 13 characters, and the
                     // sign becomes a suffix. For example, -1500.5 prints as "1500.50 Cr", 1500.5
                     // as "1500.50 Dr", and zero gets no suffix.
-                    lcBalaceAcc = lcBalaceAcc + "```*Trading a/c.* ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[0]["NTILLFINAMT"])).ToString("##0.00").PadLeft(13,' ');
+                    lcBalanceAcc = lcBalanceAcc + "```*Trading a/c.* ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[0]["NTILLFINAMT"])).ToString("##0.00").PadLeft(13,' ');
                     if (Convert.ToDouble(loDataTable.Rows[0]["NTILLFINAMT"]) != 0)
                     {
                         if (Convert.ToDouble(loDataTable.Rows[0]["NTILLFINAMT"]) < 0)
                         {
-                            lcBalaceAcc = lcBalaceAcc  +" Cr "  ;
+                            lcBalanceAcc = lcBalanceAcc  +" Cr "  ;
                         }
                         else
                         {
-                            lcBalaceAcc = lcBalaceAcc  +" Dr "  ;
+                            lcBalanceAcc = lcBalanceAcc  +" Dr "  ;
                         }
                     }
-                    lcBalaceAcc = lcBalaceAcc + System.Environment.NewLine ;
+                    lcBalanceAcc = lcBalanceAcc + System.Environment.NewLine ;
 
                     if (lcShowUnClear == "Y")
                     {
-                        lcBalaceAcc = lcBalaceAcc + "```*Unclear Bal*  ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[0]["NTILLUNRELAMT"])).ToString("##0.00");
+                        lcBalanceAcc = lcBalanceAcc + "```*Unclear Bal*  ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[0]["NTILLUNRELAMT"])).ToString("##0.00");
                         if (Convert.ToDouble(loDataTable.Rows[0]["NTILLUNRELAMT"]) != 0)
                         {
                             if (Convert.ToDouble(loDataTable.Rows[0]["NTILLUNRELAMT"]) < 0)
                             {
-                                lcBalaceAcc = lcBalaceAcc  +" Cr "  ;
+                                lcBalanceAcc = lcBalanceAcc  +" Cr "  ;
                             }
                             else
                             {
-                                lcBalaceAcc = lcBalaceAcc  +" Dr "  ;
+                                lcBalanceAcc = lcBalanceAcc  +" Dr "  ;
                             }
                         }
-                        lcBalaceAcc = lcBalaceAcc + System.Environment.NewLine ;
+                        lcBalanceAcc = lcBalanceAcc + System.Environment.NewLine ;
 
                     }
                     // A second row exists only when the margin branch returned data. The code
                     // reads that row as the margin account totals.
                     if (loDataTable.Rows.Count > 1)
                     {
-                        lcBalaceAcc = lcBalaceAcc + "```*Margin a/c.*  ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[1]["NTILLFINAMT"])).ToString("##0.00");
+                        lcBalanceAcc = lcBalanceAcc + "```*Margin a/c.*  ```" + Math.Abs(Convert.ToDouble(loDataTable.Rows[1]["NTILLFINAMT"])).ToString("##0.00");
                         if (Convert.ToDouble(loDataTable.Rows[1]["NTILLFINAMT"]) != 0)
                         {
                             if (Convert.ToDouble(loDataTable.Rows[1]["NTILLFINAMT"]) < 0)
                             {
-                                lcBalaceAcc = lcBalaceAcc  +" Cr "  ;
+                                lcBalanceAcc = lcBalanceAcc  +" Cr "  ;
                             }
                             else
                             {
-                                lcBalaceAcc = lcBalaceAcc  +" Dr "  ;
+                                lcBalanceAcc = lcBalanceAcc  +" Dr "  ;
                             }
                         }
-                        lcBalaceAcc = lcBalaceAcc + System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc + System.Environment.NewLine;
                     }
 
-                    return lcBalaceAcc;
+                    return lcBalanceAcc;
                 }
                 else
                 {
                     // With no ledger rows at all, a fixed zero-balance template is returned. Here
                     // the margin line appears only when ShowUnClear is "Y".
-                    lcBalaceAcc = lcBalaceAcc + "Your *Current Ledger* Balance is " + System.Environment.NewLine;
-                    lcBalaceAcc = lcBalaceAcc + "```*Clear Balance*       0.00  ```" + System.Environment.NewLine;
+                    lcBalanceAcc = lcBalanceAcc + "Your *Current Ledger* Balance is " + System.Environment.NewLine;
+                    lcBalanceAcc = lcBalanceAcc + "```*Clear Balance*       0.00  ```" + System.Environment.NewLine;
                     if (lcShowUnClear == "Y")
                     {
-                        lcBalaceAcc = lcBalaceAcc + "```*Unclear Balance*     0.00 ```" + System.Environment.NewLine;
-                        lcBalaceAcc = lcBalaceAcc + "```*Margin A/c Balance*  0.00 ```" + System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc + "```*Unclear Balance*     0.00 ```" + System.Environment.NewLine;
+                        lcBalanceAcc = lcBalanceAcc + "```*Margin A/c Balance*  0.00 ```" + System.Environment.NewLine;
                     }
 
-                    return lcBalaceAcc;
+                    return lcBalanceAcc;
                 }
 
 
@@ -484,7 +474,7 @@ namespace MelraTec
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcErrLineNo = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + ex.Message + System.Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcErrLineNo;
@@ -500,42 +490,39 @@ namespace MelraTec
         }
         /// <summary>
         /// This returns the open derivative positions as of the last trading day. On any error it
-        /// returns an empty table, and the exception is only kept in a local variable.
+        /// returns an empty table, and the exception is dropped.
         /// </summary>
         public DataTable getPosition(string tcClientCode, string p_RkUser, string p_RkPass, string p_RkDataString)
         {
             try
             {
                 clsClientScripNetPosition snap = new clsClientScripNetPosition();
-                string TextMessage = string.Empty;
-                string lcAddWay = string.Empty;
-                string lcStrKey = string.Empty;
-                DataTable dt = new DataTable();
+                DataTable dt;
                 // Pooling=FALSE means each adapter Fill opens and closes its own physical
                 // connection.
                 string lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", p_RkUser, p_RkPass, p_RkDataString);
                 string lcSql;
 
-                DateTime lcDate = DateTime.Now;
+                DateTime ldDate = DateTime.Now;
 
                 DataTable objdata = new DataTable();
                 OracleDataAdapter loDataadapter;
                 // On Saturday or Sunday, the report date is replaced with the value of
                 // Ldbo.Fn_Rklasttradedate for today.
-                if (lcDate.DayOfWeek == DayOfWeek.Saturday
-                    || lcDate.DayOfWeek == DayOfWeek.Sunday)
+                if (ldDate.DayOfWeek == DayOfWeek.Saturday
+                    || ldDate.DayOfWeek == DayOfWeek.Sunday)
                 {
                     lcSql = "Select Ldbo.Fn_Rklasttradedate(Trunc(SYSDATE), 1,2) as dDate  from dual  ";
                     loDataadapter = new OracleDataAdapter(lcSql, lcDataSource);
                     loDataadapter.Fill(objdata);
-                    lcDate = objdata.Rows[0].Field<DateTime>("dDate");
+                    ldDate = objdata.Rows[0].Field<DateTime>("dDate");
                 }
                 else
                 {
                     DataTable dtHoliday = new DataTable();
                     // The holiday check compares against a ddMMMyyyy text literal. Only an exact
                     // match in tblrkholidaymaster moves the date back.
-                    lcSql = "Select dHoliday from tblrkholidaymaster Where dHoliday = '" + lcDate.ToString("ddMMMyyyy") + "'";
+                    lcSql = "Select dHoliday from tblrkholidaymaster Where dHoliday = '" + ldDate.ToString("ddMMMyyyy") + "'";
                     loDataadapter = new OracleDataAdapter(lcSql, lcDataSource);
                     loDataadapter.Fill(dtHoliday);
                     if (dtHoliday.Rows.Count > 0)
@@ -543,26 +530,14 @@ namespace MelraTec
                         lcSql = "Select Ldbo.Fn_Rklasttradedate(Trunc(SYSDATE), 1,2) as dDate  from dual  ";
                         loDataadapter = new OracleDataAdapter(lcSql, lcDataSource);
                         loDataadapter.Fill(objdata);
-                        lcDate = objdata.Rows[0].Field<DateTime>("dDate");
+                        ldDate = objdata.Rows[0].Field<DateTime>("dDate");
                     }
                 }
 
 
                 // p_RkDataString is passed with "~forgetme" appended, and the result is produced
                 // per client and per scrip for the computed date.
-                dt = snap.ClientScripNetPosition(p_RkUser, p_RkPass, p_RkDataString + "~forgetme", lcDate, System.AppDomain.CurrentDomain.BaseDirectory, "<position-key>", "", true, "", "Clientwise-Scripwise", true, "", System.Environment.MachineName, "All", "", "", "", false, 1);
-                string lcColumnList = string.Empty;
-                if (dt.Rows.Count > 0)
-                {
-                    for (int liColumn = 0; liColumn < dt.Columns.Count - 1; liColumn++)
-                    {
-                        lcColumnList = lcColumnList + dt.Columns[liColumn].ColumnName + System.Environment.NewLine;
-                    }
-                }
-                else
-                {
-                    lcColumnList = "No Data  Dound";
-                }
+                dt = snap.ClientScripNetPosition(p_RkUser, p_RkPass, p_RkDataString + "~forgetme", ldDate, System.AppDomain.CurrentDomain.BaseDirectory, "<position-key>", "", true, "", "Clientwise-Scripwise", true, "", System.Environment.MachineName, "All", "", "", "", false, 1);
                 // Rows with zero net quantity are removed first. AcceptChanges then commits the
                 // removals before the next Select.
                 DataRow[] drRemove = dt.Select("NNETQTY = 0 ");
@@ -575,10 +550,8 @@ namespace MelraTec
                 dt.AcceptChanges();
                 return dt;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcLogMsg = string.Empty;
-                lcLogMsg = ex.Message;
                 return new DataTable();
             }
         }
@@ -592,12 +565,9 @@ namespace MelraTec
             try
             {
                 string lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", p_RkUser, p_RkPass, p_RkDataString);
-                DateTime lcDate = DateTime.Now;
                 DataTable dt = new DataTable();
                 string lcSql;
 
-                lcSql = "Select Ldbo.Fn_Rklasttradedate(Trunc(SYSDATE), 1,2) as dDate  from dual  ";
-                // The first assignment to lcSql is always replaced by one of the branches below.
                 switch (tcExchange)
                 {
                     case "BSE":
@@ -673,10 +643,8 @@ namespace MelraTec
                 }
                 return dt;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcLogMsg = string.Empty;
-                lcLogMsg = ex.Message;
                 return new DataTable();
             }
         }
@@ -690,9 +658,6 @@ namespace MelraTec
             try
             {
                 ClsClientSnapShot snap = new ClsClientSnapShot();
-                string TextMessage = string.Empty;
-                string lcAddWay = string.Empty;
-                string lcStrKey = string.Empty;
                 // These appends trace progress to Holding.Txt in the application folder on every
                 // call.
                 File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Holding.Txt", " loDataTable  Enter Here  " + "\r\n");
@@ -708,24 +673,22 @@ namespace MelraTec
                 {
                     cNseRate = objData.Rows[0]["nPickupNseRate"].ToString();
                 }
-                DataTable loDataTable = new DataTable();
-
                 File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Holding.Txt", " loDataTable  Enter Here 2 " + "\r\n");
-                DateTime lcDate = DateTime.Now;
+                DateTime ldDate = DateTime.Now;
 
                 DataTable objdata = new DataTable();
-                if (lcDate.DayOfWeek == DayOfWeek.Saturday
-                    || lcDate.DayOfWeek == DayOfWeek.Sunday)
+                if (ldDate.DayOfWeek == DayOfWeek.Saturday
+                    || ldDate.DayOfWeek == DayOfWeek.Sunday)
                 {
                     lcSql = "Select Ldbo.Fn_Rklasttradedate(Trunc(SYSDATE), 1,2) as dDate  from dual  ";
                      loDataAdapter = new OracleDataAdapter(lcSql, lcDataSource);
                     loDataAdapter.Fill(objdata);
-                    lcDate = objdata.Rows[0].Field<DateTime>("dDate");
+                    ldDate = objdata.Rows[0].Field<DateTime>("dDate");
                 }
                 else
                 {
                     dt = new DataTable();
-                    lcSql = "Select dHoliday from tblrkholidaymaster Where dHoliday = '" + lcDate.ToString("ddMMMyyyy") + "'";
+                    lcSql = "Select dHoliday from tblrkholidaymaster Where dHoliday = '" + ldDate.ToString("ddMMMyyyy") + "'";
                     loDataAdapter = new OracleDataAdapter(lcSql, lcDataSource);
                     loDataAdapter.Fill(dt);
                     if (dt.Rows.Count > 0)
@@ -733,23 +696,19 @@ namespace MelraTec
                         lcSql = "Select Ldbo.Fn_Rklasttradedate(Trunc(SYSDATE), 1,2) as dDate  from dual  ";
                         loDataAdapter = new OracleDataAdapter(lcSql, lcDataSource);
                         loDataAdapter.Fill(objdata);
-                        lcDate = objdata.Rows[0].Field<DateTime>("dDate");
+                        ldDate = objdata.Rows[0].Field<DateTime>("dDate");
                     }
                 }
                 File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Holding.Txt", " loDataTable  Enter Here 3 " + "\r\n");
-                DataSet loDataSet = new DataSet();
-                loDataSet = snap.ClientSnapShot(p_RkUser, p_RkPass, p_RkDataString + "~forgetme", lcDate, tcClientCode, System.AppDomain.CurrentDomain.BaseDirectory, "<snapshot-key>", "", System.Environment.MachineName, true, true, -1, false);
+                DataSet loDataSet = snap.ClientSnapShot(p_RkUser, p_RkPass, p_RkDataString + "~forgetme", ldDate, tcClientCode, System.AppDomain.CurrentDomain.BaseDirectory, "<snapshot-key>", "", System.Environment.MachineName, true, true, -1, false);
 
                 File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Holding.Txt", " loDataTable  Enter Here Error " + snap.ClientSnapShotErrorMessage + "\r\n");
                 // Only the table named "Table4" of the snapshot DataSet is returned. If the
                 // DataSet has no such table, the indexer yields null.
-                loDataTable = loDataSet.Tables["Table4"];
-                return loDataTable;
+                return loDataSet.Tables["Table4"];
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcLogMsg = string.Empty;
-                lcLogMsg = ex.Message;
                 return new DataTable();
             }
         }
@@ -777,16 +736,14 @@ namespace MelraTec
                 dt.Columns.Add("Market Rt");
                 dt.Columns.Add("Market Value");
 
-                string[] lines = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Files\\Holding_Full.csv");
-                var Enumstr = from row in lines
-                              let str = row.Split(',')
-                              select str;
+                string[] lines = File.ReadAllLines(AppDomain.CurrentDomain.BaseDirectory + "\\Files\\Holding_Full.csv");
+                var loRows = from row in lines
+                             select row.Split(',');
 
                 // Every line is loaded as data, including any header line. A header row simply
                 // never matches a real client code.
-                Enumstr.ToList().ForEach(row => dt.Rows.Add(row));
+                loRows.ToList().ForEach(row => dt.Rows.Add(row));
 
-                string lcResponse = string.Empty;
                 DataTable objData = new DataTable();
                 // Single quotes are doubled because the code is placed inside a DataTable.Select
                 // string literal. A null code becomes an empty string.
@@ -799,10 +756,8 @@ namespace MelraTec
                 }
                 return objData;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcLogMsg = string.Empty;
-                lcLogMsg = ex.Message;
                 return new DataTable();
             }
         }
@@ -813,7 +768,6 @@ namespace MelraTec
         public DataTable getClientDetails(string tcCLientCode, string tcFirmFilter)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -842,11 +796,10 @@ namespace MelraTec
                 lcSql += "	   and ldfibs.Oowncode = Accountaddressdetail.Oowncode";
                 lcSql += "	and ldfibs.Firmnumber = Accountaddressdetail.Firmnumber";
 
-                string lcDataSource = string.Empty;
                 string lcLogin = System.Configuration.ConfigurationManager.AppSettings["gcUserName"];
                 string lcPwd = System.Configuration.ConfigurationManager.AppSettings["gcUserPass"];
                 string lcSchema = System.Configuration.ConfigurationManager.AppSettings["DBName"];
-                lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", lcLogin, lcPwd, lcSchema);
+                string lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", lcLogin, lcPwd, lcSchema);
                 OracleDataAdapter loDataAdapter = new OracleDataAdapter(lcSql, lcDataSource);
                 loDataAdapter.SelectCommand.BindByName = true;
                 loDataAdapter.SelectCommand.Parameters.Add(new OracleParameter("pClient", tcCLientCode));
@@ -865,17 +818,8 @@ namespace MelraTec
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcErrLineNo = string.Empty;
-                if (System.Text.RegularExpressions.Regex.IsMatch(ex.StackTrace, ":line"))
-                {
-                    if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
-                    {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
-                    }
-                }
-
                 return new DataTable();
             }
         }
@@ -886,7 +830,6 @@ namespace MelraTec
         public DataTable getCompanyDetails(string tcFirmFilter)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -932,11 +875,10 @@ namespace MelraTec
                 lcSql = lcSql + "	 Where TBLFIRMCREATION.CUSERFIRMCODE = :pFirm";
                 lcSql += "	 and TBLFIRMCREATION.CUSERFIRMCODE = tblsetupparameters.cfirmnumber ";
 
-                string lcDataSource = string.Empty;
                 string lcLogin = System.Configuration.ConfigurationManager.AppSettings["gcUserName"];
                 string lcPwd = System.Configuration.ConfigurationManager.AppSettings["gcUserPass"];
                 string lcSchema = System.Configuration.ConfigurationManager.AppSettings["DBName"];
-                lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", lcLogin, lcPwd, lcSchema);
+                string lcDataSource = string.Format("User Id={0};Password={1};Data Source={2};Pooling=FALSE;", lcLogin, lcPwd, lcSchema);
                 OracleDataAdapter loDataAdapter = new OracleDataAdapter(lcSql, lcDataSource);
                 loDataAdapter.SelectCommand.BindByName = true;
                 loDataAdapter.SelectCommand.Parameters.Add(new OracleParameter("pFirm", tcFirmFilter));
@@ -954,17 +896,8 @@ namespace MelraTec
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string lcErrLineNo = string.Empty;
-                if (System.Text.RegularExpressions.Regex.IsMatch(ex.StackTrace, ":line"))
-                {
-                    if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
-                    {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
-                    }
-                }
-
                 return new DataTable();
             }
         }
@@ -976,7 +909,6 @@ namespace MelraTec
         public string getContractDetails(DateTime tdStartdate, DateTime tdEnddate, string tcExchangecode, string tcClientcode, string tcFirmFilter, Velmera.ldclasslibrary loVelmera, AldeRia.ldclasslibrary loAldeRia)
         {
             string lcSql = string.Empty;
-            string lcResult = string.Empty;
             DataTable loDataTable = new DataTable();
             try
             {
@@ -1026,13 +958,11 @@ namespace MelraTec
                 loVelmera.moDataadapter.Fill(loDataTable);
 
 
-                List<DigitalContract> _List = FillDigitalContract(loDataTable);
-
-                List<string> _DigcontList = new List<string>();
+                List<DigitalContract> loContracts = FillDigitalContract(loDataTable);
 
                 // With no contracts found, the list is empty. DigtalContract then throws when it
                 // reads the first entry, and this method returns null.
-                return DigtalContract(_List, AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Download", tcFirmFilter);
+                return DigtalContract(loContracts, AppDomain.CurrentDomain.BaseDirectory + "\\Download", tcFirmFilter);
             }
             catch (Exception ex)
             {
@@ -1041,7 +971,7 @@ namespace MelraTec
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lcErrLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcErrLineNo = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
 
@@ -1066,32 +996,29 @@ namespace MelraTec
         public string DigtalContract(List<DigitalContract> _DigCont, string tcFileLocation, string p_firmnumber)
         {
 
-            OracleConnection lcMTConnection = null;
+            OracleConnection loMTConnection = null;
 
             try
             {
-                string lcMTConnectionString = null;
-                lcMTConnection = new OracleConnection();
+                string loMTConnectionString = null;
+                loMTConnection = new OracleConnection();
                 string lcCllvlPass = "<cllvl-password>";
                 if (System.Configuration.ConfigurationManager.AppSettings["gcCllvlPass"] != null && !string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["gcCllvlPass"]))
                     lcCllvlPass = System.Configuration.ConfigurationManager.AppSettings["gcCllvlPass"];
-                string lcCCNumber = System.Configuration.ConfigurationManager.AppSettings["DBName"];
-                if (string.IsNullOrEmpty(lcCCNumber))
-                    lcCCNumber = System.Configuration.ConfigurationManager.AppSettings["DBName"];
                 if (System.Configuration.ConfigurationManager.AppSettings["LDDigtalDataString"] != null && !string.IsNullOrWhiteSpace(System.Configuration.ConfigurationManager.AppSettings["LDDigtalDataString"]))
-                    lcMTConnectionString = "Data Source=" + System.Configuration.ConfigurationManager.AppSettings["LDDigtalDataString"] + ";User Id=CLLVL;Password=" + lcCllvlPass + ";Enlist=false;Pooling=TRUE;";
+                    loMTConnectionString = "Data Source=" + System.Configuration.ConfigurationManager.AppSettings["LDDigtalDataString"] + ";User Id=CLLVL;Password=" + lcCllvlPass + ";Enlist=false;Pooling=TRUE;";
 
-                lcMTConnection = new OracleConnection(lcMTConnectionString);
-                lcMTConnection.Open();
-
-
+                loMTConnection = new OracleConnection(loMTConnectionString);
+                loMTConnection.Open();
 
 
-                string lc_sql = string.Empty;
 
-                lc_sql = lc_sql + "Select Pscannedimage,CFilename From tblscannedimage tblscannedimage Where  cFirmnumber=:pFirm ";
-                lc_sql = lc_sql + "And cClientcode=:pClient ";
-                lc_sql = lc_sql + "And (";
+
+                string lcSql = string.Empty;
+
+                lcSql = lcSql + "Select Pscannedimage,CFilename From tblscannedimage tblscannedimage Where  cFirmnumber=:pFirm ";
+                lcSql = lcSql + "And cClientcode=:pClient ";
+                lcSql = lcSql + "And (";
 
                 List<string> loFilePatterns = new List<string>();
                 foreach (DigitalContract dData in _DigCont)
@@ -1102,9 +1029,9 @@ namespace MelraTec
                     {
                         loFilePatterns.Add(string.Format("CN_{0}_{1}_{2}%", dData.Clientcode.Trim(), dData.ContDate.ToString("yyyyMMdd"), dData.Exchange.Trim()));
                         // The placeholder number is the pattern's index in loFilePatterns. The
-                        // loop at 965 binds pFile0..pFileN in the same order, so the two must stay
+                        // loop below binds pFile0..pFileN in the same order, so the two must stay
                         // aligned.
-                        lc_sql = lc_sql + string.Format("cFilename like :pFile{0} Or ", loFilePatterns.Count - 1);
+                        lcSql = lcSql + string.Format("cFilename like :pFile{0} Or ", loFilePatterns.Count - 1);
                     }
                     else
                     {
@@ -1115,14 +1042,14 @@ namespace MelraTec
                         // liFirst is the index of the first of the four patterns just added. For
                         // the first contract it is 0, giving pFile0 to pFile3.
                         int liFirst = loFilePatterns.Count - 4;
-                        lc_sql = lc_sql + string.Format("cFilename=:pFile{0} Or  cFilename like :pFile{1}  Or cFilename like :pFile{2} Or cFilename like :pFile{3} or ", liFirst, liFirst + 1, liFirst + 2, liFirst + 3);
+                        lcSql = lcSql + string.Format("cFilename=:pFile{0} Or  cFilename like :pFile{1}  Or cFilename like :pFile{2} Or cFilename like :pFile{3} or ", liFirst, liFirst + 1, liFirst + 2, liFirst + 3);
                     }
                 }
                 // This drops the last three characters, the trailing "Or " or "or " with its
-                // spaces, and closes the bracket opened at 939.
-                lc_sql = lc_sql.Substring(0,lc_sql.Length - 3) + ")";
-                File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Digital_log.Txt", lc_sql + Environment.NewLine);
-                OracleDataAdapter loDataAdapter = new OracleDataAdapter(lc_sql, lcMTConnection);
+                // spaces, and closes the bracket opened above.
+                lcSql = lcSql.Substring(0,lcSql.Length - 3) + ")";
+                File.AppendAllText(AppDomain.CurrentDomain.BaseDirectory + "Digital_log.Txt", lcSql + Environment.NewLine);
+                OracleDataAdapter loDataAdapter = new OracleDataAdapter(lcSql, loMTConnection);
                 loDataAdapter.SelectCommand.BindByName = true;
                 loDataAdapter.SelectCommand.Parameters.Add(new OracleParameter("pFirm", p_firmnumber));
                 // The client code is taken from the first contract. All entries come from one
@@ -1156,50 +1083,41 @@ namespace MelraTec
 
                     lofileStream.Write(imageData, 0, imageData.Length);
                     lofileStream.Close();
-                    lofileStream = null;
 
-                    // A failure while unzipping or renaming a file is handed on to the caller.
-                    try
+                    //Unzip file 
+                    string zipFileName = tcFileLocation + "\\" + dr["cFilename"];
+                    zip.OpenZip(zipFileName);
+                    zip.Unzip(tcFileLocation);
+                    zip.CloseZip();
+                    string lcPdfExt = System.Configuration.ConfigurationManager.AppSettings["PdfExt"];
+                    if (string.IsNullOrWhiteSpace(lcPdfExt))
                     {
-                        //Unzip file 
-                        string zipFileName = Convert.ToString(tcFileLocation + "\\" + dr["cFilename"]);
-                        zip.OpenZip(zipFileName);
-                        zip.Unzip(tcFileLocation);
-                        zip.CloseZip();
-                        string lcPdefExt = System.Configuration.ConfigurationManager.AppSettings["PdfExt"];
-                        if (string.IsNullOrWhiteSpace(lcPdefExt))
-                        {
-                            lcPdefExt = ".Pdf";
-                        }
-                        // The path is upper-cased and ".ZIP" is replaced with the PdfExt setting,
-                        // which defaults to ".Pdf". For example, "CN_X.ZIP" becomes "CN_X.Pdf".
-                        zipFileName = zipFileName.ToUpper().Replace(".ZIP", lcPdefExt);
-                        if (zipFileName.ToUpper().IndexOf(".PDF.PDF") != 0)
-                        {
-                            if (System.IO.File.Exists(zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf")))
-                            {
-                                zipFileName = zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf");
-                            }
-                            else
-                            {
-                                System.IO.File.Move(zipFileName, zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf"));
-                                zipFileName = zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf");
-                            }
-                        }
-
-
-                        // The current tick count goes before ".PDF" so repeated requests never
-                        // overwrite an earlier file. For example, "CN_X.PDF" becomes
-                        // "CN_X638000000000000000.PDF".
-                        string lcNonDupFileName = zipFileName.ToUpper().Replace(".PDF", DateTime.Now.Ticks.ToString() + ".PDF");
-                        System.IO.File.Move(zipFileName, lcNonDupFileName);
-
-                        lcFileName = lcNonDupFileName;
+                        lcPdfExt = ".Pdf";
                     }
-                    catch (Exception)
+                    // The path is upper-cased and ".ZIP" is replaced with the PdfExt setting,
+                    // which defaults to ".Pdf". For example, "CN_X.ZIP" becomes "CN_X.Pdf".
+                    zipFileName = zipFileName.ToUpper().Replace(".ZIP", lcPdfExt);
+                    if (zipFileName.ToUpper().IndexOf(".PDF.PDF") != 0)
                     {
-                        throw;
+                        if (System.IO.File.Exists(zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf")))
+                        {
+                            zipFileName = zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf");
+                        }
+                        else
+                        {
+                            System.IO.File.Move(zipFileName, zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf"));
+                            zipFileName = zipFileName.ToUpper().Replace(".PDF.PDF", ".pdf");
+                        }
                     }
+
+
+                    // The current tick count goes before ".PDF" so repeated requests never
+                    // overwrite an earlier file. For example, "CN_X.PDF" becomes
+                    // "CN_X638000000000000000.PDF".
+                    string lcNonDupFileName = zipFileName.ToUpper().Replace(".PDF", DateTime.Now.Ticks.ToString() + ".PDF");
+                    System.IO.File.Move(zipFileName, lcNonDupFileName);
+
+                    lcFileName = lcNonDupFileName;
                 }
 
 
@@ -1210,8 +1128,8 @@ namespace MelraTec
             {
                 // This always runs. It releases the pooled connection even when the query or the
                 // empty-result throw ends the method early.
-                lcMTConnection.Close();
-                lcMTConnection = null;
+                loMTConnection.Close();
+                loMTConnection = null;
             }
         }
         /// <summary>
@@ -1221,9 +1139,7 @@ namespace MelraTec
         /// </summary>
         public List<DigitalContract> FillDigitalContract(DataTable vdataTable)
         {
-            List<DigitalContract> lovList = null;
-
-            lovList = vdataTable.Rows
+            return vdataTable.Rows
                 .Cast<DataRow>()
             .Select(Dr => new DigitalContract
             {
@@ -1235,10 +1151,8 @@ namespace MelraTec
                 ContDate = Convert.ToDateTime(Dr["CONTDATE"]),
                 Product = Convert.ToInt32(Dr["PRODUCT"]),
                 ProdDescription = Convert.ToString(Dr["PRODDESCRIPTION"]),
-                TermCode = Convert.ToString(Dr["CTERMCODE"]).ToString().Trim()
+                TermCode = Convert.ToString(Dr["CTERMCODE"]).Trim()
             }).ToList();
-
-            return lovList;
         }
         /// <summary>
         /// This records one access row in tblOptionaccess for the firm, user and option. It needs a
@@ -1259,25 +1173,25 @@ namespace MelraTec
             lcSql = lcSql + "(:pFirm,:pUser,' ',:pOption,1,nvl(:pTerminal,' '),10)";
 
             string lcDataSource = string.Format("Data Source={0};User Id={1};Password={2};Pooling=False;", lcSchema, lcLogin, lcPwd);
-            OracleConnection lcConnection = new OracleConnection(lcDataSource);
-            if (lcConnection.State == ConnectionState.Closed) { lcConnection.Open(); }
+            OracleConnection loConnection = new OracleConnection(lcDataSource);
+            if (loConnection.State == ConnectionState.Closed) { loConnection.Open(); }
 
-            OracleCommand lcCommand = lcConnection.CreateCommand();
-            lcCommand.CommandText = lcSql;
-            lcCommand.Connection = lcConnection;
-            lcCommand.BindByName = true;
-            lcCommand.Parameters.Add(new OracleParameter("pFirm", tcFirmNumber));
-            lcCommand.Parameters.Add(new OracleParameter("pUser", tcUserName));
-            lcCommand.Parameters.Add(new OracleParameter("pOption", tcOptionName));
+            OracleCommand loCommand = loConnection.CreateCommand();
+            loCommand.CommandText = lcSql;
+            loCommand.Connection = loConnection;
+            loCommand.BindByName = true;
+            loCommand.Parameters.Add(new OracleParameter("pFirm", tcFirmNumber));
+            loCommand.Parameters.Add(new OracleParameter("pUser", tcUserName));
+            loCommand.Parameters.Add(new OracleParameter("pOption", tcOptionName));
             // A null host address is sent as DBNull, and nvl then stores a single space.
-            lcCommand.Parameters.Add(new OracleParameter("pTerminal", (object)lcTerminalName ?? DBNull.Value));
+            loCommand.Parameters.Add(new OracleParameter("pTerminal", (object)lcTerminalName ?? DBNull.Value));
             try
             {
-                lcCommand.ExecuteNonQuery();
+                loCommand.ExecuteNonQuery();
             }
             finally
             {
-                lcConnection.Close();
+                loConnection.Close();
             }
 
 
