@@ -41,21 +41,19 @@ namespace Velmera
             
                  string lcRetdescription;
                 DataTable loDb;
-                int lnExpired;
+                int lnRowindex;
                 long lnCount;
                 DataRow[] laExtradesc;
            
 
                 lcRetdescription = "";
-                loDb = new DataTable();
-                lnExpired = 0;
+                lnRowindex = 0;
                 lnCount = 0;
 
                 loDb = toDbfalias;
                 lnCount = loDb.Rows.Count;
-                lnExpired = 0;
                 // Each case in this switch returns at once, so these codes never look in
-                // toChgDbfalias. Only row 0 of toDbfalias is consulted, and lnExpired is always 0
+                // toChgDbfalias. Only row 0 of toDbfalias is consulted, and lnRowindex is always 0
                 // here.
                 switch (tcScripcode.Trim())
                 {
@@ -75,7 +73,7 @@ namespace Velmera
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cServiceTaxheader"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cServiceTaxheader"]);
                             }
                         }
 
@@ -95,7 +93,7 @@ namespace Velmera
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cOtherheader"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cOtherheader"]);
                             }
                         }
 
@@ -115,7 +113,7 @@ namespace Velmera
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cStampheader"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cStampheader"]);
                             }
                         }
 
@@ -135,7 +133,7 @@ namespace Velmera
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cTurnoverdeltaxheader"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cTurnoverdeltaxheader"]);
                             }
                         }
 
@@ -156,8 +154,7 @@ namespace Velmera
 
                 loDb = toChgDbfalias;
                 lnCount =loDb.Rows.Count;
-                lnExpired = 0;
-                laExtradesc =null;
+                lnRowindex = 0;
 
                 // Single quotes in the code are doubled so the DataTable.Select filter stays a
                 // valid string literal. The match is on the untrimmed code, but the switch below
@@ -171,7 +168,7 @@ namespace Velmera
                     // The index of the first row whose cChargecode matches is used for every later
                     // row lookup. When nothing matches, lnCount is 0 and each known code below
                     // returns its bracketed default.
-                    lnExpired = loDb.Rows.IndexOf(laExtradesc[0]);
+                    lnRowindex = loDb.Rows.IndexOf(laExtradesc[0]);
                 }
                 else
                 {
@@ -190,13 +187,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Charge on Brok.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -209,13 +206,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STATE GST.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -228,13 +225,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~CENTRAL GST.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -247,13 +244,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~INTER STATE GST.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
                         break;
@@ -265,13 +262,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~UNION TERR. GST.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
                         break;
@@ -284,13 +281,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STATE GST ON TAXES.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -303,13 +300,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~CENTRAL GST ON TAXES.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -322,13 +319,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~INTER STATE GST ON TAXES.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
                         break;
@@ -340,13 +337,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~UNION TERR. GST ON TAXES.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
                         break;
@@ -358,13 +355,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~VAT on NSE FEE.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -376,13 +373,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~VAT on CSCS FEE.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -394,13 +391,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~CNF Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -412,13 +409,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Order Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -439,13 +436,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Cash Turn. Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -458,13 +455,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Cash(+)Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -477,13 +474,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Cash(-)Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -501,13 +498,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Fut. Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -519,13 +516,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Agri Fut. Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -537,13 +534,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Non-Agri Fut Chg.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -555,13 +552,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~RMS Fee Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -579,13 +576,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Opt. Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -599,13 +596,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Opt. (+)Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -621,13 +618,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Opt. (-)Vol Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -641,13 +638,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Del (-) Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -660,13 +657,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Flat Charges.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -681,13 +678,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~Del (+) Chgs.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -699,13 +696,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT TRD CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -718,13 +715,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT DEL CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -737,13 +734,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT TRD CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -756,13 +753,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT FUT CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -775,13 +772,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT OPT CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -795,13 +792,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~STT EX. CHG.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -814,13 +811,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~CESS ON BROK.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -833,13 +830,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~KK CESS ON BROK.~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -853,13 +850,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~DEMAT P. DELIVERY~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -875,13 +872,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~DEMAT S. DELIVERY~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -894,13 +891,13 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnExpired]["cExtradescription"].ToString().Trim() == ""))
+                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
                             {
                                 lcRetdescription = "[~PROCESSING FEE~]";
                             }
                             else
                             {
-                                lcRetdescription = Convert.ToString(loDb.Rows[lnExpired]["cExtradescription"]);
+                                lcRetdescription = Convert.ToString(loDb.Rows[lnRowindex]["cExtradescription"]);
                             }
                         }
 
@@ -951,7 +948,7 @@ namespace Velmera
         {
             string lcQry = string.Empty;
             DataTable loDatatable;
-            int lokch;
+            int lnLockstatus;
             
             try {
                 //--------------------------------------------------------------------------------------------
@@ -964,13 +961,13 @@ namespace Velmera
               
 
                 
-                lokch = 0;
+                lnLockstatus = 0;
                 // The method needs the shared connection to be open already. It returns 0 without
                 // querying when it is not.
                 if ((gcConn.State != ConnectionState.Open))
                 {
                     gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
-                    return lokch;
+                    return lnLockstatus;
                 }
 
 
@@ -984,7 +981,7 @@ namespace Velmera
                     {
                         this.gcConn.Close();
                     }
-                    return lokch;
+                    return lnLockstatus;
                 }
 
                 // The field name goes straight into the SQL text as a column name, so it cannot be
@@ -994,7 +991,7 @@ namespace Velmera
                 if (tcFieldname == null || !Regex.IsMatch(tcFieldname, "^[A-Za-z_][A-Za-z0-9_]*$"))
                 {
                     gcErrormessage = "01~Invalid field name";
-                    return lokch;
+                    return lnLockstatus;
                 }
 
               
@@ -1090,7 +1087,7 @@ namespace Velmera
                 int lnlineno = 0;
                 if (Regex.IsMatch(ex.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(Regex.Match(ex.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
                         // The number is read from the digits after the first frame's marker.
                         lnlineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);

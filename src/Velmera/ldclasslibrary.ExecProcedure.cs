@@ -58,8 +58,7 @@ namespace Velmera
 
         public string LD_ExecProcedure(string tcStoredProcedurename, ArrayList p_Parameter, long tnCallingprocedure, OracleCommand toOraclecommand, OracleTransaction toOracleTransaction,ldclasslibrary loVelmera)
         {            
-            string[
-            ] lcStr;
+            string[] lcStr;
             int[] OutParamArr = null;
             string lcreturn  = string.Empty;
             OracleCommand loOCmd;
@@ -74,8 +73,7 @@ namespace Velmera
                 //Adding Parameter--										
                 for (int lnCount = 0; lnCount <= p_Parameter.Count - 1; lnCount++)
                 {
-                    lcStr = null;
-                    lcStr =Regex.Split(p_Parameter[lnCount].ToString(), "¥");
+                    lcStr = Regex.Split(p_Parameter[lnCount].ToString(), "¥");
 
                     if (lcStr[1] == "O")
                     {
@@ -92,11 +90,11 @@ namespace Velmera
                     }
                     else
                     {
-                        if (lcStr[2].ToString() == "N")
+                        if (lcStr[2] == "N")
                         {
                             loOCmd.Parameters.Add(lcStr[0], OracleDbType.Decimal).Value = lcStr[3];
                         }
-                        else if (lcStr[2].ToString() == "D")
+                        else if (lcStr[2] == "D")
                         {
                             loOCmd.Parameters.Add(lcStr[0],OracleDbType.Date).Value = Convert.ToDateTime(lcStr[3]);
                         }
@@ -156,16 +154,11 @@ namespace Velmera
                     else
                     {
                         lcreturn = string.Empty;
-                        bool lbOutStr = false;
 
                         for (int lnCount = 0; lnCount <= OutParamArr.Length - 1; lnCount++)
                         {
                             if (loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Substring(0, 2) == "99" | loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Substring(0, 2) == "97" | loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Substring(0, 2) == "96" | loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Substring(0, 2) == "95")
                             {
-                                if (lbOutStr == false)
-                                {
-                                    lbOutStr = true;
-                                }
                                 lcreturn += loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString();
                             }
                             else
@@ -174,27 +167,15 @@ namespace Velmera
                                 {
                                     if (loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Substring(2, 5) != "Error")
                                     {
-                                        if (lbOutStr == false)
-                                        {
-                                            lbOutStr = true;
-                                        }
                                         lcreturn += loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString();
                                     }
                                     else
                                     {
-                                        if (lbOutStr == false)
-                                        {
-                                            lbOutStr = true;
-                                        }
                                         lcreturn += loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString();
                                     }
                                 }
                                 else
                                 {
-                                    if (lbOutStr == false)
-                                    {
-                                        lbOutStr = true;
-                                    }
                                     lcreturn = lcreturn + loOCmd.Parameters[OutParamArr[lnCount]].Value.ToString().Trim() + "¥";
                                 }
                             }
@@ -223,24 +204,24 @@ namespace Velmera
                 }
                 return "01~Invalid Parameter Passed";
             }
-            catch (Exception h)
+            catch (Exception loException)
             {
-                string stackTrace = string.Empty;
-                if (Regex.IsMatch(h.StackTrace, ":line"))
+                string lcLinenumber = string.Empty;
+                if (Regex.IsMatch(loException.StackTrace, ":line"))
                 {
-                    if (Regex.Match(h.StackTrace, ":line").Index > 0)
+                    if (Regex.Match(loException.StackTrace, ":line").Index > 0)
                     {
-                        stackTrace = Convert.ToString(h.StackTrace.Substring(h.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLinenumber = loException.StackTrace.Substring(loException.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
 
-                loVelmera.gcErrormessage = "01~Error Description : " + h.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + stackTrace;
-                loVelmera.WriteToErrorLog("Ld_ExecProcedure", h.StackTrace, loVelmera.gcErrormessage, "", " " + loVelmera.gcConn.State, "");
+                loVelmera.gcErrormessage = "01~Error Description : " + loException.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
+                loVelmera.WriteToErrorLog("Ld_ExecProcedure", loException.StackTrace, loVelmera.gcErrormessage, "", " " + loVelmera.gcConn.State, "");
                 if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
                     loVelmera.gcConn.Close();
                 }
-                return "01~" + h.Message;
+                return "01~" + loException.Message;
 
             }
 

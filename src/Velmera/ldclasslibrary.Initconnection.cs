@@ -34,13 +34,11 @@ namespace Velmera
             string lcSqlstring = null;
             try
             {
-                String strConn = null;
-
                 // Pooling=FALSE makes every call open a new physical session instead of reusing a
                 // pooled one. Enlist=false keeps the connection out of any ambient distributed
                 // transaction. Connection Timeout is in seconds (300).
-                strConn = "Data Source=" + tcSqlsource + ";User Id=" + tcSqluser + ";Password=" + tcSQlpassword + ";Enlist=false;Pooling=FALSE;Connection Timeout=300";  // Connecting to the Database Service                                                             
-                gcConn = new OracleConnection(strConn);
+                string lcConnectionstring = "Data Source=" + tcSqlsource + ";User Id=" + tcSqluser + ";Password=" + tcSQlpassword + ";Enlist=false;Pooling=FALSE;Connection Timeout=300";  // Connecting to the Database Service                                                             
+                gcConn = new OracleConnection(lcConnectionstring);
                 gcConn.Open();
                 gcPassword = tcSQlpassword;
                 gcFirmnumber = tcFirmnumber;
@@ -52,8 +50,8 @@ namespace Velmera
                 gdlogindate = tdlogindate;
                 gcUserid = tcSqluser;
 
-                // tcBranchid must not be null, because Trim is called on it here and at lines 66
-                // and 213. A null value throws, and the general catch then returns null.
+                // tcBranchid must not be null, because Trim is called on it here, below and in
+                // the branch security check. A null value throws, and the general catch then returns null.
                 if (tlOleclass && string.IsNullOrEmpty(tcBranchid.Trim()))
                 {
                     gcErrormessage = "01~$|-29|Branch Code Cannot be Left Empty";
@@ -94,12 +92,12 @@ namespace Velmera
                 }
 
                 //Check whether Operation does exist in the tbltempoperationstatistics table
-                int tnLoginOperation = -1; //Login Operation is -1
-                DataTable dt_1 = new DataTable();
-                DataTable dt_2 = new DataTable();
-                DataTable dt_3 = new DataTable();
-                DataTable dt_4 = new DataTable();
-                DataTable dt_5 = new DataTable();
+                int lnLoginoperation = -1; //Login Operation is -1
+                DataTable loLoginoperation = new DataTable();
+                DataTable loSystemdate = new DataTable();
+                DataTable loUsprofile = new DataTable();
+                DataTable loBranchsecurity = new DataTable();
+                DataTable loSecuritylist = new DataTable();
 
 
                 //Get the Ip Address of the Connection
@@ -108,15 +106,15 @@ namespace Velmera
                 lcSqlstring += "       tbltempoperationstatistics tbltempoperationstatistics ";
                 // The operation code is a local integer constant, so concatenating it into the SQL
                 // adds no outside text.
-                lcSqlstring += "Where tbltempoperationstatistics.nOpercode= " + tnLoginOperation;
+                lcSqlstring += "Where tbltempoperationstatistics.nOpercode= " + lnLoginoperation;
 
                 moDataadapter = new OracleDataAdapter(lcSqlstring, gcConn);
-                moDataadapter.Fill(dt_1);
+                moDataadapter.Fill(loLoginoperation);
 
 
                 // Login requires a row with operation code -1 in tbltempoperationstatistics. Its
                 // cOperationname is kept as the login IP address used later in error logging.
-                if (dt_1.Rows.Count == 0)
+                if (loLoginoperation.Rows.Count == 0)
                 {
                     gcErrormessage = "01~Login Procedures not Correctly Applied.";
                     if (gcConn.State == ConnectionState.Open)
@@ -125,29 +123,29 @@ namespace Velmera
                     }
                     return null;
                 }
-                gcLoginipaddress = dt_1.Rows[0]["cIpaddress"].ToString();
+                gcLoginipaddress = loLoginoperation.Rows[0]["cIpaddress"].ToString();
                 //Login Module ends here
 
                 //Build the String
 
                 lcSqlstring = "";
-                // dt_2 is filled with the database's current date as text in dd/mm/yyyy form.
+                // loSystemdate is filled with the database's current date as text in dd/mm/yyyy form.
                 lcSqlstring += "Select to_char(Sysdate,'dd/mm/yyyy') as dSystemdate From Dual";  //Get Current System Date
                 moDataadapter = new OracleDataAdapter(lcSqlstring, gcConn);
-                moDataadapter.Fill(dt_2);
+                moDataadapter.Fill(loSystemdate);
 
-                DataTable dt_3dmp = new DataTable();
+                DataTable loOutputdirectory = new DataTable();
                 lcSqlstring = "";
                 // The output directory must be registered under the name LDOUTPUT. Reading
                 // dba_directories needs the matching privilege, and a failing query is handled by
                 // the OracleException catch.
                 lcSqlstring = "select directory_path as cOutputdirpath, directory_name as cOutputdir from dba_directories where directory_name='LDOUTPUT'  ";
                 moDataadapter = new OracleDataAdapter(lcSqlstring, gcConn);
-                moDataadapter.Fill(dt_3dmp);
+                moDataadapter.Fill(loOutputdirectory);
 
                 // Login is refused both when no row exists and when the directory name comes back
                 // null or empty. Convert.ToString turns DBNull into an empty string.
-                if (dt_3dmp.Rows.Count == 0 || (string.IsNullOrEmpty(Convert.ToString(dt_3dmp.Rows[0]["cOutputdir"]))))
+                if (loOutputdirectory.Rows.Count == 0 || (string.IsNullOrEmpty(Convert.ToString(loOutputdirectory.Rows[0]["cOutputdir"]))))
                 {
                     gcErrormessage = "01~Output Directory cannot be null or Empty. Check Outputdir Parameter";
                     if (gcConn.State == ConnectionState.Open)
@@ -156,10 +154,9 @@ namespace Velmera
                     }
                     return null;
                 }
-                gcOracledmpdir = Convert.ToString(dt_3dmp.Rows[0]["cOutputdir"]);
+                gcOracledmpdir = Convert.ToString(loOutputdirectory.Rows[0]["cOutputdir"]);
                 //------------------------------------------------------------------------------------
 
-                lcSqlstring = "";
                 lcSqlstring = "Select tblUsprofile.cReportorder as cReportorder, ";
                 lcSqlstring += "      tblUsprofile.cIgnoredecimal as cIgnoredecimal, ";
                 lcSqlstring += "      tblUsprofile.cPrtrunbal as cRunningbalance, ";
@@ -171,17 +168,17 @@ namespace Velmera
                 lcSqlstring += "           tblUsprofile.cOperator=:pOperator ";
 
                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                moDataadapter.Fill(dt_3);
+                moDataadapter.Fill(loUsprofile);
                 // Without a profile row for this firm and operator, the report settings keep their
-                // earlier values. gcGlobalonMarket stays "N" from line 77.
-                if (dt_3.Rows.Count > 0)
+                // earlier values. gcGlobalonMarket stays "N" as set above.
+                if (loUsprofile.Rows.Count > 0)
                 {
-                    gcReportorder = dt_3.Rows[0]["cReportorder"].ToString().Trim();
-                    gcIgnoredecimal = dt_3.Rows[0]["cIgnoredecimal"].ToString();
-                    gcRunningbalance = dt_3.Rows[0]["cRunningbalance"].ToString();
-                    gcGlobalonMarket = dt_3.Rows[0]["cGlobalonmarket"].ToString();
-                    gcGlobalosonly = dt_3.Rows[0]["cGlobalosonly"].ToString();
-                    gcFinancialsorting = dt_3.Rows[0]["cFinancialstatement"].ToString();
+                    gcReportorder = loUsprofile.Rows[0]["cReportorder"].ToString().Trim();
+                    gcIgnoredecimal = loUsprofile.Rows[0]["cIgnoredecimal"].ToString();
+                    gcRunningbalance = loUsprofile.Rows[0]["cRunningbalance"].ToString();
+                    gcGlobalonMarket = loUsprofile.Rows[0]["cGlobalonmarket"].ToString();
+                    gcGlobalosonly = loUsprofile.Rows[0]["cGlobalosonly"].ToString();
+                    gcFinancialsorting = loUsprofile.Rows[0]["cFinancialstatement"].ToString();
                 }
 
                 // Only these two firm numbers switch on the gcEncrdata flag and set gcEncrkey.
@@ -191,12 +188,11 @@ namespace Velmera
                     gcEncrkey = "YOUR_ENCRYPT_KEY";
                 }
 
-                int pnWindowsprocess = 0;
                 // The process id is taken here and written to tblIebranch at the end, only after
                 // every access check has passed.
-                pnWindowsprocess = Process.GetCurrentProcess().Id; //Get the Windows Process ID
+                int lnWindowsprocess = Process.GetCurrentProcess().Id; //Get the Windows Process ID
 
-                //dt_4 and dt_5 for Branch Security Table Load in Ole locked Class
+                //loBranchsecurity and loSecuritylist for Branch Security Table Load in Ole locked Class
                 DataRow[] ldr;
 
                 // The branch security lists are built only when tlOleclass is true. Otherwise
@@ -204,7 +200,6 @@ namespace Velmera
                 if (tlOleclass) //Load Security Module only for OLE Protected Class
                 {
                     //Branch Check ends here
-                    lcSqlstring = "";
                     lcSqlstring = "Select tblIebranch.cBranchcode as cBranchcode, ";
                     lcSqlstring += "      tblIebranch.cIpaddress as cIpaddress, ";
                     lcSqlstring += "      tblIebranch.cIpcheck as cIpcheck, ";
@@ -222,11 +217,11 @@ namespace Velmera
                     lcSqlstring += "     Where tblIebranch.cFirmnumber=:pFirmnumber ";
                     lcSqlstring += "        and tblIebranch.cOperator=:pOperator ";
                     moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                    moDataadapter.Fill(dt_4);
+                    moDataadapter.Fill(loBranchsecurity);
 
                     // A user with tlOleclass set must have a row in tblIebranch for this firm and
                     // operator. Only the first row is read.
-                    if (dt_4.Rows.Count == 0)
+                    if (loBranchsecurity.Rows.Count == 0)
                     {
                         gcErrormessage = "01~No Record exist for user in the Branch Security Setting";
                         if (gcConn.State == ConnectionState.Open)
@@ -236,31 +231,31 @@ namespace Velmera
                         return null;
                     }
 
-                    if (dt_4.Rows.Count != 0)
+                    if (loBranchsecurity.Rows.Count != 0)
                     {
                         // When the caller passed no branch, the branch comes from the security
                         // row. gcBranchid gets a leading "T" and gcBranchcode keeps the bare code,
-                        // in the same id/code shape as line 69. For example, a code "001" gives
+                        // in the same id/code shape as the caller's branch id above. For example, a code "001" gives
                         // "T001" and "001".
-                        if (dt_4.Rows[0]["cBranchcode"].ToString() != string.Empty && tcBranchid.Trim() == string.Empty)
+                        if (loBranchsecurity.Rows[0]["cBranchcode"].ToString() != string.Empty && tcBranchid.Trim() == string.Empty)
                         {
-                            gcBranchid = "T" + dt_4.Rows[0]["cBranchcode"].ToString();
-                            gcBranchcode = dt_4.Rows[0]["cBranchcode"].ToString();
+                            gcBranchid = "T" + loBranchsecurity.Rows[0]["cBranchcode"].ToString();
+                            gcBranchcode = loBranchsecurity.Rows[0]["cBranchcode"].ToString();
                         }
                         // nSubho is expected to be 0 or 1. With any other value the user falls
                         // into neither block and no access list is built.
-                        gnSubho = Convert.ToInt16(dt_4.Rows[0]["nSubho"]);
+                        gnSubho = Convert.ToInt16(loBranchsecurity.Rows[0]["nSubho"]);
                         //Sub-H.O., Branch, Family, Dealer, Crossdealer , Curdealer, Team Leader, Introducer, Relationship login cannot be enabled for sub-H.O.
                         if ((gnSubho) == 0)
                         {
-                            if ((Convert.ToInt16(dt_4.Rows[0]["nFamily"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nSubfamily"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nDealer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nTeamleader"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nIntroducer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nRelationshipcode"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nCurDealer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nCrossdealer"]) == 1))
+                            if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossdealer"]) == 1))
                             {
                                 gcErrormessage = "01~Sub-H.O. Login has to be Yes for Family/Sub-Family/Dealer/Currency Dealer/CrossDealer Login";
                                 if (gcConn.State == ConnectionState.Open)
@@ -276,14 +271,14 @@ namespace Velmera
                             // For a Sub-H.O. user with any role flag, the allowed account codes
                             // from tblSubcodes are loaded into gaSubbranchcode, and
                             // gnIndividuallogin is set to 1.
-                            if ((Convert.ToInt16(dt_4.Rows[0]["nFamily"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nSubfamily"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nDealer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nTeamleader"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nIntroducer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nRelationshipcode"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nCurDealer"]) == 1)
-                                 || (Convert.ToInt16(dt_4.Rows[0]["nCrossdealer"]) == 1))
+                            if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]) == 1)
+                                 || (Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossdealer"]) == 1))
                             {
                                 gnIndividuallogin = 1;
                                 lcSqlstring = "Select tblSubcodes.cAccountcode as cAccountcode ";
@@ -293,11 +288,11 @@ namespace Velmera
                                 lcSqlstring += "      and tblSubcodes.cAllowldlogin='Y' ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // An individual-role login needs at least one tblSubcodes row with
                                 // cAllowldlogin = 'Y'.
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O.";
                                     if (gcConn.State == ConnectionState.Open)
@@ -310,20 +305,20 @@ namespace Velmera
                                 // last slot is set to " ". For example, 3 rows give an array of
                                 // length 4 whose index 3 holds " ". With 0 rows the array holds
                                 // only " ".
-                                gaSubbranchcode = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchcode = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
                                 // When the loop ends, lnSubhoctr equals Rows.Count. The next line
                                 // therefore writes the spare last slot, not an overwrite of a data
                                 // row.
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchcode[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cAccountcode"].ToString();
+                                    gaSubbranchcode[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cAccountcode"].ToString();
                                 }
                                 gaSubbranchcode[lnSubhoctr] = " ";
-                                // dt_5 is reused for every query. Fill appends rows to a table
+                                // loSecuritylist is reused for every query. Fill appends rows to a table
                                 // that already has rows, so it has to be cleared before the next
                                 // Fill, or the previous list's rows would mix into the next one.
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
                             }
 
                             // The role branches are tested in a fixed order: Family, Introducer,
@@ -331,13 +326,13 @@ namespace Velmera
                             // Sub-Family. Only the first flag found set builds the lists.
                             // Reordering this chain changes which filter a user with several flags
                             // receives.
-                            if ((Convert.ToInt16(dt_4.Rows[0]["nFamily"]) == 1))
+                            if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]) == 1))
                             {
                                 // Each role branch fills the same four lists: branches
                                 // (gaSubbranchho), clients (gaSubbranchclient), regions
                                 // (gaRegionfilter) and zones (gaZonalfilter). Each list is derived
                                 // from the one before it through nested subqueries.
-                                gnFamilyfilter = Convert.ToInt16(dt_4.Rows[0]["nFamily"]);
+                                gnFamilyfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]);
 
                                 lcSqlstring = "Select Distinct Ldfibs.Brcode as cBranchcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -349,12 +344,12 @@ namespace Velmera
                                 lcSqlstring += "and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // An empty branch list or client list refuses the login. The
                                 // region and zone queries further down have no such check, and an
                                 // empty result there leaves an array holding only " ".
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings for Family Login do not exist for Sub-H.O.";
                                     if (gcConn.State == ConnectionState.Open)
@@ -364,14 +359,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct Ldfibs.Oowncode as cClientcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -382,9 +377,9 @@ namespace Velmera
                                 lcSqlstring += "        and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O.";
                                     if (gcConn.State == ConnectionState.Open)
@@ -394,20 +389,19 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 // gnClientfilter is set to 1 once a client list has been built. It
                                 // is set in every role branch and never in the plain Sub-H.O. or
                                 // branch paths.
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch ";
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber and ";
@@ -422,20 +416,19 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // This region list comes from the Branch rows whose branch code
                                 // appears among the family's branches.
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -453,24 +446,24 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')))";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // The zone list is not cleared after filling, because no further
-                                // query uses dt_5 in this branch.
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                // query uses loSecuritylist in this branch.
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
 
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nIntroducer"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]) == 1))
                             {
                                 // The Introducer branch has the same shape as the Family branch,
                                 // but it matches Ldfibs.cIntroducercode instead of Family.
-                                gnIntroducerfilter = Convert.ToInt16(dt_4.Rows[0]["nIntroducer"]);
+                                gnIntroducerfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]);
 
                                 lcSqlstring = "Select Distinct Ldfibs.Brcode as cBranchcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -482,9 +475,9 @@ namespace Velmera
                                 lcSqlstring += "and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Introducer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -494,14 +487,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct Ldfibs.Oowncode as cClientcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -512,9 +505,9 @@ namespace Velmera
                                 lcSqlstring += "        and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Introducer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -524,17 +517,16 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch ";
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber and ";
@@ -549,18 +541,17 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -578,20 +569,20 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y'))) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nRelationshipcode"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]) == 1))
                             {
                                 // The Relationship branch matches Ldfibs.cRelationshipcode.
-                                gnRelationshipfilter = Convert.ToInt16(dt_4.Rows[0]["nRelationshipcode"]);
+                                gnRelationshipfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]);
 
                                 lcSqlstring = "Select Distinct Ldfibs.Brcode as cBranchcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -603,9 +594,9 @@ namespace Velmera
                                 lcSqlstring += "and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Relationship Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -615,14 +606,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct Ldfibs.Oowncode as cClientcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -633,9 +624,9 @@ namespace Velmera
                                 lcSqlstring += "        and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Relationship Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -645,17 +636,16 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch ";
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber and ";
@@ -670,18 +660,17 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -699,20 +688,20 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y'))) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nTeamleader"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]) == 1))
                             {
                                 // The Team Leader branch matches Ldfibs.cTeamleader.
-                                gnTeamleaderfilter = Convert.ToInt16(dt_4.Rows[0]["nTeamleader"]);
+                                gnTeamleaderfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]);
 
                                 lcSqlstring = "Select Distinct Ldfibs.Brcode as cBranchcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -724,9 +713,9 @@ namespace Velmera
                                 lcSqlstring += "and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for TeamLeader Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -736,14 +725,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct Ldfibs.Oowncode as cClientcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -754,9 +743,9 @@ namespace Velmera
                                 lcSqlstring += "        and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Team Leader Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -766,17 +755,16 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch ";
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber and ";
@@ -791,18 +779,17 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -820,22 +807,22 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y'))) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nDealer"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]) == 1))
                             {
                                 // The Dealer branch uses joins on Ldfibs.Dealercode instead of IN
                                 // subqueries. The join condition repeats the firm and operator
                                 // filters, so each query still returns only rows for this firm.
-                                gnDealerfilter = Convert.ToInt16(dt_4.Rows[0]["nDealer"]);
+                                gnDealerfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]);
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Brcode as cBranchcode ";
@@ -848,11 +835,11 @@ namespace Velmera
                                 lcSqlstring += "           Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // For the two listed firm numbers, an empty dealer branch result
                                 // does not refuse the login.
-                                if (dt_5.Rows.Count == 0 && (gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002"))
+                                if (loSecuritylist.Rows.Count == 0 && (gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002"))
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -866,23 +853,23 @@ namespace Velmera
                                 // For those firms, an empty result gives a two-slot array of
                                 // "XXXX" and four spaces instead of the usual single " "
                                 // terminator.
-                                if ((dt_5.Rows.Count == 0) && (gcFirmnumber == "FOR-000001" || gcFirmnumber == "FCL-000002"))
+                                if ((loSecuritylist.Rows.Count == 0) && (gcFirmnumber == "FOR-000001" || gcFirmnumber == "FCL-000002"))
                                 {
-                                    gaSubbranchho = new string[dt_5.Rows.Count + 2];
+                                    gaSubbranchho = new string[loSecuritylist.Rows.Count + 2];
                                     gaSubbranchho[0] = "XXXX";
                                     gaSubbranchho[1] = "    ";
                                 }
                                 else
                                 {
-                                    gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                    gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                     lnSubhoctr = 0;
-                                    for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                    for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                     {
-                                        gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                        gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                     }
                                     gaSubbranchho[lnSubhoctr] = " ";
                                 }
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Oowncode as cClientcode ";
@@ -895,12 +882,12 @@ namespace Velmera
                                 lcSqlstring += "         Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // For the same firms, an empty client result passes, leaving
                                 // gaSubbranchclient holding only " " while gnClientfilter is still
                                 // set to 1.
-                                if (dt_5.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
+                                if (loSecuritylist.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -910,15 +897,15 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 // The CTE restates the dealer branch query so the region lookup
@@ -941,16 +928,16 @@ namespace Velmera
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 // Zones are found by chaining two CTEs: the dealer branches lead
@@ -982,21 +969,21 @@ namespace Velmera
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nCurDealer"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]) == 1))
                             {
                                 // The Currency Dealer branch matches Ldfibs.cCurDealercode. Its
                                 // error messages repeat the Dealer texts.
-                                gnCurDealerfilter = Convert.ToInt16(dt_4.Rows[0]["nCurDealer"]);
+                                gnCurDealerfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]);
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Brcode as cBranchcode ";
@@ -1009,9 +996,9 @@ namespace Velmera
                                 lcSqlstring += "           Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
+                                if (loSecuritylist.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1022,23 +1009,23 @@ namespace Velmera
                                 }
 
 
-                                if ((dt_5.Rows.Count == 0) && (gcFirmnumber == "FOR-000001" || gcFirmnumber == "FCL-000002"))
+                                if ((loSecuritylist.Rows.Count == 0) && (gcFirmnumber == "FOR-000001" || gcFirmnumber == "FCL-000002"))
                                 {
-                                    gaSubbranchho = new string[dt_5.Rows.Count + 2];
+                                    gaSubbranchho = new string[loSecuritylist.Rows.Count + 2];
                                     gaSubbranchho[0] = "XXXX";
                                     gaSubbranchho[1] = "    ";
                                 }
                                 else
                                 {
-                                    gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                    gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                     lnSubhoctr = 0;
-                                    for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                    for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                     {
-                                        gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                        gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                     }
                                     gaSubbranchho[lnSubhoctr] = " ";
                                 }
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Oowncode as cClientcode ";
@@ -1051,9 +1038,9 @@ namespace Velmera
                                 lcSqlstring += "         Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
+                                if (loSecuritylist.Rows.Count == 0 && gcFirmnumber != "FOR-000001" && gcFirmnumber != "FCL-000002")
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1063,15 +1050,15 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 lcSqlstring += "With tbltmpBranch as ";
@@ -1092,16 +1079,16 @@ namespace Velmera
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 lcSqlstring += "With tbltmpBranch as ";
@@ -1130,22 +1117,22 @@ namespace Velmera
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nCrossDealer"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossDealer"]) == 1))
                             {
                                 // Cross Dealer combines both dealer columns, so its branches,
                                 // clients, regions and zones cover records matched either as
                                 // currency dealer or as dealer.
-                                gnCrossdealerfilter = Convert.ToInt16(dt_4.Rows[0]["nCrossdealer"]);
+                                gnCrossdealerfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossdealer"]);
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Brcode as cBranchcode ";
@@ -1171,11 +1158,11 @@ namespace Velmera
                                 lcSqlstring += "           Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
                                 // Unlike Dealer and Currency Dealer, Cross Dealer has no exception
                                 // for particular firms. An empty list always refuses the login.
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1185,14 +1172,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct ";
                                 lcSqlstring += "      Ldfibs.Oowncode as cClientcode ";
@@ -1216,9 +1203,9 @@ namespace Velmera
                                 lcSqlstring += "         Where Ldfibs.Firmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Dealer Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1228,15 +1215,15 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 lcSqlstring += "With tbltmpBranch as ";
@@ -1278,16 +1265,16 @@ namespace Velmera
 
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = string.Empty;
                                 lcSqlstring += "With tbltmpBranch as ";
@@ -1344,20 +1331,20 @@ namespace Velmera
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(dt_4.Rows[0]["nSubfamily"]) == 1))
+                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]) == 1))
                             {
                                 // The Sub-Family branch matches Ldfibs.SubFamily.
-                                gnSubFamilyfilter = Convert.ToInt16(dt_4.Rows[0]["nSubfamily"]);
+                                gnSubFamilyfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]);
 
                                 lcSqlstring = "Select Distinct Ldfibs.Brcode as cBranchcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -1369,9 +1356,9 @@ namespace Velmera
                                 lcSqlstring += "and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Sub-H.O. for Sub-Family Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1381,14 +1368,14 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
                                 lcSqlstring = "Select Distinct Ldfibs.Oowncode as cClientcode ";
                                 lcSqlstring += "      From Ldfibs Ldfibs Where Ldfibs.Firmnumber=:pFirmnumber ";
@@ -1399,9 +1386,9 @@ namespace Velmera
                                 lcSqlstring += "        and tblSubcodes.cAllowldlogin='Y') ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Client Level Settings do not exist for Sub-H.O. for Sub-Family Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1411,17 +1398,16 @@ namespace Velmera
                                     return null;
                                 }
 
-                                gaSubbranchclient = new string[dt_5.Rows.Count + 1];
+                                gaSubbranchclient = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchclient[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cClientcode"].ToString();
+                                    gaSubbranchclient[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cClientcode"].ToString();
                                 }
                                 gaSubbranchclient[lnSubhoctr] = " ";
                                 gnClientfilter = 1;
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch ";
                                 lcSqlstring += "         Where Branch.firmnumber=:pFirmnumber and ";
@@ -1436,18 +1422,17 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y')) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -1465,13 +1450,13 @@ namespace Velmera
                                 lcSqlstring += "           and tblSubcodes.cAllowldlogin='Y'))) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
@@ -1489,9 +1474,9 @@ namespace Velmera
                                 lcSqlstring += "      tblIebranch.cOperator=:pOperator ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                if (dt_5.Rows.Count == 0)
+                                if (loSecuritylist.Rows.Count == 0)
                                 {
                                     gcErrormessage = "01~Branch Level Settings do not exist for Login";
                                     if (gcConn.State == ConnectionState.Open)
@@ -1503,28 +1488,27 @@ namespace Velmera
 
                                 // If the login's own branch is missing from the list, it is added,
                                 // so gcBranchcode is always present in gaSubbranchho.
-                                ldr = dt_5.Select("cBranchcode='" + gcBranchcode + "' ");
+                                ldr = loSecuritylist.Select("cBranchcode='" + gcBranchcode + "' ");
                                 if (ldr.Length == 0)
                                 {
-                                    DataRow tldr = dt_5.NewRow();
-                                    tldr["cBranchcode"] = gcBranchcode;
-                                    dt_5.Rows.Add(tldr);
+                                    DataRow loNewrow = loSecuritylist.NewRow();
+                                    loNewrow["cBranchcode"] = gcBranchcode;
+                                    loSecuritylist.Rows.Add(loNewrow);
                                 }
 
                                 // The region and zone queries below read from the tables and do
                                 // not see the branch row added in memory. A branch that exists
-                                // only through line 1406 adds no region.
-                                lnSubhoctr = 0; ;
-                                gaSubbranchho = new string[dt_5.Rows.Count + 1];
+                                // only through the row added above adds no region.
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                gaSubbranchho = new string[loSecuritylist.Rows.Count + 1];
+                                lnSubhoctr = 0;
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaSubbranchho[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cBranchcode"].ToString();
+                                    gaSubbranchho[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cBranchcode"].ToString();
                                 }
                                 gaSubbranchho[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct Branch.cRocode as cRocode ";
                                 lcSqlstring += "      From Branch Branch Where ";
                                 lcSqlstring += "Branch.firmnumber=:pFirmnumber and Branch.Branchcode in ";
@@ -1540,18 +1524,17 @@ namespace Velmera
                                 lcSqlstring += "      tblIebranch.cOperator=:pOperator) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaRegionfilter = new string[dt_5.Rows.Count + 1];
+                                gaRegionfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaRegionfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cRocode"].ToString();
+                                    gaRegionfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cRocode"].ToString();
                                 }
                                 gaRegionfilter[lnSubhoctr] = " ";
-                                dt_5.Clear();
+                                loSecuritylist.Clear();
 
-                                lcSqlstring = string.Empty;
                                 lcSqlstring = "Select Distinct tblRegionmaster.cZocode as cZocode ";
                                 lcSqlstring += "      From tblRegionmaster tblRegionmaster ";
                                 lcSqlstring += "          Where tblRegionmaster.cFirmnumber=:pFirmnumber ";
@@ -1572,13 +1555,13 @@ namespace Velmera
                                 lcSqlstring += "    tblIebranch.cOperator=:pOperator)) ";
 
                                 moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                                moDataadapter.Fill(dt_5);
+                                moDataadapter.Fill(loSecuritylist);
 
-                                gaZonalfilter = new string[dt_5.Rows.Count + 1];
+                                gaZonalfilter = new string[loSecuritylist.Rows.Count + 1];
                                 lnSubhoctr = 0;
-                                for (lnSubhoctr = 0; lnSubhoctr <= dt_5.Rows.Count - 1; ++lnSubhoctr)
+                                for (lnSubhoctr = 0; lnSubhoctr <= loSecuritylist.Rows.Count - 1; ++lnSubhoctr)
                                 {
-                                    gaZonalfilter[lnSubhoctr] = dt_5.Rows[lnSubhoctr]["cZocode"].ToString();
+                                    gaZonalfilter[lnSubhoctr] = loSecuritylist.Rows[lnSubhoctr]["cZocode"].ToString();
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
@@ -1586,34 +1569,33 @@ namespace Velmera
                         else //Branches
                         {
                             // A plain branch user (nSubho 1 not set) loads its tblIebranch
-                            // branches into dt_5 and adds its own code. No global access array is
+                            // branches into loSecuritylist and adds its own code. No global access array is
                             // filled on this path.
                             lcSqlstring = "Select tblIebranch.cBranchcode as cBranchcode ";
                             lcSqlstring += "      From tblIebranch tblIebranch ";
                             lcSqlstring += "Where tblIebranch.cFirmnumber=:pFirmnumber and ";
                             lcSqlstring += "      tblIebranch.cOperator=:pOperator ";
                             moDataadapter = CreateLoginAdapter(lcSqlstring, tcSqluser);
-                            moDataadapter.Fill(dt_5);
+                            moDataadapter.Fill(loSecuritylist);
 
-                            DataRow tldr = dt_5.NewRow();
-                            tldr["cBranchcode"] = gcBranchcode;
-                            dt_5.Rows.Add(tldr);
+                            DataRow loNewrow = loSecuritylist.NewRow();
+                            loNewrow["cBranchcode"] = gcBranchcode;
+                            loSecuritylist.Rows.Add(loNewrow);
                         }
                     }
                 }
 
                 OracleCommand oCmd = gcConn.CreateCommand();
                 oCmd.CommandType = CommandType.Text;
-                OracleTransaction oTransaction = null;
                 // The process id update runs in its own transaction and is committed only after
                 // every access check has passed.
-                oTransaction = gcConn.BeginTransaction();
+                OracleTransaction oTransaction = gcConn.BeginTransaction();
                 oCmd.Transaction = oTransaction;
 
                 //Update the Windows process id for the logged in user
                 oCmd.CommandText = "Update tblIebranch set nProcessid=:param1 Where tblIebranch.cFirmnumber=:Keyvalue1 ";
                 oCmd.CommandText += "and tblIebranch.cOperator=:Keyvalue2 ";
-                oCmd.Parameters.Add("param1", pnWindowsprocess);
+                oCmd.Parameters.Add("param1", lnWindowsprocess);
                 oCmd.Parameters.Add("Keyvalue1", gcFirmnumber);
                 oCmd.Parameters.Add("Keyvalue2", tcSqluser);
 
@@ -1621,7 +1603,7 @@ namespace Velmera
                 oTransaction.Commit();
 
                 // On success the method returns "99~". Failures return null, a "$|" code string,
-                // or the text at line 1570, with the detail left in gcErrormessage under the "01~"
+                // or the "$|-2|" text of the Oracle error catch, with the detail left in gcErrormessage under the "01~"
                 // prefix.
                 gcErrormessage = "99~";
                 return gcErrormessage;
@@ -1631,59 +1613,57 @@ namespace Velmera
                 // Oracle errors replace whatever gcErrormessage held from an earlier call. The
                 // caller always receives the fixed "$|-2|" text.
                 gcErrormessage = string.Empty;
-                OracleException dOe;
-                dOe = oraex;
-                if (dOe.Number == 19)
+                if (oraex.Number == 19)
                 {
                     gcErrormessage += "01~Maximum Number of Session Licenses Exceeded";
                 }
-                else if (dOe.Number == 1005)
+                else if (oraex.Number == 1005)
                 {
                     gcErrormessage += "01~Password has not been entered";
                 }
-                else if (dOe.Number == 1014 || dOe.Number == 1090)
+                else if (oraex.Number == 1014 || oraex.Number == 1090)
                 {
                     gcErrormessage += "01~Oracle Shutdown is in Progress. Try after Some time";
                 }
-                else if (dOe.Number == 1017)
+                else if (oraex.Number == 1017)
                 {
                     gcErrormessage += "01~Invalid Username/Password";
                 }
-                else if (dOe.Number == 1033)
+                else if (oraex.Number == 1033)
                 {
                     gcErrormessage += "01~Oracle is being Started. Try after some time";
                 }
-                else if (dOe.Number == 1045)
+                else if (oraex.Number == 1045)
                 {
                     gcErrormessage += "01~Session Privileges not Granted";
                 }
-                else if (dOe.Number == 1925)
+                else if (oraex.Number == 1925)
                 {
                     gcErrormessage += "01~Total # of roles have Exceeded. Remove some roles from this user";
                 }
-                else if (dOe.Number == 12154)
+                else if (oraex.Number == 12154)
                 {
                     gcErrormessage += "01~Sql Net Easy Configuration not setup";
                 }
-                else if (dOe.Number == 12203)
+                else if (oraex.Number == 12203)
                 {
                     gcErrormessage += "01~Oracle Database has not been Started on the Server";
                 }
-                else if (dOe.Number == 28000)
+                else if (oraex.Number == 28000)
                 {
                     gcErrormessage += "01~Account has Been Locked by ORACLE";
                 }
-                else if (dOe.Number == 28001)
+                else if (oraex.Number == 28001)
                 {
                     gcErrormessage += "01~Password has Expired. User Cannot Logon";
                 }
-                else if (dOe.Number == 28002)
+                else if (oraex.Number == 28002)
                 {
                     gcErrormessage += "01~The password will expire within days";
                 }
                 else
                 {
-                    gcErrormessage += "01~" + dOe.Message;
+                    gcErrormessage += "01~" + oraex.Message;
                 }
                 if (gcConn.State == ConnectionState.Open)
                 {
@@ -1694,21 +1674,20 @@ namespace Velmera
             }
             catch (Exception ex)
             {
-                int ln_lineno;
-                ln_lineno = 0;
+                int lnLineno = 0;
                 // The line number is read from the text after ":line " in the stack trace. It is
                 // present only when the trace carries line information, and otherwise stays 0.
                 if (System.Text.RegularExpressions.Regex.IsMatch(ex.StackTrace, ":line"))
                 {
                     if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        ln_lineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLineno = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
                 gcErrormessage = "01~Error Description : " + (ex.Message)
                        + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name +
-                       "Line : " + ln_lineno;
+                       "Line : " + lnLineno;
 
                 // The log entry records the last SQL text built, which is the query that was
                 // running when the error occurred.

@@ -95,8 +95,8 @@ namespace Velmera
             {
                 // A single quote is doubled so that the value stays inside the SQL string literal
                 // it is formatted into. For example, O'Neil becomes O''Neil.
-                string lcSingleleveel = lcAssignvalue[i].Replace("'", "''");
-                if (string.IsNullOrWhiteSpace(lcSingleleveel))
+                string lcSinglelevel = lcAssignvalue[i].Replace("'", "''");
+                if (string.IsNullOrWhiteSpace(lcSinglelevel))
                     continue;
 
 
@@ -112,292 +112,292 @@ namespace Velmera
                     case 1:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Sauda.Oowncode='{0}' and Sauda.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Sauda.Oowncode='{0}' and Sauda.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Sauda.Oowncode='{0}' and Sauda.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Sauda.Oowncode='{0}' and Sauda.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 2:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Fosauda.Oowncode='{0}' and Fosauda.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Fosauda.Oowncode='{0}' and Fosauda.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Fosauda.Oowncode='{0}' and Fosauda.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Fosauda.Oowncode='{0}' and Fosauda.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 3:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
 
                         }
                         break;
                     case 4:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Poastocks.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Poastocks.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Poastocks.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Poastocks.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 5:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Shrinout.Reccode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Shrinout.Reccode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Shrinout.Reccode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Shrinout.Reccode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 6:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Shrinout.Givecode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Shrinout.Givecode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Shrinout.Givecode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Shrinout.Givecode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 7:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( tblClispecval.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( tblClispecval.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( tblClispecval.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( tblClispecval.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 8:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Billcharges.Oowncode='{0}' and Billcharges.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Billcharges.Oowncode='{0}' and Billcharges.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Billcharges.Oowncode='{0}' and Billcharges.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Billcharges.Oowncode='{0}' and Billcharges.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 9:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Dbill.Oowncode='{0}' and Dbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Dbill.Oowncode='{0}' and Dbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Dbill.Oowncode='{0}' and Dbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Dbill.Oowncode='{0}' and Dbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 10:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Cbill.Oowncode='{0}' and Cbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Cbill.Oowncode='{0}' and Cbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Cbill.Oowncode='{0}' and Cbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Cbill.Oowncode='{0}' and Cbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 11:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Fodbill.Oowncode='{0}' and Fodbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Fodbill.Oowncode='{0}' and Fodbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Fodbill.Oowncode='{0}' and Fodbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Fodbill.Oowncode='{0}' and Fodbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 12:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Focbill.Oowncode='{0}' and Focbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Focbill.Oowncode='{0}' and Focbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Focbill.Oowncode='{0}' and Focbill.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Focbill.Oowncode='{0}' and Focbill.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 20:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Billinclusivecharges.Oowncode='{0}' and Billinclusivecharges.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Billinclusivecharges.Oowncode='{0}' and Billinclusivecharges.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Billinclusivecharges.Oowncode='{0}' and Billinclusivecharges.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Billinclusivecharges.Oowncode='{0}' and Billinclusivecharges.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 21:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Portopen.Oowncode='{0}' and Portopen.Branch='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Portopen.Oowncode='{0}' and Portopen.Branch='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Portopen.Oowncode='{0}' and Portopen.Branch='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Portopen.Oowncode='{0}' and Portopen.Branch='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 22:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Subbrokerage.Oowncode='{0}' and Subbrokerage.cForbranch='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Subbrokerage.Oowncode='{0}' and Subbrokerage.cForbranch='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Subbrokerage.Oowncode='{0}' and Subbrokerage.cForbranch='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Subbrokerage.Oowncode='{0}' and Subbrokerage.cForbranch='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 23:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( tblChargesinclusive.cClientcode='{0}' and tblChargesinclusive.cBrcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( tblChargesinclusive.cClientcode='{0}' and tblChargesinclusive.cBrcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( tblChargesinclusive.cClientcode='{0}' and tblChargesinclusive.cBrcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( tblChargesinclusive.cClientcode='{0}' and tblChargesinclusive.cBrcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 24:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 25:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Demat.Clientocode='{0}' and Demat.Brcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 26:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( tblPledgetransaction.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( tblPledgetransaction.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( tblPledgetransaction.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( tblPledgetransaction.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 27:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSingleleveel.Split(',')[0], lcSingleleveel.Split(',')[1]);
+                            lcInputstringsplitter += string.Format(" or ( Ledger.Oowncode='{0}' and Ledger.Branchcode='{1}' )", lcSinglelevel.Split(',')[0], lcSinglelevel.Split(',')[1]);
                         }
                         break;
                     case 28:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Contract.Code='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Contract.Code='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Contract.Code='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Contract.Code='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 29:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Journdc.Jvoowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Journdc.Jvoowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Journdc.Jvoowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Journdc.Jvoowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 30:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Ldfibs.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Ldfibs.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Ldfibs.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Ldfibs.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 35:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Shrinout.Reccode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Shrinout.Reccode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Shrinout.Reccode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Shrinout.Reccode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 36:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Shrinout.Givecode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Shrinout.Givecode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Shrinout.Givecode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Shrinout.Givecode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 37:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Collateral.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Collateral.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Collateral.Oowncode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Collateral.Oowncode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 38:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( Ldfibs.Family='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( Ldfibs.Family='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( Ldfibs.Family='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( Ldfibs.Family='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 39:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( tblBencollpledgedetails.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( tblBencollpledgedetails.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( tblBencollpledgedetails.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( tblBencollpledgedetails.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                     case 40:
                         if (llFirstentry)
                         {
-                            lcInputstringsplitter += string.Format(" ( tblNonPoastocks.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" ( tblNonPoastocks.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         else
                         {
-                            lcInputstringsplitter += string.Format(" or ( tblNonPoastocks.cClientcode='{0}' )", lcSingleleveel.Split(',')[0]);
+                            lcInputstringsplitter += string.Format(" or ( tblNonPoastocks.cClientcode='{0}' )", lcSinglelevel.Split(',')[0]);
                         }
                         break;
                 }
@@ -580,10 +580,10 @@ namespace Velmera
                 }
                 // This open-and-close only makes sure the file exists. OpenOrCreate with no writes
                 // leaves the existing contents untouched.
-                FileStream lnFile = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\" + "Errors" + "\\" + "alderiaerrlog.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-                StreamWriter lcFile = new StreamWriter(lnFile);
-                lcFile.Close();
-                lnFile.Close();
+                FileStream loFilestream = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\" + "Errors" + "\\" + "alderiaerrlog.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                StreamWriter loFilewriter = new StreamWriter(loFilestream);
+                loFilewriter.Close();
+                loFilestream.Close();
 
                 string computerName = Environment.MachineName;
                 int cpuCount = Environment.ProcessorCount;
@@ -598,86 +598,81 @@ namespace Velmera
                 // Append mode always writes at the end of the file. FileShare.ReadWrite lets other
                 // processes or threads keep the log open at the same time, but blocks from writers
                 // running together may interleave.
-                FileStream lnFileExist = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\" + "Errors" + "\\" + "alderiaerrlog.txt", FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                StreamWriter lcFileExist = new StreamWriter(lnFileExist);
-                lcFileExist.WriteLine("$-------------------------------------- Begin ---------------------------------------------$");
-                lcFileExist.WriteLine("Login User  : " + tcUserlogin);
-                lcFileExist.WriteLine("Title       : " + tcTitle);
-                lcFileExist.WriteLine("Message     : " + tcMessage);
-                lcFileExist.WriteLine("StackTrace  : " + tcStkTrace);
-                lcFileExist.WriteLine("Computer    : " + computerName);
-                lcFileExist.WriteLine("Processor   : " + cpuCount);
-                lcFileExist.WriteLine("OS Version  : " + osVersion);
+                FileStream loLogstream = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\" + "Errors" + "\\" + "alderiaerrlog.txt", FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                StreamWriter loLogwriter = new StreamWriter(loLogstream);
+                loLogwriter.WriteLine("$-------------------------------------- Begin ---------------------------------------------$");
+                loLogwriter.WriteLine("Login User  : " + tcUserlogin);
+                loLogwriter.WriteLine("Title       : " + tcTitle);
+                loLogwriter.WriteLine("Message     : " + tcMessage);
+                loLogwriter.WriteLine("StackTrace  : " + tcStkTrace);
+                loLogwriter.WriteLine("Computer    : " + computerName);
+                loLogwriter.WriteLine("Processor   : " + cpuCount);
+                loLogwriter.WriteLine("OS Version  : " + osVersion);
                 // This is Environment.WorkingSet. The second "Memory" line below is the process
                 // WorkingSet64, so the log has two lines with the same label.
-                lcFileExist.WriteLine("Memory      : " + memory);
-                lcFileExist.WriteLine("Shut down   : " + ((shutDownStatus) ? "Y" : "N"));
-                lcFileExist.WriteLine("Username    : " + osUserName);
-                lcFileExist.WriteLine("Sql Query   : " + tcSqlquery);
-                lcFileExist.WriteLine("Memory      : " + memUsage.ToString());
+                loLogwriter.WriteLine("Memory      : " + memory);
+                loLogwriter.WriteLine("Shut down   : " + ((shutDownStatus) ? "Y" : "N"));
+                loLogwriter.WriteLine("Username    : " + osUserName);
+                loLogwriter.WriteLine("Sql Query   : " + tcSqlquery);
+                loLogwriter.WriteLine("Memory      : " + memUsage.ToString());
 
-                RegistryKey lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
                 // This key is read without a null check. If it were missing, GetValue would throw
                 // and the catch block would end the entry early.
-                lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
-                object GetValue1 = (object)lcObjRegKey.GetValue("Identifier");
-                lcFileExist.WriteLine("Processor Identifier : {0}", GetValue1);
+                RegistryKey loRegistrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
+                object loProcessoridentifier = loRegistrykey.GetValue("Identifier");
+                loLogwriter.WriteLine("Processor Identifier : {0}", loProcessoridentifier);
 
-               lcObjRegKey?.Close();
-               lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
-               lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
-                object GetValue2 = (object)lcObjRegKey.GetValue("VendorIdentifier");
-                lcFileExist.WriteLine("Vendor Identifier    : {0}", GetValue2);
+               loRegistrykey?.Close();
+               loRegistrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
+                object loVendoridentifier = loRegistrykey.GetValue("VendorIdentifier");
+                loLogwriter.WriteLine("Vendor Identifier    : {0}", loVendoridentifier);
 
-                lcObjRegKey?.Close();
-                lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
+                loRegistrykey?.Close();
                 // This optional key is null-checked, and the line is written only when both the
                 // key and the value exist.
-                lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\MultiFunctionAdapter\\4");
-                if (lcObjRegKey != null)
+                loRegistrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\MultiFunctionAdapter\\4");
+                if (loRegistrykey != null)
                 {
-                    object GetValue3 = (object)lcObjRegKey.GetValue("Identifier");
-                    if (GetValue3 != null)
+                    object loBiosstatus = loRegistrykey.GetValue("Identifier");
+                    if (loBiosstatus != null)
                     {
-                        lcFileExist.WriteLine("Bios Status          : {0}", GetValue3);
+                        loLogwriter.WriteLine("Bios Status          : {0}", loBiosstatus);
                     }
                 }
 
-                lcObjRegKey?.Close();
-                lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
-                lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
-                if (lcObjRegKey != null)
+                loRegistrykey?.Close();
+                loRegistrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
+                if (loRegistrykey != null)
                 {
-                    object GetValue5 = lcObjRegKey.GetValue("SystemBiosDate");
-                    if (GetValue5 != null)
+                    object loBiosdate = loRegistrykey.GetValue("SystemBiosDate");
+                    if (loBiosdate != null)
                     {
-                        lcFileExist.WriteLine("Bios Date            : {0}", GetValue5);
+                        loLogwriter.WriteLine("Bios Date            : {0}", loBiosdate);
                     }
                 }
 
-                lcObjRegKey?.Close();
-                lcObjRegKey = Microsoft.Win32.Registry.LocalMachine;
-                lcObjRegKey = lcObjRegKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
-                if (lcObjRegKey != null)
+                loRegistrykey?.Close();
+                loRegistrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
+                if (loRegistrykey != null)
                 {
-                    object GetValue4 = lcObjRegKey.GetValue("Identifier");
-                    if (GetValue4 != null)
+                    object loSystemidentifier = loRegistrykey.GetValue("Identifier");
+                    if (loSystemidentifier != null)
                     {
-                        lcFileExist.WriteLine("System Identifer     : {0}", GetValue4);
+                        loLogwriter.WriteLine("System Identifer     : {0}", loSystemidentifier);
                         // The timestamp and the closing separator are written only when the System
                         // Identifier value exists. Without it, an entry has no end marker, and the
                         // next "Begin" line is the only boundary between entries.
-                        lcFileExist.WriteLine("Date/Time   : " + System.DateTime.Now.ToString());
+                        loLogwriter.WriteLine("Date/Time   : " + System.DateTime.Now.ToString());
 
-                        lcFileExist.WriteLine("===========================================================================================");
+                        loLogwriter.WriteLine("===========================================================================================");
                     }
                 }
-                lcObjRegKey?.Close();
+                loRegistrykey?.Close();
 
                 // The writer is closed before the stream so that buffered text is flushed to the
                 // file. An exception thrown earlier skips both closes.
-                lcFileExist.Close();
-                lnFileExist.Close();
+                loLogwriter.Close();
+                loLogstream.Close();
             }
             catch (Exception ex)
             {
@@ -688,7 +683,7 @@ namespace Velmera
                     {
                         // Unlike in getStockexchangecode, the text after ":line " is kept as a
                         // string here, so no conversion can throw inside this catch.
-                        strLine = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        strLine = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
                 gcErrormessage = "01~Error Description : " + ex.Message + System.Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + strLine;

@@ -645,16 +645,16 @@ namespace Velmera
 			try
 			{
 				//Create for directory Error log is not there.
-				if (!System.IO.Directory.Exists(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Errors\\"))
+				if (!System.IO.Directory.Exists(System.AppDomain.CurrentDomain.BaseDirectory + "\\Errors\\"))
 				{
-					System.IO.Directory.CreateDirectory(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Errors\\");
+					System.IO.Directory.CreateDirectory(System.AppDomain.CurrentDomain.BaseDirectory + "\\Errors\\");
 				}
 
-				FileStream file = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Errors\\alderiaSqllog.txt"
+				FileStream loFilestream = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\Errors\\alderiaSqllog.txt"
 				, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-				StreamWriter m_streamWriter = new StreamWriter(file);
-				m_streamWriter.Close();
-				file.Close();
+				StreamWriter loFilewriter = new StreamWriter(loFilestream);
+				loFilewriter.Close();
+				loFilestream.Close();
 
 
 				// systeminformation
@@ -663,80 +663,74 @@ namespace Velmera
 				int intNoofProcessors = Environment.ProcessorCount;
 				string strWindowsServerInformation = Environment.OSVersion.ToString();
 				long lngAmtMemory = Environment.WorkingSet;
-				bool shBShutdown = Environment.HasShutdownStarted;
+				bool shutDownStatus = Environment.HasShutdownStarted;
 				string strLogonusername = Environment.UserName;
 				// Getting the process details
 				long prcWorkingMem = Process.GetCurrentProcess().WorkingSet64;
 
 
 				//Write log for all the messages
-				FileStream file1 = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\Errors\\alderiaSqllog.txt"
+				FileStream loLogstream = new FileStream(System.AppDomain.CurrentDomain.BaseDirectory + "\\Errors\\alderiaSqllog.txt"
 				, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-				StreamWriter m_streamWriter1 = new StreamWriter(file1);
-				m_streamWriter1.WriteLine("$-------------------------------------- Begin ---------------------------------------------$");
-				m_streamWriter1.WriteLine("Login User  : " + tcUserlogin);
-				m_streamWriter1.WriteLine("Title       : " + tcTitle);
-				m_streamWriter1.WriteLine("Message     : " + tcMessage + tcSqlquery);
+				StreamWriter loLogwriter = new StreamWriter(loLogstream);
+				loLogwriter.WriteLine("$-------------------------------------- Begin ---------------------------------------------$");
+				loLogwriter.WriteLine("Login User  : " + tcUserlogin);
+				loLogwriter.WriteLine("Title       : " + tcTitle);
+				loLogwriter.WriteLine("Message     : " + tcMessage + tcSqlquery);
 				if (!string.IsNullOrEmpty(tcStkTrace) && !string.IsNullOrWhiteSpace(tcStkTrace))
 				{
-					m_streamWriter1.WriteLine("StackTrace  : " + tcStkTrace);
+					loLogwriter.WriteLine("StackTrace  : " + tcStkTrace);
 				}
 
-				m_streamWriter1.WriteLine("Computer    : " + strMachineName);
-				m_streamWriter1.WriteLine("Processor   : " + intNoofProcessors);
-				m_streamWriter1.WriteLine("OS Version  : " + strWindowsServerInformation);
-				m_streamWriter1.WriteLine("Memory      : " + lngAmtMemory);
-				m_streamWriter1.WriteLine("Shut down   : " + (shBShutdown ? "Y" : "N"));
-				m_streamWriter1.WriteLine("Username    : " + strLogonusername);
-				m_streamWriter1.WriteLine("Sql Query   : " + tcSqlquery);
-				m_streamWriter1.WriteLine("Memory      : " + prcWorkingMem.ToString());
+				loLogwriter.WriteLine("Computer    : " + strMachineName);
+				loLogwriter.WriteLine("Processor   : " + intNoofProcessors);
+				loLogwriter.WriteLine("OS Version  : " + strWindowsServerInformation);
+				loLogwriter.WriteLine("Memory      : " + lngAmtMemory);
+				loLogwriter.WriteLine("Shut down   : " + (shutDownStatus ? "Y" : "N"));
+				loLogwriter.WriteLine("Username    : " + strLogonusername);
+				loLogwriter.WriteLine("Sql Query   : " + tcSqlquery);
+				loLogwriter.WriteLine("Memory      : " + prcWorkingMem.ToString());
 
 				// Hardware identification
 				// These information is retrived from Registry.
 
-				Microsoft.Win32.RegistryKey hardwareKey;
 				// To get the Processor Identification
-				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
-				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
+				Microsoft.Win32.RegistryKey hardwareKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
 				object objHardware = hardwareKey.GetValue("Identifier");
-				m_streamWriter1.WriteLine("Processor Identifier : {0}", objHardware);
+				loLogwriter.WriteLine("Processor Identifier : {0}", objHardware);
 
 				// To get the Vendor Identification
 				hardwareKey?.Close();
-				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
-				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
+				hardwareKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\CentralProcessor\\0");
 				object objVendor = hardwareKey.GetValue("VendorIdentifier");
-				m_streamWriter1.WriteLine("Vendor Identifier    : {0}", objVendor);
+				loLogwriter.WriteLine("Vendor Identifier    : {0}", objVendor);
 
 				// To get the Bios Details
 				hardwareKey?.Close();
-				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
-				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\MultiFunctionAdapter\\4");
+				hardwareKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\MultiFunctionAdapter\\4");
 
 				object objBios = (hardwareKey == null ? " " : hardwareKey.GetValue("Identifier"));
-				m_streamWriter1.WriteLine("Bios Status          : {0}", objBios);
+				loLogwriter.WriteLine("Bios Status          : {0}", objBios);
 
 				// To get the Bios Date
 				hardwareKey?.Close();
-				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
-				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
+				hardwareKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
 				object objBiosDate = hardwareKey.GetValue("SystemBiosDate");
-				m_streamWriter1.WriteLine("Bios Date            : {0}", objBiosDate);
+				loLogwriter.WriteLine("Bios Date            : {0}", objBiosDate);
 
 				// To get Identifier
 				hardwareKey?.Close();
-				hardwareKey = Microsoft.Win32.Registry.LocalMachine;
-				hardwareKey = hardwareKey.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
+				hardwareKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("HARDWARE\\DESCRIPTION\\System\\");
 				object objIdentifier = hardwareKey.GetValue("Identifier");
-				m_streamWriter1.WriteLine("System Identifer     : {0}", objIdentifier);
+				loLogwriter.WriteLine("System Identifer     : {0}", objIdentifier);
 				hardwareKey?.Close();
 
 
-				m_streamWriter1.WriteLine("Date/Time   : " + System.DateTime.Now.ToString());
+				loLogwriter.WriteLine("Date/Time   : " + System.DateTime.Now.ToString());
 
-				m_streamWriter1.WriteLine("===========================================================================================");
-				m_streamWriter1.Close();
-				file1.Close();
+				loLogwriter.WriteLine("===========================================================================================");
+				loLogwriter.Close();
+				loLogstream.Close();
 			}
 			catch (Exception ex)
 			{
@@ -745,7 +739,7 @@ namespace Velmera
 				{
 					if (System.Text.RegularExpressions.Regex.Match(ex.StackTrace, ":line").Index > 0)
 					{
-						lcerrorline = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+						lcerrorline = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
 					}
 				}
 

@@ -64,8 +64,8 @@ namespace Velmera
             string lcQrystring = string.Empty;
 
             string lcSecurityfield, lcUseraccessfield, lcDeleting;
-            DataTable lcSecurityresult;
-            DataRow[] lcDatarow;
+            DataTable loSecurityresult;
+            DataRow[] laSecurityrows;
             int i, j;
             //if this user have no security then records of Calling datatable 
             //must  be deleted.
@@ -97,7 +97,7 @@ namespace Velmera
 
                 string lcQry;
 
-                lcSecurityresult = new System.Data.DataTable();
+                loSecurityresult = new System.Data.DataTable();
 
                 switch (tnSeclevel)
                 {
@@ -163,10 +163,10 @@ namespace Velmera
 
 
                 this.moDataadapter = new Oracle.ManagedDataAccess.Client.OracleDataAdapter(lcQrystring, this.gcConn);
-                moDataadapter.Fill(lcSecurityresult);
-                lcSecurityresult.PrimaryKey = new DataColumn[] { lcSecurityresult.Columns["cClientCode"] };
+                moDataadapter.Fill(loSecurityresult);
+                loSecurityresult.PrimaryKey = new DataColumn[] { loSecurityresult.Columns["cClientCode"] };
 
-                if (lcSecurityresult.Rows.Count < 0)
+                if (loSecurityresult.Rows.Count < 0)
                 {
                     //Blank is intentional here "If Recordcount()=0"
                 }
@@ -178,11 +178,11 @@ namespace Velmera
                 }
 
                 lcDeleting = tcfieldname;
-                lcDatarow = null;
+                laSecurityrows = null;
                 for (i = tcCurdbfalias.Rows.Count - 1; i >= 0; i--)
                 {
-                    lcDatarow = lcSecurityresult.Select("cClientcode='" + Convert.ToString(tcCurdbfalias.Rows[i][lcDeleting]) + "'");
-                    if (lcDatarow.Length == 0)
+                    laSecurityrows = loSecurityresult.Select("cClientcode='" + Convert.ToString(tcCurdbfalias.Rows[i][lcDeleting]) + "'");
+                    if (laSecurityrows.Length == 0)
                     {
                         if (tnOperationtype == 1)
                         {
@@ -203,8 +203,8 @@ namespace Velmera
                     }
                 }
 
-                this.gcErrormessage = "99~" + Convert.ToString(lcSecurityresult.Rows.Count);
-                return lcSecurityresult;
+                this.gcErrormessage = "99~" + Convert.ToString(loSecurityresult.Rows.Count);
+                return loSecurityresult;
 
             }
             catch (Exception error)
@@ -441,7 +441,6 @@ namespace Velmera
             try
             {
                 qtyAfterConversion = 0;
-                qtyAfterConversion = 0;
                 switch (tcUnitofTrading.Trim())
                 {
                     case "MT":
@@ -561,7 +560,7 @@ namespace Velmera
 
                 if (System.Text.RegularExpressions.Regex.IsMatch(error.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index) > 0)
+                    if (System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index > 0)
                     {
                         lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
@@ -588,7 +587,6 @@ namespace Velmera
 
             try
             {
-                qtyAfterConversion = 0;
                 qtyAfterConversion = 0;
                 switch (tcUnitofTrading.Trim())
                 {
@@ -709,7 +707,7 @@ namespace Velmera
 
                 if (System.Text.RegularExpressions.Regex.IsMatch(error.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index) > 0)
+                    if (System.Text.RegularExpressions.Regex.Match(error.StackTrace, ":line").Index > 0)
                     {
                         lnError = Convert.ToInt32(Regex.Match(error.StackTrace, @":line (\d+)").Groups[1].Value);
                     }

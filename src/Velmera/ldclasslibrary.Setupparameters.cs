@@ -34,14 +34,14 @@ namespace Velmera
             string lcFirmnumber = string.Empty;
             System.Data.DataTable loDatatable;
             string lcQry;
-            int lntempLinenumber;
+            int lnLinenumber;
 
             try
             {
                 // The connection must already be open. When it is not, the method returns null and
                 // sets the "01~" message. It leaves the connection untouched, so callers must
                 // check for null before using the table.
-                if ((gcConn.State == System.Data.ConnectionState.Open) == false)
+                if (gcConn.State != System.Data.ConnectionState.Open)
                 {
                     gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
                     return null;
@@ -53,7 +53,7 @@ namespace Velmera
                 if (Environment.Is64BitOperatingSystem == true && Environment.Is64BitProcess == false)
                 {
                     gcErrormessage = "01~64 Bit Dll is required to run on 64 bit Operating System.";
-                    if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                    if (gcConn.State == System.Data.ConnectionState.Open)
                     {
                         gcConn.Close();
 
@@ -203,33 +203,33 @@ namespace Velmera
 
                 return loDatatable;
             }
-            catch (Exception lertemp)
+            catch (Exception loException)
             {
-                lntempLinenumber = 0;
+                lnLinenumber = 0;
 
                 // The line number is taken from the digits after the first ":line ". A trace with
                 // ":line 42" gives 42. Without line info in the trace it stays 0.
-                if ((Regex.IsMatch(lertemp.StackTrace, ":line")) == true)
+                if (Regex.IsMatch(loException.StackTrace, ":line"))
                 {
-                    if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(loException.StackTrace, ":line").Index > 0)
                     {
-                        lntempLinenumber = Convert.ToInt32(Regex.Match(lertemp.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(loException.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
                 // "Line : " directly follows the method name with no separator. Anything that
                 // parses this message must allow for that.
-                gcErrormessage = "01~Error Description : " + lertemp.Message
+                gcErrormessage = "01~Error Description : " + loException.Message
                                  + System.Environment.NewLine
                                  + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name
-                                 + "Line : " + lntempLinenumber;
+                                 + "Line : " + lnLinenumber;
 
                 // Only the stack trace and the built message are logged. The query text is not
                 // passed to the log here.
-                WriteToErrorLog("getSetupParameters", lertemp.StackTrace, gcErrormessage, gcFirmnumber, " ", lcFirmnumber);
+                WriteToErrorLog("getSetupParameters", loException.StackTrace, gcErrormessage, gcFirmnumber, " ", lcFirmnumber);
                 // Any caught failure closes the connection. Later calls then report "Active
                 // Connection not Established" until the connection is opened again.
-                if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                if (gcConn.State == System.Data.ConnectionState.Open)
                 {
                     gcConn.Close();
 
@@ -249,13 +249,13 @@ namespace Velmera
         {
             System.Data.DataTable loDatatable;
             string lcQry = string.Empty;
-            int lntempLinenumber;
+            int lnLinenumber;
 
             try
             {
                 // Same precondition as getsetupparameters. When the connection is not open, this
                 // returns null without touching it.
-                if ((gcConn.State == System.Data.ConnectionState.Open) == false)
+                if (gcConn.State != System.Data.ConnectionState.Open)
                 {
                     gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
                     return null;
@@ -264,7 +264,7 @@ namespace Velmera
                 if (Environment.Is64BitOperatingSystem == true && Environment.Is64BitProcess == false)
                 {
                     gcErrormessage = "01~64 Bit Dll is required to run on 64 bit Operating System.";
-                    if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                    if (gcConn.State == System.Data.ConnectionState.Open)
                     {
                         gcConn.Close();
 
@@ -380,34 +380,34 @@ namespace Velmera
 
                 // The connection is closed before returning, so a caller that goes on to make more
                 // calls must reopen it first.
-                if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                if (gcConn.State == System.Data.ConnectionState.Open)
                 {
                     gcConn.Close();
                 }
 
                 return loDatatable;
             }
-            catch (Exception lertemp)
+            catch (Exception loException)
             {
-                lntempLinenumber = 0;
+                lnLinenumber = 0;
 
-                if ((Regex.IsMatch(lertemp.StackTrace, ":line")) == true)
+                if (Regex.IsMatch(loException.StackTrace, ":line"))
                 {
-                    if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(loException.StackTrace, ":line").Index > 0)
                     {
-                        lntempLinenumber = Convert.ToInt32(Regex.Match(lertemp.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(loException.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
-                gcErrormessage = "01~Error Description : " + lertemp.Message
+                gcErrormessage = "01~Error Description : " + loException.Message
                                  + System.Environment.NewLine
                                  + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name
-                                 + "Line : " + lntempLinenumber;
+                                 + "Line : " + lnLinenumber;
 
                 // The full query text is passed to the log, so the failing statement can be seen
                 // there.
-                WriteToErrorLog("getSetupParameterschkrmkr", lertemp.StackTrace, gcErrormessage, gcFirmnumber, " ", lcQry);
-                if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                WriteToErrorLog("getSetupParameterschkrmkr", loException.StackTrace, gcErrormessage, gcFirmnumber, " ", lcQry);
+                if (gcConn.State == System.Data.ConnectionState.Open)
                 {
                     gcConn.Close();
 
@@ -434,11 +434,10 @@ namespace Velmera
             // This table is reused for two queries. Clear removes only the rows, so the second
             // Fill adds a Rowid column next to the session columns.
             DataTable ltblTemp = new DataTable();
-            OracleCommand ComExecute = gcConn.CreateCommand();
-            OracleTransaction Transaction = null;
+            OracleCommand loCommand = gcConn.CreateCommand();
             Int64 lnFailedRecords;
-            string LcCheck_File;
-            string lntempLinenumber;
+            string lcRowid;
+            string lcLinenumber;
 
             try
             {
@@ -476,31 +475,25 @@ namespace Velmera
                 lcQry = lcQry + "     :cExchcode,:cBooktypecode," + tnSettlement + "," + tnTotapprovedrecords + "," + tnTotapprovedsucess + "," + lnFailedRecords + ", ";
                 lcQry = lcQry + "     to_date('" + tdFiledate.ToString("dd/MM/yyyy HH:mm:ss") + "', 'dd/MM/yyyy hh24:mi:ss'),:cUsername,:cMachineip," + tnlengthoffile + ",:cModulename) ";
 
-                ComExecute.CommandText = lcQry;
-                ComExecute.CommandType = CommandType.Text;
+                loCommand.CommandText = lcQry;
+                loCommand.CommandType = CommandType.Text;
                 // Positional binding means the Add calls below must match the order of the
                 // placeholders in the statement: cFiletype, cFilename, cExchcode, cBooktypecode,
                 // cUsername, cMachineip, cModulename. Reordering either side would put values in
                 // the wrong columns without raising an error.
-                ComExecute.BindByName = false;
+                loCommand.BindByName = false;
                 // Zero disables array binding, so the statement inserts exactly one row.
-                ComExecute.ArrayBindCount = 0;
-                ComExecute.Parameters.Clear();
-                ComExecute.Parameters.Add("cFiletype", OracleDbType.Char).Value = (object)tcFiletype ?? DBNull.Value;
-                ComExecute.Parameters.Add("cFilename", OracleDbType.Char).Value = (object)tcMainFilename ?? DBNull.Value;
-                ComExecute.Parameters.Add("cExchcode", OracleDbType.Char).Value = (object)tcExchange ?? DBNull.Value;
-                ComExecute.Parameters.Add("cBooktypecode", OracleDbType.Char).Value = (object)tcBooktypecode ?? DBNull.Value;
-                ComExecute.Parameters.Add("cUsername", OracleDbType.Char).Value = (object)lcStrUser ?? DBNull.Value;
-                ComExecute.Parameters.Add("cMachineip", OracleDbType.Char).Value = (object)lcStrIp ?? DBNull.Value;
-                ComExecute.Parameters.Add("cModulename", OracleDbType.Char).Value = (object)lcStrModule ?? DBNull.Value;
+                loCommand.ArrayBindCount = 0;
+                loCommand.Parameters.Clear();
+                loCommand.Parameters.Add("cFiletype", OracleDbType.Char).Value = (object)tcFiletype ?? DBNull.Value;
+                loCommand.Parameters.Add("cFilename", OracleDbType.Char).Value = (object)tcMainFilename ?? DBNull.Value;
+                loCommand.Parameters.Add("cExchcode", OracleDbType.Char).Value = (object)tcExchange ?? DBNull.Value;
+                loCommand.Parameters.Add("cBooktypecode", OracleDbType.Char).Value = (object)tcBooktypecode ?? DBNull.Value;
+                loCommand.Parameters.Add("cUsername", OracleDbType.Char).Value = (object)lcStrUser ?? DBNull.Value;
+                loCommand.Parameters.Add("cMachineip", OracleDbType.Char).Value = (object)lcStrIp ?? DBNull.Value;
+                loCommand.Parameters.Add("cModulename", OracleDbType.Char).Value = (object)lcStrModule ?? DBNull.Value;
 
-                ComExecute.ExecuteNonQuery();
-
-                if (Transaction != null)
-                {
-                    Transaction.Commit();
-                }
-
+                loCommand.ExecuteNonQuery();
 
                 ltblTemp.Clear();
 
@@ -528,36 +521,36 @@ namespace Velmera
 
                 // An empty ROWID still produces a "99~" result. A caller that needs the row must
                 // check the text after the "~".
-                LcCheck_File = string.Empty;
+                lcRowid = string.Empty;
                 if (ltblTemp.Rows.Count > 0)
                 {
-                    LcCheck_File = Convert.ToString(ltblTemp.Rows[0]["Rowid"]);
+                    lcRowid = Convert.ToString(ltblTemp.Rows[0]["Rowid"]);
                 }
 
                 // On success only the return value carries the status, and gcErrormessage is left
                 // as the earlier call set it.
-                return "99~" + LcCheck_File;
+                return "99~" + lcRowid;
             }
-            catch (Exception lertemp)
+            catch (Exception loException)
             {
                 // The line number is kept as text here, not parsed to a number, so the whole tail
                 // of the stack trace after ":line " goes into the message.
-                lntempLinenumber = string.Empty;
+                lcLinenumber = string.Empty;
 
-                if ((Regex.IsMatch(lertemp.StackTrace, ":line")) == true)
+                if (Regex.IsMatch(loException.StackTrace, ":line"))
                 {
-                    if ((Regex.Match(lertemp.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(loException.StackTrace, ":line").Index > 0)
                     {
-                        lntempLinenumber = Convert.ToString(lertemp.StackTrace.Substring(lertemp.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLinenumber = loException.StackTrace.Substring(loException.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
-                gcErrormessage = "01~Error Description : " + lertemp.Message + System.Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lntempLinenumber;
+                gcErrormessage = "01~Error Description : " + loException.Message + System.Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
                 // The method name passed to the log comes from reflection, so it always matches
                 // this method's real name.
-                WriteToErrorLog(MethodBase.GetCurrentMethod().Name, lertemp.StackTrace, gcErrormessage, gcFirmnumber, " ", lcQry);
+                WriteToErrorLog(MethodBase.GetCurrentMethod().Name, loException.StackTrace, gcErrormessage, gcFirmnumber, " ", lcQry);
                 // As in the other methods, a caught failure closes the connection before null is
                 // returned.
-                if ((gcConn.State == System.Data.ConnectionState.Open) == true)
+                if (gcConn.State == System.Data.ConnectionState.Open)
                 {
                     gcConn.Close();
 
