@@ -18,7 +18,7 @@ namespace AldeRia
             DataTable loDatatable = new DataTable();
             string lcSql = string.Empty;
             string lcFilter = "";
-            int z;
+            int lnLinenumber;
 
             try
             {
@@ -680,12 +680,12 @@ namespace AldeRia
 
             catch (Exception ex)
             {
-                z = 0;
+                lnLinenumber = 0;
                 if (Regex.IsMatch(ex.StackTrace, ":line"))
                     if (Regex.Match(ex.StackTrace, ":line").Index > 0)
-                        z = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line (\d+)").Groups[1].Value);
 
-                Velmera.gcErrormessage = "01~Error Description : " + ex.Message + Environment.NewLine  + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + z;
+                Velmera.gcErrormessage = "01~Error Description : " + ex.Message + Environment.NewLine  + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
 
                 if (Velmera.gcConn.State == ConnectionState.Open)
                     Velmera.gcConn.Close();

@@ -142,8 +142,7 @@ namespace AldeRia
                 switch (Math.Abs(tnAngleselection))
                 {
                     case 8: //MB001 - Shareholding Statement - Upto a specific Date
-                        string lcPicklevalstring = String.Empty;
-                        lcSqlstr += "Select " + lcPicklevalstring + " ";
+                        lcSqlstr += "Select  ";
                         lcSqlstr += "       Demat.Dpcode as Dpcode, ";
                         lcSqlstr += "       Demat.Dpid as Dpid, ";
                         lcSqlstr += "       Demat.Isincode as cIsincode, ";
@@ -250,16 +249,16 @@ namespace AldeRia
             catch (System.Exception Excep)
             {
 
-                int linenumbr = 0;
+                int lnLinenumber = 0;
                 if (Regex.IsMatch(Excep.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(Regex.Match(Excep.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(Excep.StackTrace, ":line").Index > 0)
                     {
-                        linenumbr = Convert.ToInt32(Regex.Match(Excep.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(Excep.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
 
-                loVelmera.gcErrormessage = "01~Error Description : " + Excep.Message + System.Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + linenumbr;
+                loVelmera.gcErrormessage = "01~Error Description : " + Excep.Message + System.Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
 
                 if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
@@ -276,7 +275,7 @@ namespace AldeRia
         {
             string lcSql = null;
             DataTable tblBranchsecuritydetails;
-            string linenumbr = string.Empty;
+            string lcLinenumber = string.Empty;
 
             try
             {
@@ -297,7 +296,6 @@ namespace AldeRia
                     return null;
                 }
 
-                lcSql = string.Empty;
                 lcSql = "Select coalesce(tblIebranch.cFirmnumber, tblsubbranch.cfirmnumber,tblsubcodes.cfirmnumber,tbliebrok.cfirmnumber ) as cfirmnumber, ";
                 lcSql += "       coalesce(tblIebranch.cOperator,tblsubbranch.coperator,tblsubcodes.coperator,tbliebrok.coperator) as cOperator, ";
                 lcSql += "             nvl(trim(tblSubcodes.cAccountcode),' ') as cAccountcode, ";
@@ -377,16 +375,16 @@ namespace AldeRia
             }
             catch (System.Exception Excep)
             {
-                linenumbr = string.Empty;
+                lcLinenumber = string.Empty;
                 if (Regex.IsMatch(Excep.StackTrace, ":line"))
                 {
                     if (Regex.Match(Excep.StackTrace, ":line").Index > 0)
                     {
-                        linenumbr = Convert.ToString(Excep.StackTrace.Substring(Excep.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLinenumber = Excep.StackTrace.Substring(Excep.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
 
-                loVelmera.gcErrormessage = "01~Error Description : " + Excep.Message + System.Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "Line No : " + linenumbr;
+                loVelmera.gcErrormessage = "01~Error Description : " + Excep.Message + System.Environment.NewLine + "Method : " + MethodInfo.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
 
                 loVelmera.WriteToErrorLog(MethodInfo.GetCurrentMethod().Name, Excep.StackTrace, loVelmera.gcErrormessage, "", " ", lcSql);
 

@@ -44,7 +44,7 @@ namespace AldeRia
 
                 DataTable loDataTable = new DataTable();
                 string lcSaudatype, lcSaudalevel;
-                int num = 0;
+                int lnIndex = 0;
 
                 lcSaudatype = "";
                 lcSaudalevel = "";
@@ -53,21 +53,21 @@ namespace AldeRia
                 {
                     if ((loVelmera.gnSubho == 1))
                     {
-                        num = 0;
+                        lnIndex = 0;
                         lcSaudalevel = " and (";
-                        for (num = 0; num <= loVelmera.gaSubbranchho.Length - 1; num++)
+                        for (lnIndex = 0; lnIndex <= loVelmera.gaSubbranchho.Length - 1; lnIndex++)
                         {
                             switch (Math.Abs(tnAngleselection))
                             {
                                 case 26:
                                     {
-                                        lcSaudalevel = lcSaudalevel + " Sauda.Brcode='" + loVelmera.gaSubbranchho[num] + "' ";
+                                        lcSaudalevel = lcSaudalevel + " Sauda.Brcode='" + loVelmera.gaSubbranchho[lnIndex] + "' ";
                                         break;
                                     }
 
                                 case 27:
                                     {
-                                        lcSaudalevel = lcSaudalevel + " Fosauda.Brcode='" + loVelmera.gaSubbranchho[num] + "' ";
+                                        lcSaudalevel = lcSaudalevel + " Fosauda.Brcode='" + loVelmera.gaSubbranchho[lnIndex] + "' ";
                                         break;
                                     }
 
@@ -77,20 +77,20 @@ namespace AldeRia
                                 case 20:
                                 case 21:
                                     {
-                                        lcSaudalevel = lcSaudalevel + " tblfintable.cBranchcode='" + loVelmera.gaSubbranchho[num] + "' ";
+                                        lcSaudalevel = lcSaudalevel + " tblfintable.cBranchcode='" + loVelmera.gaSubbranchho[lnIndex] + "' ";
                                         break;
                                     }
 
                                 default:
                                     {
-                                        lcSaudalevel = lcSaudalevel + " Ldfibs.Brcode='" + loVelmera.gaSubbranchho[num] + "' ";
+                                        lcSaudalevel = lcSaudalevel + " Ldfibs.Brcode='" + loVelmera.gaSubbranchho[lnIndex] + "' ";
                                         break;
                                     }
                             }
-                            if ((num + 1) <= (loVelmera.gaSubbranchho.Length - 1))
+                            if ((lnIndex + 1) <= (loVelmera.gaSubbranchho.Length - 1))
                             {
                                 // Outer if logical block
-                                if (string.IsNullOrEmpty(loVelmera.gaSubbranchho[num + 1].Trim()) == false)
+                                if (string.IsNullOrEmpty(loVelmera.gaSubbranchho[lnIndex + 1].Trim()) == false)
                                 {
                                     lcSaudalevel = lcSaudalevel + " or ";
                                 }
@@ -109,38 +109,38 @@ namespace AldeRia
 
                         if ((loVelmera.gnFamilyfilter == 1) || (loVelmera.gnSubFamilyfilter == 1) || (loVelmera.gnDealerfilter == 1) || (loVelmera.gnTeamleaderfilter == 1) || (loVelmera.gnIntroducerfilter == 1) || (loVelmera.gnRelationshipfilter == 1) || (loVelmera.gnCurDealerfilter == 1) || (loVelmera.gnCrossdealerfilter == 1))
                         {
-                            num = 0;
+                            lnIndex = 0;
                             lcSaudatype = lcSaudatype + " and (";
-                            for (num = 0; num <= loVelmera.gaSubbranchcode.Length - 1; num++)
+                            for (lnIndex = 0; lnIndex <= loVelmera.gaSubbranchcode.Length - 1; lnIndex++)
                             {
                                 if ((loVelmera.gnFamilyfilter == 1))
                                     // filters records based on Family Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.Family='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.Family='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnSubFamilyfilter == 1))
                                     // filters records based on SubFamily Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.Subfamily='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.Subfamily='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnDealerfilter == 1))
                                     // filters records based on Dealer Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnCurDealerfilter == 1))
                                     // filters records based on Current Dealer Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnCrossdealerfilter == 1))
                                     // filters records based on Dealer Or Curdealer Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[num] + "' or Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' or Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnTeamleaderfilter == 1))
                                     // filters records based on Teamleader Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.cTeamleader='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.cTeamleader='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else if ((loVelmera.gnIntroducerfilter == 1))
                                     // filters records based on Introducer Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.cIntroducercode='" + loVelmera.gaSubbranchcode[num] + "' ";
+                                    lcSaudatype = lcSaudatype + " Ldfibs.cIntroducercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else
                                     // filters records based on Relationship Manager Angle
-                                    lcSaudatype = lcSaudatype + " Ldfibs.cRelationshipcode='" + loVelmera.gaSubbranchcode[num] + "' ";
-                                if ((num + 1) <= (loVelmera.gaSubbranchcode.Length - 1))
+                                    lcSaudatype = lcSaudatype + " Ldfibs.cRelationshipcode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
+                                if ((lnIndex + 1) <= (loVelmera.gaSubbranchcode.Length - 1))
                                 {
                                     // Outer if logical block
-                                    if (string.IsNullOrEmpty(loVelmera.gaSubbranchcode[num + 1].Trim()) == false)
+                                    if (string.IsNullOrEmpty(loVelmera.gaSubbranchcode[lnIndex + 1].Trim()) == false)
                                     {
                                         lcSaudatype = lcSaudatype + " or ";
                                     }
@@ -161,21 +161,21 @@ namespace AldeRia
                         if ((loVelmera.gnClientfilter == 1))
                         {
                             // filters records based on Oowncode Angle must be last filter
-                            num = 0;
+                            lnIndex = 0;
                             lcSaudalevel = lcSaudalevel + " and (";
-                            for (num = 0; num <= loVelmera.gaSubbranchclient.Length - 1; num++)
+                            for (lnIndex = 0; lnIndex <= loVelmera.gaSubbranchclient.Length - 1; lnIndex++)
                             {
                                 switch (Math.Abs(tnAngleselection))
                                 {
                                     case 26:
                                         {
-                                            lcSaudalevel = lcSaudalevel + " Sauda.Oowncode='" + loVelmera.gaSubbranchclient[num] + "' ";
+                                            lcSaudalevel = lcSaudalevel + " Sauda.Oowncode='" + loVelmera.gaSubbranchclient[lnIndex] + "' ";
                                             break;
                                         }
 
                                     case 27:
                                         {
-                                            lcSaudalevel = lcSaudalevel + " Fosauda.Oowncode='" + loVelmera.gaSubbranchclient[num] + "' ";
+                                            lcSaudalevel = lcSaudalevel + " Fosauda.Oowncode='" + loVelmera.gaSubbranchclient[lnIndex] + "' ";
                                             break;
                                         }
 
@@ -185,20 +185,20 @@ namespace AldeRia
                                     case 20:
                                     case 21:
                                         {
-                                            lcSaudalevel = lcSaudalevel + " tblfintable.cClientcode='" + loVelmera.gaSubbranchclient[num] + "' ";
+                                            lcSaudalevel = lcSaudalevel + " tblfintable.cClientcode='" + loVelmera.gaSubbranchclient[lnIndex] + "' ";
                                             break;
                                         }
 
                                     default:
                                         {
-                                            lcSaudalevel = lcSaudalevel + " Ldfibs.Oowncode='" + loVelmera.gaSubbranchclient[num] + "' ";
+                                            lcSaudalevel = lcSaudalevel + " Ldfibs.Oowncode='" + loVelmera.gaSubbranchclient[lnIndex] + "' ";
                                             break;
                                         }
                                 }
-                                if ((num + 1) <= (loVelmera.gaSubbranchclient.Length - 1))
+                                if ((lnIndex + 1) <= (loVelmera.gaSubbranchclient.Length - 1))
                                 {
                                     // Outer if logical block
-                                    if (string.IsNullOrEmpty(loVelmera.gaSubbranchclient[num + 1].Trim()) == false)
+                                    if (string.IsNullOrEmpty(loVelmera.gaSubbranchclient[lnIndex + 1].Trim()) == false)
                                     {
                                         lcSaudalevel = lcSaudalevel + " or ";
                                     }
@@ -1008,14 +1008,14 @@ namespace AldeRia
                         }
                     case 68: // Client details electing to trade in Internet environment
                         {
-                            int tntransactionSoftware = 1;
+                            int lnInternetsoftware = 1;
                             lcSqlcmd += "Select Ldfibs.Oowncode as Oowncode,Ldfibs.Fibsacct as Fibsacct, ";
                             lcSqlcmd += "Ldfibs.Brcode as Brcode,Ldfibs.Family as Family,Ldfibs.Subcode as Subcode,Ldfibs.Subfamily as Subfamily, ";
                             lcSqlcmd += "Ldfibs.cTermcode as cTermcode,'  ' as Report,Ldfibs.Code as Code ";
                             lcSqlcmd += "From Ldfibs Ldfibs,Cldetail Cldetail,Accountgensub Accountgensub ";
                             lcSqlcmd += "Where Ldfibs.Firmnumber='" + loVelmera.gcFirmnumber + "' and Cldetail.Firmnumber='" + loVelmera.gcFirmnumber + "' ";
                             lcSqlcmd += "and Ldfibs.Oowncode=Cldetail.Oowncode and Cldetail.cInternetTradingClient='Y' and ";
-                            lcSqlcmd += "Accountgensub.Firmnumber='" + loVelmera.gcFirmnumber + "' and Accountgensub.nInternetsoftware=" + tntransactionSoftware;
+                            lcSqlcmd += "Accountgensub.Firmnumber='" + loVelmera.gcFirmnumber + "' and Accountgensub.nInternetsoftware=" + lnInternetsoftware;
                             lcSqlcmd = lcSqlcmd + "and Ldfibs.Oowncode=Accountgensub.Oowncode " + tcMainstring;
                             break;
                         }

@@ -41,7 +41,7 @@ namespace AldeRia
                             lcCondition = " and (";
                             for (lnCtr = 0; lnCtr <= loVelmera.gaSubbranchho.Length - 1; lnCtr++)
                             {
-                                lcCondition = lcCondition + " Ldfibs.Brcode='" + EscapeSqlValue(loVelmera.gaSubbranchho[lnCtr]) + "' ";
+                                lcCondition = lcCondition + " Ldfibs.Brcode='" + EscapeSqlvalue(loVelmera.gaSubbranchho[lnCtr]) + "' ";
                                 if (lnCtr + 1 > loVelmera.gaSubbranchho.Length - 1)
                                 {
                                     lcCondition = lcCondition + ")";
@@ -63,21 +63,21 @@ namespace AldeRia
                                 for (lnCtr = 0; lnCtr <= loVelmera.gaSubbranchcode.Length - 1; lnCtr++)
                                 {
                                     if (loVelmera.gnFamilyfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.Family='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.Family='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnSubFamilyfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.Subfamily='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.Subfamily='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnDealerfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.Dealercode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.Dealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnCurDealerfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.cCurDealercode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.cCurDealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnCrossdealerfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.Dealercode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' or Ldfibs.cCurDealercode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.Dealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' or Ldfibs.cCurDealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnTeamleaderfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.cTeamleader='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.cTeamleader='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else if (loVelmera.gnIntroducerfilter == 1)
-                                        lcCondition = lcCondition + " Ldfibs.cIntroducercode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.cIntroducercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     else
-                                        lcCondition = lcCondition + " Ldfibs.cRelationshipcode='" + EscapeSqlValue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
+                                        lcCondition = lcCondition + " Ldfibs.cRelationshipcode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCtr]) + "' ";
                                     if (lnCtr + 1 > loVelmera.gaSubbranchcode.Length - 1)
                                     {
                                         lcCondition = lcCondition + ")";
@@ -97,7 +97,7 @@ namespace AldeRia
                         }
                         else
                         {
-                            lcCondition = " and Ldfibs.Brcode='" + EscapeSqlValue(loVelmera.gcBranchcode) + "' ";
+                            lcCondition = " and Ldfibs.Brcode='" + EscapeSqlvalue(loVelmera.gcBranchcode) + "' ";
                         }
                     }
                     loTable = new DataTable();
@@ -226,7 +226,7 @@ namespace AldeRia
                         lcSqlStatement = lcSqlStatement + "     Left Outer Join tblNationalhead tblNationalhead ";
                         lcSqlStatement = lcSqlStatement + "        On tblNationalhead.cFirmnumber=tblRegionalhead.cFirmnumber ";
                         lcSqlStatement = lcSqlStatement + "       and tblNationalhead.cNationalheadcode=tblRegionalhead.cNationalhead ";
-                        lcSqlStatement = lcSqlStatement + "     Where Collateral.Firmnumber='" + EscapeSqlValue(loVelmera.gcFirmnumber) + "' ";
+                        lcSqlStatement = lcSqlStatement + "     Where Collateral.Firmnumber='" + EscapeSqlvalue(loVelmera.gcFirmnumber) + "' ";
                         lcSqlStatement = lcSqlStatement + "       and Collateral.nColtype=0 ";
                         lcSqlStatement = lcSqlStatement + " " + lcCondition + lcExpirydate;
                     }
@@ -340,7 +340,7 @@ namespace AldeRia
                         lcSqlStatement = lcSqlStatement + "     Left Outer Join tblNationalhead tblNationalhead ";
                         lcSqlStatement = lcSqlStatement + "        On tblNationalhead.cFirmnumber=tblRegionalhead.cFirmnumber ";
                         lcSqlStatement = lcSqlStatement + "       and tblNationalhead.cNationalheadcode=tblRegionalhead.cNationalhead ";
-                        lcSqlStatement = lcSqlStatement + "     Where Collateral.Firmnumber='" + EscapeSqlValue(loVelmera.gcFirmnumber) + "' ";
+                        lcSqlStatement = lcSqlStatement + "     Where Collateral.Firmnumber='" + EscapeSqlvalue(loVelmera.gcFirmnumber) + "' ";
                         lcSqlStatement = lcSqlStatement + "       and Collateral.nColtype=1 ";
                         lcSqlStatement = lcSqlStatement + " " + lcCondition + lcExpirydate;
                     }
@@ -354,7 +354,7 @@ namespace AldeRia
                 lnLineNumber = 0;
                 if (Regex.IsMatch(loError.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(Regex.Match(loError.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(loError.StackTrace, ":line").Index > 0)
                     {
                         lnLineNumber = Convert.ToInt32(Regex.Match(loError.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
@@ -402,7 +402,7 @@ namespace AldeRia
                     lcSqlStatement = lcSqlStatement + "      Compcomb.Series as Series, ";
                     lcSqlStatement = lcSqlStatement + "      0 as nOldrecord ";
                     lcSqlStatement = lcSqlStatement + "From Compcomb Compcomb ";
-                    lcSqlStatement = lcSqlStatement + "     Where Compcomb.Firmnumber='" + EscapeSqlValue(loVelmera.gcFirmnumber) + "' " + tcMainstring;
+                    lcSqlStatement = lcSqlStatement + "     Where Compcomb.Firmnumber='" + EscapeSqlvalue(loVelmera.gcFirmnumber) + "' " + tcMainstring;
                     loVelmera.moDataadapter = new OracleDataAdapter(lcSqlStatement, loVelmera.gcConn);
                     loVelmera.moDataadapter.Fill(loTable);
                     loVelmera.gcErrormessage = "99~" + loTable.Rows.Count;
@@ -427,11 +427,6 @@ namespace AldeRia
                 loVelmera.WriteToErrorLog("getExchangesecuritycode", loError.StackTrace, loVelmera.gcErrormessage, loVelmera.gcFirmnumber, loVelmera.gcUserid + loVelmera.gcLoginipaddress, lcSqlStatement);
                 return null;
             }
-        }
-
-        private static string EscapeSqlValue(string tcValue)
-        {
-            return tcValue == null ? null : tcValue.Replace("'", "''");
         }
     }
 }

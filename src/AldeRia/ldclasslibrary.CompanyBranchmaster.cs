@@ -196,7 +196,7 @@ namespace AldeRia
                 int lnLinenumber = 0;
                 if ((Regex.IsMatch(excep.StackTrace, ":line")))
                 {
-                    if (Conversion.Val(Regex.Match(excep.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(excep.StackTrace, ":line").Index > 0)
                     {
                         lnLinenumber = System.Convert.ToInt32(Regex.Match(excep.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
@@ -382,7 +382,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(excep.StackTrace, ":line").Index > 0)
                     {
-                        lcLinenumber = System.Convert.ToString(excep.StackTrace.Substring(excep.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLinenumber = excep.StackTrace.Substring(excep.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
 

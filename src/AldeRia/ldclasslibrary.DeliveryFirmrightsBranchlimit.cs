@@ -207,15 +207,15 @@ namespace AldeRia
             }
             catch (System.Exception e)
             {
-                int lnpos = 0;
+                int lnLinenumber = 0;
                 if (Regex.IsMatch(e.StackTrace, ":line"))
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
-                loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;
+                loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
 
                 if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
@@ -403,15 +403,15 @@ namespace AldeRia
             }
             catch (System.Exception e)
             {
-                int lnpos = 0;
+                int lnLinenumber = 0;
                 if (Regex.IsMatch(e.StackTrace, ":line"))
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
-                Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;
+                Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
                 if (Velmera.gcConn.State == ConnectionState.Open)
                 {
                     Velmera.gcConn.Close();
@@ -486,16 +486,16 @@ namespace AldeRia
             }
             catch (System.Exception e)
             {
-                int lnpos = 0;
+                int lnLinenumber = 0;
 
                 if (Regex.IsMatch(e.StackTrace, ":line"))
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnpos = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
-                Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnpos;
+                Velmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
 
                 if (Velmera.gcConn.State == ConnectionState.Open)
                 {

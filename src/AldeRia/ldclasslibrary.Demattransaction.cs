@@ -29,8 +29,8 @@ namespace AldeRia
                 positionfilter = "";
                 branchfilter = "";
 
-                exchangefilter = tnEntireexchange == 0 ? " and Demat.Exchcode='" + SqlText(tcExchangecode) + "' " : "";
-                booktypefilter = ((tnEntireexchange == 0 && tnEntireBooktype == 0)) ? " and Demat.Egroup='" + SqlText(tcBooktypecode) + "' " : "";
+                exchangefilter = tnEntireexchange == 0 ? " and Demat.Exchcode='" + EscapeSqlvalue(tcExchangecode) + "' " : "";
+                booktypefilter = ((tnEntireexchange == 0 && tnEntireBooktype == 0)) ? " and Demat.Egroup='" + EscapeSqlvalue(tcBooktypecode) + "' " : "";
 
                 settlementfilter = "";
                 if ((tnEntireexchange == 0 && tnStartSettlement != 0 && tnEndsettlement != 0))
@@ -81,7 +81,7 @@ namespace AldeRia
                         branchfilter = " and (";
                         for (lnCount = 0; lnCount <= loVelmera.gaSubbranchho.Length - 1; lnCount++)
                         {
-                            branchfilter = branchfilter + " Demat.Brcode='" + SqlText(loVelmera.gaSubbranchho[lnCount]) + "' ";
+                            branchfilter = branchfilter + " Demat.Brcode='" + EscapeSqlvalue(loVelmera.gaSubbranchho[lnCount]) + "' ";
                             if (lnCount + 1 <= loVelmera.gaSubbranchho.Length - 1)
                             {
                                 if (loVelmera.gaSubbranchho[lnCount + 1].Trim() != string.Empty)
@@ -107,21 +107,21 @@ namespace AldeRia
                             for (lnCount = 0; lnCount <= loVelmera.gaSubbranchcode.Length - 1; lnCount++)
                             {
                                 if (loVelmera.gnFamilyfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.Family='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.Family='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnSubFamilyfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.Subfamily='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.Subfamily='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnDealerfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.Dealercode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.Dealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnCurDealerfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.cCurDealercode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.cCurDealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnCrossdealerfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.Dealercode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' or Ldfibs.cCurDealercode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.Dealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' or Ldfibs.cCurDealercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnTeamleaderfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.cTeamleader='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.cTeamleader='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else if (loVelmera.gnIntroducerfilter == 1)
-                                    userfilter = userfilter + " Ldfibs.cIntroducercode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.cIntroducercode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
                                 else
-                                    userfilter = userfilter + " Ldfibs.cRelationshipcode='" + SqlText(loVelmera.gaSubbranchcode[lnCount]) + "' ";
+                                    userfilter = userfilter + " Ldfibs.cRelationshipcode='" + EscapeSqlvalue(loVelmera.gaSubbranchcode[lnCount]) + "' ";
 
                                 if (lnCount + 1 <= loVelmera.gaSubbranchcode.Length - 1)
                                 {
@@ -144,11 +144,11 @@ namespace AldeRia
                     }
                     else
                     {
-                        branchfilter = " and Demat.Brcode='" + SqlText(loVelmera.gcBranchcode) + "' ";
+                        branchfilter = " and Demat.Brcode='" + EscapeSqlvalue(loVelmera.gcBranchcode) + "' ";
                     }
                 }
 
-                string lcFirmnumber = SqlText(loVelmera.gcFirmnumber);
+                string lcFirmnumber = EscapeSqlvalue(loVelmera.gcFirmnumber);
 
                 switch (Math.Abs(tnAngleSelection))
                 {
@@ -351,15 +351,15 @@ namespace AldeRia
             }
             catch (Exception loEx)
             {
-                int last_line_no = 0;
+                int lnLinenumber = 0;
                 if (Regex.IsMatch(loEx.StackTrace, ":line"))
                 {
                     if (Regex.Match(loEx.StackTrace, ":line").Index > 0)
                     {
-                        last_line_no = Convert.ToInt32(Regex.Match(loEx.StackTrace, @":line (\d+)").Groups[1].Value);
+                        lnLinenumber = Convert.ToInt32(Regex.Match(loEx.StackTrace, @":line (\d+)").Groups[1].Value);
                     }
                 }
-                loVelmera.gcErrormessage = "01~Error Description : " + loEx.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + last_line_no;
+                loVelmera.gcErrormessage = "01~Error Description : " + loEx.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line : " + lnLinenumber;
                 if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
                     loVelmera.gcConn.Close();
@@ -367,11 +367,6 @@ namespace AldeRia
                 loVelmera.WriteToErrorLog("demattransaction", loEx.StackTrace, loVelmera.gcErrormessage, loVelmera.gcFirmnumber, loVelmera.gcUserid + loVelmera.gcLoginipaddress, lcSqlstatement);
                 return null;
             }
-        }
-
-        private static string SqlText(string tcValue)
-        {
-            return tcValue == null ? null : tcValue.Replace("'", "''");
         }
         #endregion
     }

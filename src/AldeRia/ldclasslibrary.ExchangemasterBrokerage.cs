@@ -78,14 +78,12 @@ namespace AldeRia
 
                 if (tnAngleselection == 2 || tnAngleselection == 3)
                 {
-                    lcSqlstring = string.Empty;
                     lcSqlstring = "Select Exgroup.Code as Code,Exgroup.Booktype as Booktype, ";
                     lcSqlstring = lcSqlstring + "Exgroup.Groupcode as Groupcode,Exgroup.Downcode as Downcode,Exgroup.Demprint as Demprint, ";
                     lcSqlstring = lcSqlstring + "Exgroup.Cdslbook as Cdslbook,Exgroup.Equider as Equider,0 as Editrecord From Exgroup Exgroup " + condition;
                 }
                 else
                 {
-                    lcSqlstring = string.Empty;
                     lcSqlstring = "Select Distinct Exgroup.Code as Code,Exgroup.Booktype as Booktype, ";
                     lcSqlstring = lcSqlstring + "Exgroup.Groupcode as Groupcode From Exgroup Exgroup " + condition;
                 }
@@ -97,7 +95,6 @@ namespace AldeRia
 
                 if (tnAngleselection == 3)
                 {
-                    condition = "";
                     condition = " Where Exchange.Firmnumber=:Firmnumber ";
                     lcSqlstring = string.Empty;
                     lcSqlstring = lcSqlstring + "Select Exchange.Code as Code,Exchange.Exchange as Exchange, ";
@@ -120,9 +117,7 @@ namespace AldeRia
                     loVelmera.moDataadapter.Fill(loExclient);
                     loDataset.Tables.Add(loExclient);
 
-                    condition = "";
                     condition = " Where Exchange.Firmnumber=:Firmnumber ";
-                    lcSqlstring = string.Empty;
                     lcSqlstring = "Select Exchange.Code as Code,Exchange.Exchange as Exchange, ";
                     lcSqlstring = lcSqlstring + "Exchange.Operation as Operation,Exchange.Codetype as Codetype,Exchange.Wapoperation as Wapoperation, ";
                     lcSqlstring = lcSqlstring + "Exchange.cSegmentPermitted as cSegmentPermitted,Exchange.nPreference as nPreference From Exchange Exchange ";
@@ -133,7 +128,6 @@ namespace AldeRia
                     loDataset.Tables.Add(loExfinaltable);
 
                     condition = " Where Exgroup.Firmnumber=:Firmnumber ";
-                    lcSqlstring = string.Empty;
                     lcSqlstring = "Select Exgroup.Code as Code,Exgroup.Booktype as Booktype, ";
                     lcSqlstring = lcSqlstring + "Exgroup.Groupcode as Groupcode,Exgroup.Downcode as Downcode,Exgroup.Demprint as Demprint, ";
                     lcSqlstring = lcSqlstring + "Exgroup.Cdslbook as Cdslbook,Exgroup.Equider as Equider From Exgroup Exgroup " + condition;
@@ -155,7 +149,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lcLineNo = Convert.ToString(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLineNo = e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line No : " + lcLineNo;
@@ -355,7 +349,7 @@ namespace AldeRia
                 {
                     if (Regex.Match(ex.StackTrace, ":line").Index > 0)
                     {
-                        lcLineNo = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLineNo = ex.StackTrace.Substring(ex.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
                 loVelmera.gcErrormessage = "01~Error Description : " + ex.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line No : " + lcLineNo;

@@ -44,7 +44,7 @@ namespace AldeRia
 				lcSql += "      tblFamilyactivate.dAgreementdate as dAgreementdate, ";
 				lcSql += "      tblFamilyactivate.dClosuredate as dClosuredate ";
 				lcSql += "From tblFamilyactivate tblFamilyactivate ";
-				lcSql = (lcSql + ("     Where tblFamilyactivate.cFirmnumber='" + (loVelmera.gcFirmnumber ?? string.Empty).Replace("'", "''") + "' ")) + tcMainstring + tcSubstring;
+				lcSql += "     Where tblFamilyactivate.cFirmnumber='" + (loVelmera.gcFirmnumber ?? string.Empty).Replace("'", "''") + "' " + tcMainstring + tcSubstring;
 				loVelmera.moDataadapter = new OracleDataAdapter(lcSql, loVelmera.gcConn);
 				loVelmera.moDataadapter.Fill(dt);
 				loVelmera.gcErrormessage = "99~" + dt.Rows.Count.ToString();
@@ -59,7 +59,7 @@ namespace AldeRia
 				int lnErrorLine = 0;
 				if (Regex.IsMatch(exc.StackTrace, ":line"))
 				{
-					if (Conversion.Val(Regex.Match(exc.StackTrace, ":line").Index) > 0.0)
+					if (Regex.Match(exc.StackTrace, ":line").Index > 0)
 					{
 						lnErrorLine = Convert.ToInt32(Regex.Match(exc.StackTrace, @":line (\d+)").Groups[1].Value);
 					}

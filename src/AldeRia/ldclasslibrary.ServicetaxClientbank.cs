@@ -312,15 +312,15 @@ namespace AldeRia
             }
             catch (Exception e)
             {
-                string lnIndex = string.Empty;
+                string lcLinenumber = string.Empty;
                 if (Regex.IsMatch(e.StackTrace, ":line"))
                 {
                     if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
-                        lnIndex = Convert.ToString(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
+                        lcLinenumber = e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6);
                     }
                 }
-                loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line No : " + lnIndex;
+                loVelmera.gcErrormessage = "01~Error Description : " + e.Message + Environment.NewLine + "Method : " + MethodBase.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
                 loVelmera.WriteToErrorLog("getServicetaxpayable", e.StackTrace, loVelmera.gcErrormessage, tcMultiFirm, " ", lsSql);
                 if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
@@ -508,7 +508,7 @@ namespace AldeRia
                 lnLine = 0;
                 if (Regex.IsMatch(e.StackTrace, ":line"))
                 {
-                    if (Conversion.Val(Regex.Match(e.StackTrace, ":line").Index) > 0)
+                    if (Regex.Match(e.StackTrace, ":line").Index > 0)
                     {
                         lnLine = Convert.ToInt32(Regex.Match(e.StackTrace, @":line (\d+)").Groups[1].Value);
                     }

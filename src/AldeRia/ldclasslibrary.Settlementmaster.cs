@@ -31,10 +31,10 @@ namespace AldeRia
 
             // The query text starts empty, so the error log in the catch block gets whatever was
             // built so far, even if the failure happened early.
-            string lcStringvariable = string.Empty;
-            DataTable lodtTablevariable = new DataTable();
+            string lcSqlstring = string.Empty;
+            DataTable loSettlementtable = new DataTable();
             string lcTempstring;
-            DataTable lodtTempdatatable;
+            DataTable loBooktypetable;
             int lnLinenumber;
             try
             {
@@ -198,25 +198,25 @@ namespace AldeRia
                 switch (Math.Abs(tnAngleselection))
                 {
                     case 1:
-                        lcStringvariable = lcStringvariable + "Select Settle.Firmnumber as Firmnumber, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode,";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Firmnumber as Firmnumber, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode,";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable + "From Settle Settle ";
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring + "From Settle Settle ";
                         // Mode 1 has no firm-number condition. "1=1" gives the appended " and ..."
                         // clauses something to attach to.
-                        lcStringvariable = lcStringvariable + "     Where 1=1 " + lcTempstring;
+                        lcSqlstring = lcSqlstring + "     Where 1=1 " + lcTempstring;
                         // Rows with settlement number 0 are left out of every mode except 11. In
                         // the shared case below, that exception is the only reason for the if.
-                        lcStringvariable = lcStringvariable + "       and Settle.Vallan!=0 ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Vallan!=0 ";
                         break;
                     case 2:
                     case 3:
@@ -229,416 +229,416 @@ namespace AldeRia
                     case 11:
                     case 60:
                     case 61:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
                         // This is a join between Settle and Exchange on firm number and exchange
                         // code. A settlement with no matching Exchange row does not appear.
-                        lcStringvariable = lcStringvariable + "From Settle Settle,Exchange Exchange ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "From Settle Settle,Exchange Exchange ";
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
                         // Mode 11 keeps rows whose Vallan is 0. All the other modes in this case
                         // drop them.
                         if (tnAngleselection != 11)
                         {
-                            lcStringvariable = lcStringvariable + "       and Settle.Vallan!=0 ";
+                            lcSqlstring = lcSqlstring + "       and Settle.Vallan!=0 ";
                         }
 
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 10:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable + "From Settle Settle,Exchange Exchange ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring + "From Settle Settle,Exchange Exchange ";
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
                         // Mode 10 fetches a single settlement number on top of the exchange and
                         // book type filters.
-                        lcStringvariable = lcStringvariable + "       and Settle.Vallan=" + tnSettlement + " ";
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "       and Settle.Vallan=" + tnSettlement + " ";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 509:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable + "From Settle Settle,Exchange Exchange ";
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring + "From Settle Settle,Exchange Exchange ";
                         // Mode 509 uses the date filter but has no firm-number condition. Rows
                         // from any firm can match, and they are joined to Exchange by their own
                         // firm number.
-                        lcStringvariable = lcStringvariable + "     Where 1=1 " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "     Where 1=1 " + lcTempstring + " ";
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
                         if (tnAngleselection != 11)
                         {
-                            lcStringvariable = lcStringvariable + "       and Settle.Vallan!=0 ";
+                            lcSqlstring = lcSqlstring + "       and Settle.Vallan!=0 ";
                         }
 
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 98:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblExchangeparameters.cMainmember,'N') as cMainmember, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable =
-                            lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring =
+                            lcSqlstring +
                             "From Settle Settle,Exchange Exchange,tblExchangeparameters tblExchangeparameters ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "           and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "           and Settle.Exchcode=Exchange.Code ";
-                        lcStringvariable = lcStringvariable + "           and Settle.Vallan!=0 ";
+                        lcSqlstring = lcSqlstring + "           and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "           and Settle.Vallan!=0 ";
                         // The (+) marks make tblExchangeparameters an outer join. Settlements with
                         // no parameter row are kept, and Nvl turns their cMainmember into 'N'.
-                        lcStringvariable =
-                            lcStringvariable +
+                        lcSqlstring =
+                            lcSqlstring +
                             "           and Settle.Firmnumber=tblExchangeparameters.cFirmnumber (+) ";
-                        lcStringvariable =
-                            lcStringvariable +
+                        lcSqlstring =
+                            lcSqlstring +
                             "           and Settle.Exchcode=tblExchangeparameters.cExchangecode (+) ";
                         // The financial-year test also carries (+), so it acts as part of the
                         // join. If a year is missing, cMainmember becomes 'N' rather than the row
                         // being dropped.
-                        lcStringvariable = lcStringvariable + "           and tblExchangeparameters.cFayear(+) = '" +
+                        lcSqlstring = lcSqlstring + "           and tblExchangeparameters.cFayear(+) = '" +
                                             loVelmera.gcFinancialyear + "' ";
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 88:
                         // Each settlement joins to every Sauda row with the same firm, exchange,
                         // group and settlement number. Distinct folds these back to one row per
                         // settlement.
-                        lcStringvariable = lcStringvariable + "Select Distinct ";
-                        lcStringvariable = lcStringvariable + "       Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Distinct ";
+                        lcSqlstring = lcSqlstring + "       Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring +
                                             "From Settle Settle,Exchange Exchange,Sauda Sauda ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Sauda.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Sauda.Exchcode ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Groupcode=Sauda.Egroup ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Vallan=Sauda.Vallan ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Sauda.Exchcode ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Groupcode=Sauda.Egroup ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Vallan=Sauda.Vallan ";
                         // Mode 88 keeps this list of group codes and mode 89 excludes the same
                         // list. The two lists must stay identical for the modes to split the
                         // settlements between them.
-                        lcStringvariable =
-                            lcStringvariable +
+                        lcSqlstring =
+                            lcSqlstring +
                             "       and Settle.Groupcode in ('ML','LL','EL','MU','BF','B3','M2','M3','E6','F1','F3','F5','F7','L1','L0','T3','T4','T2','T5','T6','T7','T8') ";
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 89:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable + "From Settle Settle,Exchange Exchange ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring + "From Settle Settle,Exchange Exchange ";
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
                         // This is the complement of the list in mode 88. An edit to one list must
                         // be repeated in the other.
-                        lcStringvariable =
-                            lcStringvariable +
+                        lcSqlstring =
+                            lcSqlstring +
                             "       and Settle.Groupcode not in ('ML','LL','EL','MU','BF','B3','M2','M3','E6','F1','F3','F5','F7','L1','L0','T3','T4','T2','T5','T6','T7','T8') ";
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                     case 99:
-                        lcStringvariable = lcStringvariable + "Select Settle.Exchcode as Exchcode, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Operation as Operation, ";
-                        lcStringvariable = lcStringvariable + "       Exchange.Wapoperation as Wapoperation, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "Select Settle.Exchcode as Exchcode, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Operation as Operation, ";
+                        lcSqlstring = lcSqlstring + "       Exchange.Wapoperation as Wapoperation, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Exchange.cSegmentPermitted as cSegmentPermitted, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupname as Groupname, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Groupcode as Groupcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Vallan as Vallan,";
-                        lcStringvariable = lcStringvariable + "       Settle.Settlevallan as Settlevallan, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Op_date as Op_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Cl_date as Cl_date, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_s as Payin_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_s as Payout_date_s, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payin_date_f as Payin_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payout_date_f as Payout_date_f, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Billprocessed as Billprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setasdefault as Setasdefault, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan1 as Setvallan1, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan2 as Setvallan2, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan3 as Setvallan3, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan4 as Setvallan4, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Setvallan5 as Setvallan5, ";
-                        lcStringvariable = lcStringvariable + "       Settle.Payauto as Payauto, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.Groupname as Groupname, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Groupcode as Groupcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Vallan as Vallan,";
+                        lcSqlstring = lcSqlstring + "       Settle.Settlevallan as Settlevallan, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Op_date as Op_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Cl_date as Cl_date, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_s as Payin_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_s as Payout_date_s, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payin_date_f as Payin_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payout_date_f as Payout_date_f, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Billprocessed as Billprocessed, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setasdefault as Setasdefault, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan1 as Setvallan1, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan2 as Setvallan2, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan3 as Setvallan3, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan4 as Setvallan4, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Setvallan5 as Setvallan5, ";
+                        lcSqlstring = lcSqlstring + "       Settle.Payauto as Payauto, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.Contractprocessed as Contractprocessed, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClichnbatchno as nClichnbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nOtrbatchno as nOtrbatchno, ";
-                        lcStringvariable = lcStringvariable + "       Settle.n6a7abatchno as n6a7abatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nClichnbatchno as nClichnbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nCpdealbatchno as nCpdealbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.nOtrbatchno as nOtrbatchno, ";
+                        lcSqlstring = lcSqlstring + "       Settle.n6a7abatchno as n6a7abatchno, ";
                         // Every lock flag comes from an outer join. A settlement with no
                         // tblLockdetails row reports 'N' for each flag instead of being dropped.
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cSaudafile,'N') as cSaudafile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cNodeliveryfile,'N') as cNodeliveryfile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cHavalafile,'N') as cHavalafile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cDailymarginfile,'N') as cDailymarginfile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cVolatilityfile,'N') as cVolatilityfile, ";
-                        lcStringvariable = lcStringvariable + "       Nvl(tblLockdetails.cBillfile,'N') as cBillfile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Nvl(tblLockdetails.cBillfile,'N') as cBillfile, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cShareiofile,'N') as cShareiofile, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cFinancialposting,'N') as cFinancialposting, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       Nvl(tblLockdetails.cDematiofile,'N') as cDematiofile, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearexchcode as cClearexchcode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.cClearbooktype as cClearbooktype, ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.cClearexchcode as cClearexchcode, ";
+                        lcSqlstring = lcSqlstring + "       Settle.cClearbooktype as cClearbooktype, ";
+                        lcSqlstring = lcSqlstring +
                                             "       Settle.cClearbooktypecode as cClearbooktypecode, ";
-                        lcStringvariable = lcStringvariable + "       Settle.nClearvallan as nClearvallan ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring + "       Settle.nClearvallan as nClearvallan ";
+                        lcSqlstring = lcSqlstring +
                                             "From Settle Settle,Exchange Exchange, tblLockdetails tblLockdetails ";
-                        lcStringvariable = lcStringvariable + "     Where Settle.Firmnumber='" +
+                        lcSqlstring = lcSqlstring + "     Where Settle.Firmnumber='" +
                                             loVelmera.gcFirmnumber + "' " + lcTempstring + " ";
-                        lcStringvariable = lcStringvariable +
+                        lcSqlstring = lcSqlstring +
                                             "       and Settle.Firmnumber=Exchange.Firmnumber ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Exchcode=Exchange.Code ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Exchcode=Exchange.Code ";
                         // The join matches tblLockdetails on firm, exchange, book type and
                         // settlement number. If more than one lock row shares those four values,
                         // the settlement appears more than once.
-                        lcStringvariable = lcStringvariable + "       and Settle.firmnumber = tblLockdetails.cfirmnumber(+) ";
-                        lcStringvariable = lcStringvariable + "       and Settle.exchcode = tblLockdetails.cexchange(+) ";
-                        lcStringvariable = lcStringvariable + "       and Settle.groupcode = tblLockdetails.cbooktypecode(+) ";
-                        lcStringvariable = lcStringvariable + "       and Settle.vallan = tblLockdetails.nvallan(+) ";
-                        lcStringvariable = lcStringvariable + "       and Settle.Vallan!=0 ";
-                        lcStringvariable = lcStringvariable + "Order by ";
-                        lcStringvariable = lcStringvariable + "      Settle.Exchcode, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Groupname, ";
-                        lcStringvariable = lcStringvariable + "      Settle.Vallan";
+                        lcSqlstring = lcSqlstring + "       and Settle.firmnumber = tblLockdetails.cfirmnumber(+) ";
+                        lcSqlstring = lcSqlstring + "       and Settle.exchcode = tblLockdetails.cexchange(+) ";
+                        lcSqlstring = lcSqlstring + "       and Settle.groupcode = tblLockdetails.cbooktypecode(+) ";
+                        lcSqlstring = lcSqlstring + "       and Settle.vallan = tblLockdetails.nvallan(+) ";
+                        lcSqlstring = lcSqlstring + "       and Settle.Vallan!=0 ";
+                        lcSqlstring = lcSqlstring + "Order by ";
+                        lcSqlstring = lcSqlstring + "      Settle.Exchcode, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Groupname, ";
+                        lcSqlstring = lcSqlstring + "      Settle.Vallan";
                         break;
                 }
 
-                loVelmera.moDataadapter = new OracleDataAdapter(lcStringvariable, loVelmera.gcConn);
+                loVelmera.moDataadapter = new OracleDataAdapter(lcSqlstring, loVelmera.gcConn);
                 // BindByName makes Oracle match parameters by name, not by position. The filter
                 // can hold :cExchangecode, :cBooktypecode, both or neither, so their order is
                 // never fixed.
@@ -654,10 +654,10 @@ namespace AldeRia
                 {
                     loVelmera.moDataadapter.SelectCommand.Parameters.Add("cBooktypecode", tcBooktypecode);
                 }
-                loVelmera.moDataadapter.Fill(lodtTablevariable);
+                loVelmera.moDataadapter.Fill(loSettlementtable);
                 // Mode 60 is allowed to come back with no rows. It then returns the empty table
                 // with "99~0" instead of an error.
-                if (lodtTablevariable.Rows.Count == 0 && tnAngleselection != 60)
+                if (loSettlementtable.Rows.Count == 0 && tnAngleselection != 60)
                 {
                     // With both codes present, the message names the exchange and book type.
                     // Otherwise a generic message is used.
@@ -667,7 +667,7 @@ namespace AldeRia
                         // Groupname into the error text. Quotes in the code are doubled because
                         // this value is inlined, not bound. Rows[0] assumes that the lookup
                         // returned a row whenever it reported "99".
-                        lodtTempdatatable = getbooktypelookup(1, tnDatasessionid, "tblBooktype",
+                        loBooktypetable = getbooktypelookup(1, tnDatasessionid, "tblBooktype",
                                                               "Where tblBooktypelookup.cGroupcode='" + tcBooktypecode.Replace("'", "''") +
                                                               "' ", "", "Oracle", 1, loVelmera);
                         // This branch relies on getbooktypelookup leaving a message that starts
@@ -689,14 +689,14 @@ namespace AldeRia
                             if (Math.Abs(tnAngleselection) == 6)
                             {
                                 loVelmera.gcErrormessage = "01~" + tcExchangecode + " " +
-                                                         Convert.ToString(lodtTempdatatable.Rows[0]["Groupname"]).Trim() + " " +
+                                                         Convert.ToString(loBooktypetable.Rows[0]["Groupname"]).Trim() + " " +
                                                          tdTransactiondate.ToString() +
                                                          " does not exist in Settlement master.";
                             }
                             else
                             {
                                 loVelmera.gcErrormessage = "01~" + tcExchangecode + " " +
-                                                    Convert.ToString(lodtTempdatatable.Rows[0]["Groupname"]).Trim() +
+                                                    Convert.ToString(loBooktypetable.Rows[0]["Groupname"]).Trim() +
                                                     " " + tnSettlement +
                                                     " does not exist in Settlement master.";
                             }
@@ -728,8 +728,8 @@ namespace AldeRia
                 }
                 // For example, three matching rows give "99~3". Callers test the "99" prefix for
                 // success.
-                loVelmera.gcErrormessage = "99~" + Convert.ToString(lodtTablevariable.Rows.Count);
-                return lodtTablevariable;
+                loVelmera.gcErrormessage = "99~" + Convert.ToString(loSettlementtable.Rows.Count);
+                return loSettlementtable;
             }
             catch (Exception ex)
             {
@@ -747,7 +747,7 @@ namespace AldeRia
                 // generated SQL.
                 loVelmera.WriteToErrorLog("getSettlementmaster", ex.StackTrace,
                                             loVelmera.gcErrormessage, loVelmera.gcFirmnumber,
-                                            " ", lcStringvariable);
+                                            " ", lcSqlstring);
                 // The connection is closed on every failure path that returns from here, so the
                 // caller finds it closed after an exception.
                 if (loVelmera.gcConn.State == ConnectionState.Open)

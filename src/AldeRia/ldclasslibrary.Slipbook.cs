@@ -67,26 +67,26 @@ namespace AldeRia
         return loDatatable;
 
       }
-      catch (Exception tniException)
+      catch (Exception loException)
       {
         lcLinenumber = string.Empty;
 
-        if (Regex.IsMatch(tniException.StackTrace, ":line") == true)
+        if (Regex.IsMatch(loException.StackTrace, ":line") == true)
         {
-          if (Regex.Match(tniException.StackTrace, ":line").Index > 0)
+          if (Regex.Match(loException.StackTrace, ":line").Index > 0)
           {
-            lcLinenumber = tniException.StackTrace.Substring(Regex.Match(tniException.StackTrace, ":line").Index + 6);
+            lcLinenumber = loException.StackTrace.Substring(Regex.Match(loException.StackTrace, ":line").Index + 6);
           }
 
         }
 
-        loVelmera.gcErrormessage = "01~Error Description : " + tniException.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
+        loVelmera.gcErrormessage = "01~Error Description : " + loException.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line No : " + lcLinenumber;
 
         if (loVelmera.gcConn.State == ConnectionState.Open)
         {
           loVelmera.gcConn.Close();
         }
-        loVelmera.WriteToErrorLog("getslipbook", tniException.StackTrace, loVelmera.gcErrormessage, loVelmera.gcFirmnumber,loVelmera.gcUserid+ loVelmera.gcLoginipaddress, "");
+        loVelmera.WriteToErrorLog("getslipbook", loException.StackTrace, loVelmera.gcErrormessage, loVelmera.gcFirmnumber,loVelmera.gcUserid+ loVelmera.gcLoginipaddress, "");
 
           return null;
       }
