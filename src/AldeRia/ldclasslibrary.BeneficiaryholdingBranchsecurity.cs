@@ -35,7 +35,7 @@ namespace AldeRia
                     }
                     return null;
                 }
-                if ((loVelmera.gcConn.State != ConnectionState.Open))
+                if (loVelmera.gcConn.State != ConnectionState.Open)
                 {
                     loVelmera.gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
                     return null;
@@ -48,7 +48,7 @@ namespace AldeRia
                 lcBranch = "";
                 if ((loVelmera.gcBranchid.Substring(0, 1) == "T") && loVelmera.gcBranchid != "TCPIP")
                 {
-                    if ((loVelmera.gnSubho == 1))
+                    if (loVelmera.gnSubho == 1)
                     {
                         lnX = 0;
                         lcBranch = " and (";

@@ -45,7 +45,7 @@ namespace AldeRia
 
                 String lcBrCond;
                 lcBrCond = "";
-                if ((loVelmera.gcBranchid.Substring(0, 1) == "T" && loVelmera.gcBranchid != "TCPIP"))
+                if (loVelmera.gcBranchid.Substring(0, 1) == "T" && loVelmera.gcBranchid != "TCPIP")
                 {
                     if (Math.Abs(tnAngleselection) == 1 || Math.Abs(tnAngleselection) == 4 || Math.Abs(tnAngleselection) == 5 || Math.Abs(tnAngleselection) == 9 || Math.Abs(tnAngleselection) == 6 || Math.Abs(tnAngleselection) == 7 || tnAngleselection == 12)
                     {

@@ -51,7 +51,7 @@ namespace AldeRia
 
                 if (loVelmera.gcBranchid.Substring(0, 1) == "T" && loVelmera.gcBranchid != "TCPIP")
                 {
-                    if ((loVelmera.gnSubho == 1))
+                    if (loVelmera.gnSubho == 1)
                     {
                         lnIndex = 0;
                         lcSaudalevel = " and (";
@@ -113,25 +113,25 @@ namespace AldeRia
                             lcSaudatype = lcSaudatype + " and (";
                             for (lnIndex = 0; lnIndex <= loVelmera.gaSubbranchcode.Length - 1; lnIndex++)
                             {
-                                if ((loVelmera.gnFamilyfilter == 1))
+                                if (loVelmera.gnFamilyfilter == 1)
                                     // filters records based on Family Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.Family='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnSubFamilyfilter == 1))
+                                else if (loVelmera.gnSubFamilyfilter == 1)
                                     // filters records based on SubFamily Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.Subfamily='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnDealerfilter == 1))
+                                else if (loVelmera.gnDealerfilter == 1)
                                     // filters records based on Dealer Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnCurDealerfilter == 1))
+                                else if (loVelmera.gnCurDealerfilter == 1)
                                     // filters records based on Current Dealer Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnCrossdealerfilter == 1))
+                                else if (loVelmera.gnCrossdealerfilter == 1)
                                     // filters records based on Dealer Or Curdealer Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.Dealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' or Ldfibs.cCurDealercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnTeamleaderfilter == 1))
+                                else if (loVelmera.gnTeamleaderfilter == 1)
                                     // filters records based on Teamleader Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.cTeamleader='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
-                                else if ((loVelmera.gnIntroducerfilter == 1))
+                                else if (loVelmera.gnIntroducerfilter == 1)
                                     // filters records based on Introducer Angle
                                     lcSaudatype = lcSaudatype + " Ldfibs.cIntroducercode='" + loVelmera.gaSubbranchcode[lnIndex] + "' ";
                                 else
@@ -158,7 +158,7 @@ namespace AldeRia
                             }
                         }
 
-                        if ((loVelmera.gnClientfilter == 1))
+                        if (loVelmera.gnClientfilter == 1)
                         {
                             // filters records based on Oowncode Angle must be last filter
                             lnIndex = 0;
@@ -740,7 +740,7 @@ namespace AldeRia
                             {
                                 lcSqlcmd += "      Ldfibs.Fibsacct ";
                             }
-                            else if ((loVelmera.gcReportorder.Trim() == "Codewise"))
+                            else if (loVelmera.gcReportorder.Trim() == "Codewise")
                             {
                                 lcSqlcmd += "  Ldfibs.Oowncode ";
                             }
@@ -1318,7 +1318,7 @@ namespace AldeRia
                             {
                                 lcSqlcmd += "      Ldfibs.Fibsacct ";
                             }
-                            else if ((loVelmera.gcReportorder.Trim() == "Codewise"))
+                            else if (loVelmera.gcReportorder.Trim() == "Codewise")
                             {
                                 lcSqlcmd += "  Ldfibs.Oowncode ";
                             }
@@ -1347,7 +1347,7 @@ namespace AldeRia
                             lcSqlcmd += "Order by ";
                             if (!string.IsNullOrWhiteSpace(tcOrdercriteria))
                                 lcSqlcmd = lcSqlcmd + " " + tcOrdercriteria;
-                            else if ((loVelmera.gcReportorder.Trim() == "Codewise"))
+                            else if (loVelmera.gcReportorder.Trim() == "Codewise")
                             {
                                 lcSqlcmd += "  Ldfibs.Oowncode ";
                             }

@@ -194,7 +194,7 @@ namespace AldeRia
             catch (System.Exception excep)
             {
                 int lnLinenumber = 0;
-                if ((Regex.IsMatch(excep.StackTrace, ":line")))
+                if (Regex.IsMatch(excep.StackTrace, ":line"))
                 {
                     if (Regex.Match(excep.StackTrace, ":line").Index > 0)
                     {
@@ -378,7 +378,7 @@ namespace AldeRia
             catch (System.Exception excep)
             {
                 string lcLinenumber = string.Empty;
-                if ((Regex.IsMatch(excep.StackTrace, ":line")))
+                if (Regex.IsMatch(excep.StackTrace, ":line"))
                 {
                     if (Regex.Match(excep.StackTrace, ":line").Index > 0)
                     {

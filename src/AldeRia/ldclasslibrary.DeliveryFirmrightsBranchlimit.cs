@@ -117,7 +117,7 @@ namespace AldeRia
                                     tcBrcodeselection = tcBrcodeselection + " Actualdel.Brcode ='" + (loVelmera.gaSubbranchho[lnLoopcount] ?? "").Replace("'", "''") + "' ";
 
 
-                                    if ((lnLoopcount + 1 <= loVelmera.gaSubbranchho.Length - 1))
+                                    if (lnLoopcount + 1 <= loVelmera.gaSubbranchho.Length - 1)
                                     {
                                         if (loVelmera.gaSubbranchho[lnLoopcount + 1].Trim() != String.Empty)
                                         {

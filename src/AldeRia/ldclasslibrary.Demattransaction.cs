@@ -33,7 +33,7 @@ namespace AldeRia
                 booktypefilter = ((tnEntireexchange == 0 && tnEntireBooktype == 0)) ? " and Demat.Egroup='" + EscapeSqlvalue(tcBooktypecode) + "' " : "";
 
                 settlementfilter = "";
-                if ((tnEntireexchange == 0 && tnStartSettlement != 0 && tnEndsettlement != 0))
+                if (tnEntireexchange == 0 && tnStartSettlement != 0 && tnEndsettlement != 0)
                 {
                     if (tnStartSettlement == tnEndsettlement)
                     {

@@ -29,7 +29,7 @@ namespace AldeRia
             try
             {
 
-                if (((DbConnection)(loVelmera.gcConn)).State != ConnectionState.Open)
+                if (loVelmera.gcConn.State != ConnectionState.Open)
                 {
                     loVelmera.gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
                     return null;
@@ -38,9 +38,9 @@ namespace AldeRia
                 if (Environment.Is64BitOperatingSystem == true && Environment.Is64BitProcess == false)
                 {
                     loVelmera.gcErrormessage = "01~64 Bit Dll is required to run on 64 bit Operating System.";
-                    if (((DbConnection)(loVelmera.gcConn)).State == ConnectionState.Open)
+                    if (loVelmera.gcConn.State == ConnectionState.Open)
                     {
-                        ((DbConnection)(loVelmera.gcConn)).Close();
+                        loVelmera.gcConn.Close();
                     }
                     return null;
                 }
@@ -379,9 +379,9 @@ namespace AldeRia
                 loVelmera.gcErrormessage = "01~Error Description : " + ex.Message + Environment.NewLine + "Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + "Line : " + lnLine;
 
                 loVelmera.WriteToErrorLog("getExchangeParameter", ex.StackTrace, loVelmera.gcErrormessage, loVelmera.gcFirmnumber, " ", lcSqlString);
-                if (((DbConnection)(loVelmera.gcConn)).State == ConnectionState.Open)
+                if (loVelmera.gcConn.State == ConnectionState.Open)
                 {
-                    ((DbConnection)(loVelmera.gcConn)).Close();
+                    loVelmera.gcConn.Close();
                 }
                 return null;
             }

@@ -67,7 +67,7 @@ namespace Velmera
                             // The blank test trims the header, but the returned value is the raw,
                             // untrimmed column text. "*Turnover*" below tests without Trim, so a
                             // header made only of spaces is returned as is for that code.
-                            if ((loDb.Rows[0]["cServicetaxheader"].ToString().Trim()== ""))
+                            if (loDb.Rows[0]["cServicetaxheader"].ToString().Trim()== "")
                             {
                                 lcRetdescription = "[ Service Tax ]";
                             }
@@ -87,7 +87,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[0]["cOtherheader"].ToString().Trim()== ""))
+                            if (loDb.Rows[0]["cOtherheader"].ToString().Trim()== "")
                             {
                                 lcRetdescription = "[ Other charges ]";
                             }
@@ -107,7 +107,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[0]["cStampheader"].ToString().Trim()== ""))
+                            if (loDb.Rows[0]["cStampheader"].ToString().Trim()== "")
                             {
                                 lcRetdescription = "[ Stamp charges ]";
                             }
@@ -127,7 +127,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((Convert.ToString(loDb.Rows[0]["cTurnoverdeltaxheader"])==""))
+                            if (Convert.ToString(loDb.Rows[0]["cTurnoverdeltaxheader"])=="")
                             {
                                 lcRetdescription = "[ Turnover charges ]";
                             }
@@ -187,7 +187,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Charge on Brok.~]";
                             }
@@ -206,7 +206,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STATE GST.~]";
                             }
@@ -225,7 +225,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~CENTRAL GST.~]";
                             }
@@ -244,7 +244,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~INTER STATE GST.~]";
                             }
@@ -262,7 +262,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~UNION TERR. GST.~]";
                             }
@@ -281,7 +281,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STATE GST ON TAXES.~]";
                             }
@@ -300,7 +300,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~CENTRAL GST ON TAXES.~]";
                             }
@@ -319,7 +319,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~INTER STATE GST ON TAXES.~]";
                             }
@@ -337,7 +337,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~UNION TERR. GST ON TAXES.~]";
                             }
@@ -355,7 +355,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~VAT on NSE FEE.~]";
                             }
@@ -373,7 +373,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~VAT on CSCS FEE.~]";
                             }
@@ -391,7 +391,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~CNF Chgs.~]";
                             }
@@ -409,7 +409,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Order Chgs.~]";
                             }
@@ -436,7 +436,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Cash Turn. Chgs.~]";
                             }
@@ -455,7 +455,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Cash(+)Vol Chgs.~]";
                             }
@@ -474,7 +474,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Cash(-)Vol Chgs.~]";
                             }
@@ -498,7 +498,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Fut. Vol Chgs.~]";
                             }
@@ -516,7 +516,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Agri Fut. Chgs.~]";
                             }
@@ -534,7 +534,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Non-Agri Fut Chg.~]";
                             }
@@ -552,7 +552,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~RMS Fee Chgs.~]";
                             }
@@ -576,7 +576,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Opt. Vol Chgs.~]";
                             }
@@ -596,7 +596,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Opt. (+)Vol Chgs.~]";
                             }
@@ -618,7 +618,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Opt. (-)Vol Chgs.~]";
                             }
@@ -638,7 +638,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Del (-) Chgs.~]";
                             }
@@ -657,7 +657,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Flat Charges.~]";
                             }
@@ -678,7 +678,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~Del (+) Chgs.~]";
                             }
@@ -696,7 +696,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT TRD CHG.~]";
                             }
@@ -715,7 +715,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT DEL CHG.~]";
                             }
@@ -734,7 +734,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT TRD CHG.~]";
                             }
@@ -753,7 +753,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT FUT CHG.~]";
                             }
@@ -772,7 +772,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT OPT CHG.~]";
                             }
@@ -792,7 +792,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~STT EX. CHG.~]";
                             }
@@ -811,7 +811,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~CESS ON BROK.~]";
                             }
@@ -830,7 +830,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~KK CESS ON BROK.~]";
                             }
@@ -850,7 +850,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~DEMAT P. DELIVERY~]";
                             }
@@ -872,7 +872,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~DEMAT S. DELIVERY~]";
                             }
@@ -891,7 +891,7 @@ namespace Velmera
                         }
                         else
                         {
-                            if ((loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == ""))
+                            if (loDb.Rows[lnRowindex]["cExtradescription"].ToString().Trim() == "")
                             {
                                 lcRetdescription = "[~PROCESSING FEE~]";
                             }
@@ -964,7 +964,7 @@ namespace Velmera
                 lnLockstatus = 0;
                 // The method needs the shared connection to be open already. It returns 0 without
                 // querying when it is not.
-                if ((gcConn.State != ConnectionState.Open))
+                if (gcConn.State != ConnectionState.Open)
                 {
                     gcErrormessage = "01~Active Connection not Established. Establish using Initconnection method Active Connection Problem";
                     return lnLockstatus;
@@ -977,7 +977,7 @@ namespace Velmera
                 if (Environment.Is64BitOperatingSystem & !Environment.Is64BitProcess)
                 {
                     gcErrormessage = "01~64 Bit Dll is required to run on 64 bit Operating System.";
-                    if ((gcConn.State == ConnectionState.Open))
+                    if (gcConn.State == ConnectionState.Open)
                     {
                         this.gcConn.Close();
                     }
@@ -1099,7 +1099,7 @@ namespace Velmera
 
                 // The shared connection is closed on any error. Later calls then return 0 at the
                 // open-connection check until it is reopened.
-                if ((gcConn.State == ConnectionState.Open))
+                if (gcConn.State == ConnectionState.Open)
                 {
                     this.gcConn.Close();
                 }

@@ -326,7 +326,7 @@ namespace Velmera
                             // Sub-Family. Only the first flag found set builds the lists.
                             // Reordering this chain changes which filter a user with several flags
                             // receives.
-                            if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]) == 1))
+                            if (Convert.ToInt16(loBranchsecurity.Rows[0]["nFamily"]) == 1)
                             {
                                 // Each role branch fills the same four lists: branches
                                 // (gaSubbranchho), clients (gaSubbranchclient), regions
@@ -459,7 +459,7 @@ namespace Velmera
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
 
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nIntroducer"]) == 1)
                             {
                                 // The Introducer branch has the same shape as the Family branch,
                                 // but it matches Ldfibs.cIntroducercode instead of Family.
@@ -579,7 +579,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]) == 1)
                             {
                                 // The Relationship branch matches Ldfibs.cRelationshipcode.
                                 gnRelationshipfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nRelationshipcode"]);
@@ -698,7 +698,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]) == 1)
                             {
                                 // The Team Leader branch matches Ldfibs.cTeamleader.
                                 gnTeamleaderfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nTeamleader"]);
@@ -817,7 +817,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nDealer"]) == 1)
                             {
                                 // The Dealer branch uses joins on Ldfibs.Dealercode instead of IN
                                 // subqueries. The join condition repeats the firm and operator
@@ -979,7 +979,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nCurDealer"]) == 1)
                             {
                                 // The Currency Dealer branch matches Ldfibs.cCurDealercode. Its
                                 // error messages repeat the Dealer texts.
@@ -1127,7 +1127,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossDealer"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nCrossDealer"]) == 1)
                             {
                                 // Cross Dealer combines both dealer columns, so its branches,
                                 // clients, regions and zones cover records matched either as
@@ -1341,7 +1341,7 @@ namespace Velmera
                                 }
                                 gaZonalfilter[lnSubhoctr] = " ";
                             }
-                            else if ((Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]) == 1))
+                            else if (Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]) == 1)
                             {
                                 // The Sub-Family branch matches Ldfibs.SubFamily.
                                 gnSubFamilyfilter = Convert.ToInt16(loBranchsecurity.Rows[0]["nSubfamily"]);

@@ -307,7 +307,7 @@ namespace Velmera
                         for (i = 0; i <= this.gaSubbranchho.Length - 1; i++)
                         {
                             lcQrystring = lcQrystring + " trim(" + tcTablename + "." + tcFieldname + ") ='" + this.gaSubbranchho[i].Trim().Replace("'", "''") + "' ";
-                            if ((i + 1 <= this.gaSubbranchho.Length - 1))
+                            if (i + 1 <= this.gaSubbranchho.Length - 1)
                             {
                                 if (this.gaSubbranchho[i + 1].Trim() != string.Empty)
                                 {
@@ -361,7 +361,7 @@ namespace Velmera
                                 else
                                     lcFilterqry1 = lcFilterqry1 + " Ldfibs.cRelationshipcode='" + lcSubbranchcode + "' ";
 
-                                if ((i + 1 <= this.gaSubbranchcode.Length - 1))
+                                if (i + 1 <= this.gaSubbranchcode.Length - 1)
                                 {
                                     if (this.gaSubbranchcode[i + 1].Trim() != string.Empty)
                                     {
@@ -397,7 +397,7 @@ namespace Velmera
                                 else
                                     lcFilterqry1 = lcFilterqry1 + " tblRkclientcommon.cRelationshipcode='" + lcSubbranchcode + "' ";
 
-                                if ((i + 1 <= this.gaSubbranchcode.Length - 1))
+                                if (i + 1 <= this.gaSubbranchcode.Length - 1)
                                 {
                                     if (this.gaSubbranchcode[i + 1].Trim() != string.Empty)
                                     {
